@@ -1,0 +1,95 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Billboard : MonoBehaviour
+{
+	public enum LOCK
+	{
+		NON,	// 無指定
+		LOCK_X,	// X軸方向の回転はしない
+		LOCK_Y,	// Y軸方向の回転はしない
+		LOCK_Z,	// Z軸方向の回転はしない
+	};
+
+	public Transform m_targetCamera = null;
+
+	[Header ("Up方向を固定する(World系)")]
+	public bool m_bUseUpVector = false;
+	public Vector3 m_vUpVector = new Vector3 (0f, 1f, 0f);
+
+	[Header ("回転軸を指定する(Local系)")]
+	public LOCK m_eLockLocal = LOCK.NON;
+
+	bool m_bEnableTargetCam = false;
+
+	void Start ()
+	{
+		StartCoroutine(CoGetTargetCam());
+	}
+
+	IEnumerator CoGetTargetCam()
+	{
+		// In VR the camera is never filled in here, so unless m_targetCamera is set from outside,
+		// this loop keeps polling and Update does nothing.
+		while(m_targetCamera == null)
+		{
+			if ( GameMain.Instance.VRMode && Application.isPlaying )
+			{
+			}
+			else if ( GameMain.Instance.MainCamera != null )
+			{
+				m_targetCamera = GameMain.Instance.MainCamera.transform;
+			}
+			yield return null;
+		}
+		m_bEnableTargetCam = true;
+	}
+	void Update()
+	{
+		if(!m_bEnableTargetCam)
+		{
+			return;
+		}
+
+		Vector3 _diff = m_targetCamera.position;
+		if (m_eLockLocal != LOCK.NON)
+		{
+			// The camera is taken into local space and one axis is pinned to the object's own
+			// coordinate, so it does not turn about that axis.
+			Vector3 _vel = this.transform.InverseTransformPoint (_diff);
+			if (m_eLockLocal == LOCK.LOCK_X)
+			{
+				_vel.x = this.transform.localPosition.x;
+			}
+			else
+			if (m_eLockLocal == LOCK.LOCK_Y)
+			{
+				_vel.y = this.transform.localPosition.y;
+			}
+			else
+			if (m_eLockLocal == LOCK.LOCK_Z)
+			{
+				_vel.z = this.transform.localPosition.z;
+			}
+
+			// 正規化
+			Vector3 _diff_rest = (_vel - this.transform.localPosition).normalized;
+			// The rotation is multiplied onto the current one rather than replacing it, so it adds
+			// up every frame.
+			this.transform.localRotation *= Quaternion.LookRotation (_diff_rest);
+		}
+		else
+		{
+			if (m_bUseUpVector)
+			{
+				this.transform.LookAt (_diff, m_vUpVector);
+			}
+			else
+			{
+				this.transform.LookAt (_diff);
+			}
+		}
+	}
+
+}

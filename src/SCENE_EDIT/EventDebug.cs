@@ -1,0 +1,16 @@
+using CharacterMotion.Extensions;
+using UnityEngine;
+
+namespace SCENE_EDIT
+{
+    /// <summary>
+    /// デバック用かつ開発第一弾のAsset前提のEvent内容がみたかった時に使うスクリプト
+    /// </summary>
+	public class EventDebug : MonoBehaviour
+    {
+        public void DebugLog()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace rentara
+{
+	/// <summary>継承するだけの軽いやつ</summary>
+	public sealed class FadePanel : FadePanelBase
+	{
+	}
+}
