@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using CM3D2.MultipleMaidCast.Plugin;
-using EvretecUtility;
 /// <summary>
 /// Scene base that exposes the concrete scene as Instance and restores the background and character
 /// 0 from live data before the base Start runs.

@@ -85,10 +85,8 @@ public static class ControllerShortcutSettingData
 			// json形式にして書き込み
 			string json = JsonUtility.ToJson(this, true);
 
-			// Writes to the working directory, while ReadAndSet reads from
-			// AFileSystemBase.base_path; these paths must match or defaults get rewritten on every
-			// run.
-			string outPath = Path.GetFullPath(@".\") + CONF_NAME;
+			// Written where ReadAndSet reads it.
+			string outPath = AFileSystemBase.base_path + CONF_NAME;
 			try
 			{
 				File.WriteAllText(outPath, json);

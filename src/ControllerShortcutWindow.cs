@@ -124,9 +124,9 @@ public class ControllerShortcutWindow : MonoBehaviour
 
 		// ステータス初期化
 		m_ParentButtonMainMenu.UpdateChildren();
-		// Config starts selected without a sound effect, so nothing plays during setup.
-		m_ParentButtonMainMenu.Select(btnConfig, playSE: false);
-		btnConfig.SetSelect(isSelect: true, playSE: false);
+		// Config starts selected.
+		m_ParentButtonMainMenu.Select(btnConfig);
+		btnConfig.SetSelect(true);
 
 		// ウィンドウのステータス初期化
 		WaitTime(fadeSpeed, Close);

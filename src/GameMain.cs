@@ -268,6 +268,12 @@ public class GameMain : MonoSingleton<GameMain>
 
 		// A child named LoadIcon carrying a LoadIcon component must exist.
 		m_LoadIcon = UTY.GetChildObject(gameObject, "LoadIcon", false).GetComponent<LoadIcon>();
+
+		m_SysDlg = GetComponentInChildren<SystemDialog>(true);
+		m_SysDlg.Init();
+		m_SysShortcut = GetComponentInChildren<SystemShortcut>(true);
+		m_FpsCounter = GetComponentInChildren<FpsCounter>(true);
+		m_cameraOverLimiter = m_camMainCamera.GetComponent<CameraOverLimiter>();
 	}
 	
 	bool m_initedMgrs = false;

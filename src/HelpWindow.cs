@@ -1,11 +1,9 @@
 using rentara;
-using MaidStatus;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using Xml2CsharpGame;
 /// <summary>
 /// Help pages grouped by category; remembers per category whether it has been auto-opened,
 /// persisted through binary save data.

@@ -114,6 +114,57 @@ public class MaidParts : MonoBehaviour
 		return m_aryPartsColorTable[(int)f_eColorType];
 	}
 
+	/// <summary>
+	/// 保存
+	/// </summary>
+	public bool Serialize(System.IO.BinaryWriter f_bwWrite)
+	{
+		f_bwWrite.Write("CM3D2_MULTI_COL");
+		f_bwWrite.Write((int)10001);
+		f_bwWrite.Write(m_aryPartsColor.Length);
+		for (int i = 0; i < m_aryPartsColor.Length; i++)
+		{
+			PartsColor col = m_aryPartsColor[i];
+			f_bwWrite.Write(col.m_bUse);
+			f_bwWrite.Write(col.m_nMainHue);
+			f_bwWrite.Write(col.m_nMainChroma);
+			f_bwWrite.Write(col.m_nMainBrightness);
+			f_bwWrite.Write(col.m_nMainContrast);
+			f_bwWrite.Write(col.m_nShadowRate);
+			f_bwWrite.Write(col.m_nShadowHue);
+			f_bwWrite.Write(col.m_nShadowChroma);
+			f_bwWrite.Write(col.m_nShadowBrightness);
+			f_bwWrite.Write(col.m_nShadowContrast);
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// 読み込み: the colours in PARTS_COLOR order.
+	/// </summary>
+	public static PartsColor[] DeserializePre(System.IO.BinaryReader f_brRead)
+	{
+		string head = f_brRead.ReadString();
+		NDebug.Assert(head == "CM3D2_MULTI_COL", "パーツカラーのヘッダーが不正です。");
+		int ver = f_brRead.ReadInt32();
+		int nCount = f_brRead.ReadInt32();
+		PartsColor[] ary = new PartsColor[nCount];
+		for (int i = 0; i < nCount; i++)
+		{
+			ary[i].m_bUse = f_brRead.ReadBoolean();
+			ary[i].m_nMainHue = f_brRead.ReadInt32();
+			ary[i].m_nMainChroma = f_brRead.ReadInt32();
+			ary[i].m_nMainBrightness = f_brRead.ReadInt32();
+			ary[i].m_nMainContrast = f_brRead.ReadInt32();
+			ary[i].m_nShadowRate = f_brRead.ReadInt32();
+			ary[i].m_nShadowHue = f_brRead.ReadInt32();
+			ary[i].m_nShadowChroma = f_brRead.ReadInt32();
+			ary[i].m_nShadowBrightness = f_brRead.ReadInt32();
+			ary[i].m_nShadowContrast = f_brRead.ReadInt32();
+		}
+		return ary;
+	}
+
 
 
 }

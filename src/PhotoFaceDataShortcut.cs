@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using TMorph = CharacterMorph;
 
 /// <summary>
 /// Radial face shortcut list for a single hand. Each slot holds a FaceData, and deciding a slot
@@ -210,7 +211,7 @@ public class PhotoFaceDataShortcut : MonoBehaviour
 		PhotoFaceData.Create();
 		// One ItemData is attached per spawned slot, in index order. itemDataList is cleared
 		// beforehand so repeated calls do not leave stale entries.
-		circleList.Show(count, (index, trans) =>
+		circleList.Show<Transform>(count, (index, trans) =>
 		{
 			var text = trans.GetComponentInChildren<Text>();
 

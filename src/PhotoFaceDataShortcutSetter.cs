@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
+using TMorph = CharacterMorph;
 
 // PhotoFaceData 表情用のシュートカットをセットアップ
 public class PhotoFaceDataShortcutSetter : MonoBehaviour

@@ -4,6 +4,7 @@ using UnityEngine;
 using System.Xml.Serialization;
 using UnityEngine.UI;
 using UnityEngine.Events;
+using TMorph = CharacterMorph;
 
 // 常時呼び出し系のショートカットをセットアップ
 public class PhotoMotionDataShortcut : MonoBehaviour

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MaidStatus;
 using TMorph = CharacterMorph;
-using TQuaternion = TransQuaternion;
 
 /// <summary>
 /// リップシンク制御

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using rentara;
 using UnityEngine.UI;
-using Ball;
 using System.IO;
-using MaidStatus;
 using System;
 #if UNITY_2019_1_OR_NEWER
 using UnityEngine.U2D;
-#else
-using NInjection;
 #endif
 using UnityEngine.EventSystems;
 using SCENE_EDIT;

@@ -114,7 +114,7 @@ public class ShortcutSetUI : SettingUIWindow
         m_FaceListPanel = m_FaceListWindow.viewer.parentItemArea.GetComponent<uGUITabPanel>();
         // The callback runs once per list entry; IDs must be unique, since Dictionary.Add throws
         // on a repeated ID.
-        m_FaceListWindow.Show(faceList, (index, data, button) =>
+        m_FaceListWindow.Show<LiveFaceData, uGUITabButton>(faceList, (index, data, button) =>
         {
             m_FaceIDButtonPair.Add(data.ID, button);
             var dataText = button.GetComponentInChildren<Text>();
@@ -135,7 +135,7 @@ public class ShortcutSetUI : SettingUIWindow
         List<LiveMotionData> motionList = LiveMotionData.MotionList;
         m_CategoryWindowPair.Add(FlickShortcut.Category.Motion, m_MotionListWindow);
         m_MotionListPanel = m_MotionListWindow.viewer.parentItemArea.GetComponent<uGUITabPanel>();
-        m_MotionListWindow.Show(motionList, (index, data, button) =>
+        m_MotionListWindow.Show<LiveMotionData, uGUITabButton>(motionList, (index, data, button) =>
         {
             m_MotionIDButtonPair.Add(data.ID, button);
             var dataText = button.GetComponentInChildren<Text>();
@@ -157,7 +157,7 @@ public class ShortcutSetUI : SettingUIWindow
         List<FlickShortcut.Shortcut> shortcut_list = mcConfig.shortcutList;
         // The callback runs once per saved shortcut, and index lines up circle buttons with
         // mcConfig.shortcutList.
-        m_CircleCommand.Show(shortcut_list.Count, (index, button) =>
+        m_CircleCommand.Show<uGUITabButton>(shortcut_list.Count, (index, button) =>
         {
             // The shortcut raises this when its category changes; the one-argument overload
             // relabels m_SelectShortcut, so it assumes the changing shortcut is the selected one.
@@ -237,17 +237,17 @@ public class ShortcutSetUI : SettingUIWindow
             case FlickShortcut.Category.Face:
                 // The shortcut's dataID must be among the listed items, or the dictionary lookup
                 // throws.
-                m_FaceListPanel.Select(m_FaceIDButtonPair[m_SelectShortcut.dataID], updateNavigationFocus:true);
+                m_FaceListPanel.Select(m_FaceIDButtonPair[m_SelectShortcut.dataID]);
                 m_lastFaceData = m_SelectShortcut.GetData<FlickShortcut.FaceShortcut>().Item;
                 break;
             case FlickShortcut.Category.Motion:
-                m_MotionListPanel.Select(m_MotionIDButtonPair[m_SelectShortcut.dataID], updateNavigationFocus: true);
+                m_MotionListPanel.Select(m_MotionIDButtonPair[m_SelectShortcut.dataID]);
                 m_lastMotionData = m_SelectShortcut.GetData<FlickShortcut.MotionShortcut>().Item;
                 break;
             case FlickShortcut.Category.Stamp:
                 // m_StampListPanel is never assigned in Init, so this branch depends on the Stamp
                 // category staying unreachable.
-                m_StampListPanel.Select(m_StampIDButtonPair[m_SelectShortcut.dataID], updateNavigationFocus: true);
+                m_StampListPanel.Select(m_StampIDButtonPair[m_SelectShortcut.dataID]);
                 m_lastStampData = m_SelectShortcut.GetData<FlickShortcut.StampShortcut>().Item;
                 break;
         }

@@ -9,8 +9,6 @@ using UnityEngine.UI;
 /// EvretecUtility クラス
 /// ユーティリティ関数を集めたもの
 /// </summary>
-namespace EvretecUtility
-{
     public static class EvretecUtility
     {
         /// <summary>
@@ -729,4 +727,3 @@ namespace EvretecUtility
 
         }
     }
-}

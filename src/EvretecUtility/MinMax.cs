@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-namespace EvretecUtility
-{
     //MinMaxの値を表すクラス
     [Serializable]
     class MinMax
@@ -45,4 +43,3 @@ namespace EvretecUtility
             return m_Value;
         }
     }
-}

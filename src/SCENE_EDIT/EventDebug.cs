@@ -1,4 +1,3 @@
-using CharacterMotion.Extensions;
 using UnityEngine;
 
 namespace SCENE_EDIT

@@ -75,7 +75,7 @@ namespace SCENE_EDIT
 		private	bool				m_isPartsCustom						= false;
 		public	bool				IsPartsCustom						{ get { return this.m_isPartsCustom; } set { this.m_isPartsCustom = value; } }
 
-		private rentara.ObjectSelectGroup	m_selectedMenu						= new rentara.ObjectSelectGroup(rentara.ObjectSelectGroup.Select.AllowEmpty);
+		private rentara.ObjectSelectGroup	m_selectedMenu						= new rentara.ObjectSelectGroup(1);
 
 
 		#region Awake()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using rentara;
 using UnityEngine.UI;
 
 namespace SCENE_EDIT

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Linq;
 
 using UnityEngine;
+using rentara;
 using UnityEngine.UI;
 
 namespace SCENE_EDIT
@@ -39,7 +40,7 @@ namespace SCENE_EDIT
 
 		private Coroutine							m_createView					= null;
 		private bool								IsCreateViewRunning			{ get { return this.m_createView != null; } }
-		private rentara.ObjectSelectGroup				m_selectHolderButton			= new rentara.ObjectSelectGroup(rentara.ObjectSelectGroup.Select.AllowEmpty);
+		private rentara.ObjectSelectGroup				m_selectHolderButton			= new rentara.ObjectSelectGroup(1);
 		
 
 		#region Awake()

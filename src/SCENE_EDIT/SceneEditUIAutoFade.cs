@@ -107,7 +107,7 @@ _canvasRoot.alpha = 1f;
 // このスクリプトを有効化/無効化するメソッド
 public void SetEnable(bool b)
 {
-if(b)
+if(!b)
 {
 enabled = false;
 CancelAutoView();

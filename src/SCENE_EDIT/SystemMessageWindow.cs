@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using rentara;
 using UnityEngine.UI;
 namespace SCENE_EDIT
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using rentara;
 namespace SCENE_EDIT
 {
 /// <summary>

@@ -38,9 +38,9 @@ namespace VRMExporterCOM3D2
         {
             if (_thread != null)
             {
-                // Thread.Abort stops a write that is still running when the object or the
-                // application goes away.
-                _thread.Abort();
+                // A write that is still running when the object or the application goes away is
+                // waited for, as this runtime cannot abort a thread.
+                if (_thread.IsAlive) _thread.Join();
                 _thread = null;
             }
         }

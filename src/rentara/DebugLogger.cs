@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 namespace rentara
 {

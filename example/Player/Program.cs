@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// The start: sets the data and save folders, builds the first scene (__GameMain__ with its
+/// cameras, light and managers' objects, and the title screen), runs frames, presses Start and
+/// runs on until "SceneMain" is loaded.
+/// </summary>
+static class Program
+{
+	static int Main(string[] args)
+	{
+		string root = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(root, "GameData")) || !Directory.Exists(Path.Combine(root, "Resources")))
+		{
+			root = Path.GetDirectoryName(root.TrimEnd('/', '\\'));
+		}
+		Application.dataPath = root;
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "PlayerSave");
+		Directory.CreateDirectory(Application.persistentDataPath);
+
+		BuildFirstScene();
+		try { GameMain.Instance.InitMgr(); GameMain.Instance.InitMgr2(); } catch (Exception e) { Console.WriteLine("DEBUG " + e); }
+		Button start = GameObject.Find("SceneTitle(Clone)/Start").GetComponent<Button>();
+
+		// The title fades in over one second once InitMgr has run.
+		EngineHost.Step(90);
+		Debug.Log("Player: Start");
+		start.onClick.Invoke();
+		for (int i = 0; i < 3600 && SceneManager.GetActiveScene().name != "SceneMain"; i++)
+		{
+			EngineHost.Step();
+		}
+		bool ok = SceneManager.GetActiveScene().name == "SceneMain";
+		Debug.Log(ok ? "Player: SceneMain loaded" : "Player: SceneMain was not reached");
+		return ok ? 0 : 1;
+	}
+
+	/// <summary>
+	/// What the first scene holds: GameMain's object with BG, Camera (main and thumbnail
+	/// cameras), light, load icon, sound, settings UI, system dialog and share UI; and the title.
+	/// </summary>
+	static void BuildFirstScene()
+	{
+		GameObject main = new GameObject("__GameMain__");
+		main.SetActive(false);
+		Add(Add(Add(main, "BG"), "Canvas2DBG", typeof(Canvas)), "BG-Texture", typeof(RawImage));
+		GameObject camera = Add(main, "Camera");
+		GameObject mainCamera = Add(camera, "MainCamera", typeof(Camera), typeof(UltimateOrbitCamera), typeof(FadeInAndFadeOutOnGUI), typeof(CameraMain));
+		mainCamera.GetComponent<CameraMain>().m_FadeTargetCamera = mainCamera.GetComponent<FadeInAndFadeOutOnGUI>();
+		GameObject thumCamera = Add(camera, "ThumCamera", typeof(Camera));
+		GameObject light = Add(main, "Light", typeof(Light), typeof(LightMain));
+		Add(main, "LoadIcon", typeof(GUITexture), typeof(LoadIcon)).GetComponent<LoadIcon>().FrameTextures = new Texture2D[] { new Texture2D(32, 32) };
+		Add(Add(main, "SoundMgr", typeof(SoundMgr)), "BGM", typeof(AudioSource)).GetComponent<AudioSource>().outputAudioMixerGroup = new UnityEngine.Audio.AudioMixerGroup();
+		foreach (string part in new string[] { "SettingUI", "SystemDialog", "SNSShare" })
+		{
+			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SceneFirst/" + part), main.transform);
+		}
+		GameMain gameMain = main.AddComponent<GameMain>();
+		Set(gameMain, "m_camMainCamera", mainCamera.GetComponent<CameraMain>());
+		Set(gameMain, "m_camThumCamera", thumCamera.GetComponent<Camera>());
+		Set(gameMain, "m_camMainLight", light.GetComponent<LightMain>());
+		main.SetActive(true);
+
+		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SceneFirst/SceneTitle"));
+	}
+
+	static GameObject Add(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		foreach (Type component in components)
+		{
+			go.AddComponent(component);
+		}
+		return go;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+	}
+}

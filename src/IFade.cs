@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a graphic that fades the screen.
+/// </summary>
+public interface IFade
+{
+}

@@ -1,0 +1,5 @@
+public struct Size<T>
+{
+	public T width;
+	public T height;
+}

@@ -1,0 +1,217 @@
+// Stands in for the Unity engine's AudioSource (play state and position; no sound is made).
+using UnityEngine.Audio;
+
+namespace UnityEngine
+{
+	public enum FFTWindow
+	{
+		Rectangular = 0,
+		Triangle = 1,
+		Hamming = 2,
+		Hanning = 3,
+		Blackman = 4,
+		BlackmanHarris = 5
+	}
+
+	public enum AudioRolloffMode
+	{
+		Logarithmic = 0,
+		Linear = 1,
+		Custom = 2
+	}
+
+	// The play position runs from the unscaled clock while playing, worked out when read.
+	public sealed class AudioSource : Behaviour
+	{
+		[SerializeField]
+		private AudioClip m_Clip;
+		[SerializeField]
+		private float m_Volume = 1f;
+		[SerializeField]
+		private float m_Pitch = 1f;
+		[SerializeField]
+		private bool m_Loop;
+		[SerializeField]
+		private bool m_Mute;
+		[SerializeField]
+		private bool m_PlayOnAwake = true;
+		[SerializeField]
+		private AudioMixerGroup m_OutputAudioMixerGroup;
+
+		private bool m_Playing;
+		private bool m_Paused;
+		private float m_Time;
+		private float m_Clock;
+
+		public AudioClip clip
+		{
+			get { return m_Clip; }
+			set
+			{
+				if (m_Clip != value)
+					Stop();
+				m_Clip = value;
+			}
+		}
+
+		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
+		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
+		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
+		public AudioMixerGroup outputAudioMixerGroup { get { return m_OutputAudioMixerGroup; } set { m_OutputAudioMixerGroup = value; } }
+		public float spatialBlend { get; set; }
+		public float panStereo { get; set; }
+		public float minDistance { get; set; } = 1f;
+		public float maxDistance { get; set; } = 500f;
+		public AudioRolloffMode rolloffMode { get; set; }
+		public int priority { get; set; } = 128;
+		public bool bypassEffects { get; set; }
+
+		public float pitch
+		{
+			get { return m_Pitch; }
+			set
+			{
+				m_Time = time;
+				m_Clock = Time.unscaledTime;
+				m_Pitch = value;
+			}
+		}
+
+		public bool loop
+		{
+			get { return m_Loop; }
+			set
+			{
+				m_Time = time;
+				m_Clock = Time.unscaledTime;
+				m_Loop = value;
+			}
+		}
+
+		private float RawTime
+		{
+			get { return m_Playing && !m_Paused ? m_Time + (Time.unscaledTime - m_Clock) * m_Pitch : m_Time; }
+		}
+
+		// A clip that is not looped stops at its end.
+		private void Refresh()
+		{
+			if (!m_Playing || m_Clip == null)
+				return;
+			float t = RawTime;
+			float len = m_Clip.length;
+			if (m_Loop)
+			{
+				if (len > 0f && (t >= len || t < 0f))
+				{
+					m_Time = Mathf.Repeat(t, len);
+					m_Clock = Time.unscaledTime;
+				}
+			}
+			else if (t >= len || t < 0f)
+			{
+				m_Playing = false;
+				m_Paused = false;
+				m_Time = 0f;
+			}
+		}
+
+		public bool isPlaying
+		{
+			get
+			{
+				Refresh();
+				return m_Playing && !m_Paused && m_Clip != null;
+			}
+		}
+
+		public float time
+		{
+			get
+			{
+				Refresh();
+				return RawTime;
+			}
+			set
+			{
+				m_Time = value;
+				m_Clock = Time.unscaledTime;
+			}
+		}
+
+		public int timeSamples
+		{
+			get { return m_Clip != null ? (int)(time * m_Clip.frequency) : 0; }
+			set { time = m_Clip != null ? (float)value / m_Clip.frequency : 0f; }
+		}
+
+		public void Play()
+		{
+			if (m_Clip == null)
+				return;
+			if (!m_Paused)
+				m_Time = 0f;
+			m_Playing = true;
+			m_Paused = false;
+			m_Clock = Time.unscaledTime;
+		}
+
+		public void Play(ulong delay)
+		{
+			Play();
+		}
+
+		public void PlayDelayed(float delay)
+		{
+			Play();
+			m_Time = -delay * m_Pitch;
+		}
+
+		public void Stop()
+		{
+			m_Playing = false;
+			m_Paused = false;
+			m_Time = 0f;
+		}
+
+		public void Pause()
+		{
+			if (!m_Playing || m_Paused)
+				return;
+			m_Time = RawTime;
+			m_Paused = true;
+		}
+
+		public void UnPause()
+		{
+			if (!m_Paused)
+				return;
+			m_Paused = false;
+			m_Clock = Time.unscaledTime;
+		}
+
+		// One-shots are fire and forget; with no output there is nothing to keep.
+		public void PlayOneShot(AudioClip clip)
+		{
+		}
+
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+		}
+
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+		{
+		}
+
+		// Nothing is heard, so the output and its spectrum are silence.
+		public void GetOutputData(float[] samples, int channel)
+		{
+			System.Array.Clear(samples, 0, samples.Length);
+		}
+
+		public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
+		{
+			System.Array.Clear(samples, 0, samples.Length);
+		}
+	}
+}

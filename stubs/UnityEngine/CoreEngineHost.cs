@@ -1,0 +1,259 @@
+// Stands in for the Unity engine's player loop: the host (the example, a test) advances frames with Step.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public static class EngineHost
+	{
+		internal class InvokeEntry
+		{
+			public MonoBehaviour m_Target;
+			public string m_Method;
+			public float m_Time;
+			public float m_Rate;
+
+			public InvokeEntry(MonoBehaviour target, string method, float time, float rate)
+			{
+				m_Target = target;
+				m_Method = method;
+				m_Time = time;
+				m_Rate = rate;
+			}
+		}
+
+		internal static List<GameObject> s_GameObjects = new List<GameObject>();
+		internal static List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+		internal static List<Coroutine> s_Coroutines = new List<Coroutine>();
+		internal static List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
+		private static List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
+
+		// What a scene holds: the host registers, per scene name, the code that builds its objects
+		// when SceneManager loads it (objects made there go into that scene).
+		public static Dictionary<string, Action> SceneContents = new Dictionary<string, Action>();
+
+		// Set by Application.Quit.
+		public static bool QuitRequested { get; internal set; }
+
+		public static void Step(int frames)
+		{
+			for (int i = 0; i < frames; i++)
+			{
+				Step();
+			}
+		}
+
+		// One frame: time, scene loads, FixedUpdate, Start, Update, Invoke, coroutines, LateUpdate,
+		// end-of-frame coroutines, then the destroys of the frame.
+		public static void Step()
+		{
+			Time.Advance();
+			SceneManagement.SceneManager.ProcessPending();
+
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				if (mb.m_Live && mb.m_Started)
+				{
+					mb.Message("FixedUpdate");
+				}
+			}
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				if (mb.m_Live && !mb.m_Started)
+				{
+					mb.m_Started = true;
+					mb.Message("Start");
+				}
+			}
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				if (mb.m_Live && mb.m_Started)
+				{
+					mb.Message("Update");
+				}
+			}
+			RunInvokes();
+			foreach (Coroutine c in s_Coroutines.ToArray())
+			{
+				if (c.IsReady(false))
+				{
+					c.Advance();
+				}
+			}
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				if (mb.m_Live && mb.m_Started)
+				{
+					mb.Message("LateUpdate");
+				}
+			}
+			foreach (Coroutine c in s_Coroutines.ToArray())
+			{
+				if (c.IsReady(true))
+				{
+					c.Advance();
+				}
+			}
+			RunDestroys();
+			Input.EndFrame();
+		}
+
+		private static void RunInvokes()
+		{
+			foreach (InvokeEntry e in s_Invokes.ToArray())
+			{
+				if (!s_Invokes.Contains(e) || Time.time < e.m_Time - 0.00001f)
+				{
+					continue;
+				}
+				if (e.m_Target == null)
+				{
+					s_Invokes.Remove(e);
+					continue;
+				}
+				if (e.m_Rate > 0f)
+				{
+					e.m_Time += e.m_Rate;
+				}
+				else
+				{
+					s_Invokes.Remove(e);
+				}
+				if (!e.m_Target.CallMessage(e.m_Method, null))
+				{
+					Debug.LogError("Trying to Invoke method: " + e.m_Target.GetType().Name + "." + e.m_Method + " couldn't be called.");
+				}
+			}
+		}
+
+		internal static void QueueDestroy(Object obj, float time)
+		{
+			obj.m_DestroyPending = true;
+			s_Destroys.Add(new KeyValuePair<Object, float>(obj, time));
+		}
+
+		// Removes this very item (a destroyed object compares equal to any other destroyed one).
+		internal static void RemoveRef<T>(List<T> list, T item) where T : class
+		{
+			int i = list.FindIndex((x) => ReferenceEquals(x, item));
+			if (i >= 0)
+			{
+				list.RemoveAt(i);
+			}
+		}
+
+		private static void RunDestroys()
+		{
+			List<KeyValuePair<Object, float>> due = new List<KeyValuePair<Object, float>>();
+			for (int i = 0; i < s_Destroys.Count; i++)
+			{
+				if (Time.time >= s_Destroys[i].Value - 0.00001f)
+				{
+					due.Add(s_Destroys[i]);
+					s_Destroys.RemoveAt(i--);
+				}
+			}
+			foreach (KeyValuePair<Object, float> pair in due)
+			{
+				if (pair.Key is Transform)
+				{
+					Debug.LogError("Can't destroy Transform component of '" + pair.Key.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead. Destroying the transform component is not allowed.");
+					continue;
+				}
+				if (!pair.Key.m_Destroyed)
+				{
+					pair.Key.DestroyNow();
+				}
+			}
+		}
+
+		// Destroys every object and clears scenes, time, input and the engine's static state (for tests).
+		public static void Reset()
+		{
+			foreach (GameObject go in s_GameObjects.ToArray())
+			{
+				if (!go.m_Destroyed && go.m_Transform.m_Parent == null && go.m_SceneHandle != 0)
+				{
+					go.DestroyNow();
+				}
+			}
+			s_GameObjects.Clear();
+			s_Behaviours.Clear();
+			s_Coroutines.Clear();
+			s_Invokes.Clear();
+			s_Destroys.Clear();
+			SceneContents.Clear();
+			Time.Reset();
+			Input.Reset();
+			Resources.Reset();
+			Application.Reset();
+			Screen.Reset();
+			Random.InitState(0);
+			SceneManagement.SceneManager.Reset();
+			// Other engine types clear their own statics in an internal static ResetStatics().
+			foreach (Type t in typeof(EngineHost).Assembly.GetTypes())
+			{
+				MethodInfo m = t.GetMethod("ResetStatics", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null, Type.EmptyTypes, null);
+				if (m != null && !t.IsGenericTypeDefinition)
+				{
+					m.Invoke(null, null);
+				}
+			}
+		}
+	}
+
+	public static class Time
+	{
+		private static float s_TimeScale = 1f;
+		private static float s_LevelLoadTime;
+
+		public static int frameCount { get; private set; }
+		public static float time { get; private set; }
+		public static float deltaTime { get; private set; }
+		public static float unscaledTime { get; private set; }
+		public static float unscaledDeltaTime { get; private set; }
+		public static float realtimeSinceStartup { get; private set; }
+		public static float fixedDeltaTime { get; set; } = 1f / 60f;
+
+		public static float timeSinceLevelLoad
+		{
+			get { return time - s_LevelLoadTime; }
+		}
+
+		public static float timeScale
+		{
+			get { return s_TimeScale; }
+			set { s_TimeScale = value; }
+		}
+
+		// Every frame is one fixed step of 1/60 s.
+		internal static void Advance()
+		{
+			frameCount++;
+			unscaledDeltaTime = 1f / 60f;
+			deltaTime = unscaledDeltaTime * s_TimeScale;
+			time += deltaTime;
+			unscaledTime += unscaledDeltaTime;
+			realtimeSinceStartup += unscaledDeltaTime;
+		}
+
+		internal static void LevelLoaded()
+		{
+			s_LevelLoadTime = time;
+		}
+
+		internal static void Reset()
+		{
+			frameCount = 0;
+			time = 0f;
+			deltaTime = 0f;
+			unscaledTime = 0f;
+			unscaledDeltaTime = 0f;
+			realtimeSinceStartup = 0f;
+			s_LevelLoadTime = 0f;
+			s_TimeScale = 1f;
+			fixedDeltaTime = 1f / 60f;
+		}
+	}
+}

@@ -1,0 +1,16 @@
+// Stands in for the Unity engine's Cursor (state only).
+namespace UnityEngine
+{
+	public enum CursorLockMode
+	{
+		None = 0,
+		Locked = 1,
+		Confined = 2
+	}
+
+	public class Cursor
+	{
+		public static bool visible { get; set; } = true;
+		public static CursorLockMode lockState { get; set; }
+	}
+}

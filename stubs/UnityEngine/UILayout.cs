@@ -1,0 +1,121 @@
+// Stands in for the Unity engine's UnityEngine.UI layout groups (and RectOffset, their padding).
+using System;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public class RectOffset
+	{
+		public int left;
+		public int right;
+		public int top;
+		public int bottom;
+
+	}
+}
+
+namespace UnityEngine.UI
+{
+	// Settings only: children are not moved, since nothing is drawn.
+	public abstract class LayoutGroup : UIBehaviour
+	{
+		[SerializeField]
+		protected RectOffset m_Padding = new RectOffset();
+
+		public RectOffset padding
+		{
+			get { return m_Padding; }
+			set { m_Padding = value; }
+		}
+
+		public virtual void SetLayoutHorizontal()
+		{
+		}
+
+		public virtual void SetLayoutVertical()
+		{
+		}
+	}
+
+	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+	{
+		[SerializeField]
+		protected float m_Spacing = 0;
+
+		public float spacing
+		{
+			get { return m_Spacing; }
+			set { m_Spacing = value; }
+		}
+	}
+
+	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	{
+	}
+
+	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	{
+	}
+
+	public class GridLayoutGroup : LayoutGroup
+	{
+		public enum Axis
+		{
+			Horizontal = 0,
+			Vertical = 1
+		}
+
+		public enum Constraint
+		{
+			Flexible = 0,
+			FixedColumnCount = 1,
+			FixedRowCount = 2
+		}
+
+		[SerializeField]
+		protected Axis m_StartAxis = Axis.Horizontal;
+
+		[SerializeField]
+		protected Vector2 m_CellSize = new Vector2(100, 100);
+
+		[SerializeField]
+		protected Vector2 m_Spacing = Vector2.zero;
+
+		[SerializeField]
+		protected Constraint m_Constraint = Constraint.Flexible;
+
+		[SerializeField]
+		protected int m_ConstraintCount = 2;
+
+		public Axis startAxis
+		{
+			get { return m_StartAxis; }
+			set { m_StartAxis = value; }
+		}
+
+		public Vector2 cellSize
+		{
+			get { return m_CellSize; }
+			set { m_CellSize = value; }
+		}
+
+		public Vector2 spacing
+		{
+			get { return m_Spacing; }
+			set { m_Spacing = value; }
+		}
+
+		public Constraint constraint
+		{
+			get { return m_Constraint; }
+			set { m_Constraint = value; }
+		}
+
+		public int constraintCount
+		{
+			get { return m_ConstraintCount; }
+			set { m_ConstraintCount = Math.Max(1, value); }
+		}
+	}
+}

@@ -1,0 +1,497 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using SCENE_EDIT;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The edit scene's jobs, driven through its own windows and buttons.
+/// </summary>
+public class EditSceneTests
+{
+	// ---- set-up: what the edit scene would hold ----
+
+	static string RepoRoot()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(dir, "GameData")))
+		{
+			dir = Path.GetDirectoryName(dir);
+		}
+		return dir;
+	}
+
+	/// <summary>Starts the game's managers and character, builds the edit scene and runs its set-up.</summary>
+	static SceneEdit SetUp()
+	{
+		EngineHost.Reset();
+		Application.dataPath = RepoRoot();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "h6_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Application.persistentDataPath);
+
+		StartGameMain();
+
+		var root = new GameObject("SceneEdit");
+		root.SetActive(false);
+		var scene = Add<SceneEdit>(root);
+		Add<SceneEditTextureLoader>(root);
+		Wire(Add<SceneEditUIAutoFade>(root));
+		var blocker = Child(root.transform, "AwakeBlocker");
+		blocker.SetActive(false);
+		Set(scene, "m_awakeBlocker", blocker);
+		// References whose prefab layout the code relies on: named children, a parent, a component.
+		var lengthSlider = Child(root.transform, "CustomPartsLengthSlider");
+		Add<Text>(Child(lengthSlider.transform, "FitText"));
+		Add<Slider>(Child(lengthSlider.transform, "Slider"));
+		Set(Field<SceneEditPartsCustomWindow>(scene, "m_partsCustomWindow", true), "m_lengthSliderPrefab", Add<SCENE_EDIT.CUSTOM_PARTS.CustomPartsLengthSlider>(lengthSlider));
+		var menuItemWindow = Field<SceneEditMenuItemWindow>(scene, "m_menuItemWindow", true);
+		Set(menuItemWindow, "m_subPropCountLabel", Add<Text>(Child(Child(menuItemWindow.transform, "PropCount").transform, "Label")));
+		var presets = Field<ColorPresetMgr>(Field<SceneEditColorPaletteWindow>(scene, "m_colorPaletteWindow", true), "m_colorPreset");
+		var presetButton = Add<SceneEditColorPresetButton>(Child(presets.transform, "PresetButton"));
+		Wire(presetButton);
+		Set(presets, "_prefabPresetButton", presetButton.gameObject);
+		Wire(scene);
+		// The main menu and the edit window are open when the scene starts.
+		Set(scene.MainMenuUI, "m_isStartWithOpen", true);
+		Set(scene.EditWindow, "m_isStartWithOpen", true);
+		root.SetActive(true);
+		EngineHost.Step(120);
+		return scene;
+	}
+
+	/// <summary>The game's base objects, as the first scene holds them, with managers and character ready.</summary>
+	static void StartGameMain()
+	{
+		var main = new GameObject("__GameMain__");
+		main.SetActive(false);
+		Add<RawImage>(Child(Add<Canvas>(Child(Child(main.transform, "BG").transform, "Canvas2DBG")).transform, "BG-Texture"));
+		var cameras = Child(main.transform, "Camera");
+		var mainCamera = Child(cameras.transform, "MainCamera");
+		Add<Camera>(mainCamera);
+		Add<UltimateOrbitCamera>(mainCamera);
+		var fade = Add<FadeInAndFadeOutOnGUI>(mainCamera);
+		Add<CameraMain>(mainCamera).m_FadeTargetCamera = fade;
+		var thumCamera = Add<Camera>(Child(cameras.transform, "ThumCamera"));
+		var light = Child(main.transform, "Light");
+		Add<Light>(light);
+		var loadIcon = Child(main.transform, "LoadIcon");
+		Add<GUITexture>(loadIcon);
+		Add<LoadIcon>(loadIcon).FrameTextures = new Texture2D[] { new Texture2D(32, 32) };
+		Add<AudioSource>(Child(Add<SoundMgr>(Child(main.transform, "SoundMgr")).transform, "BGM"));
+		foreach (string part in new string[] { "SettingUI", "SystemDialog", "SNSShare" })
+		{
+			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SceneFirst/" + part), main.transform);
+		}
+		var gameMain = Add<GameMain>(main);
+		Set(gameMain, "m_camMainCamera", mainCamera.GetComponent<CameraMain>());
+		Set(gameMain, "m_camThumCamera", thumCamera);
+		Set(gameMain, "m_camMainLight", Add<LightMain>(light));
+		main.SetActive(true);
+		EngineHost.Step();
+		GameMain.Instance.InitMgr();
+		GameMain.Instance.InitMgr2();
+		EngineHost.Step(60);
+	}
+
+	static GameObject Child(Transform parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		return go;
+	}
+
+	/// <summary>Adds a component after those it requires, as the editor does.</summary>
+	static Component Add(GameObject go, Type type)
+	{
+		foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+		{
+			foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+			{
+				if (t != null && !t.IsAbstract && go.GetComponent(t) == null)
+				{
+					go.AddComponent(t);
+				}
+			}
+		}
+		return go.AddComponent(type);
+	}
+
+	static T Add<T>(GameObject go) where T : Component
+	{
+		return (T)Add(go, typeof(T));
+	}
+
+	/// <summary>
+	/// Fills the empty serialized references of a game component, as its prefab would: a
+	/// component the object holds, else a child made for it (wired in turn), and empty events.
+	/// </summary>
+	static void Wire(Component c)
+	{
+		for (Type type = c.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+		{
+			foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+			{
+				if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
+				{
+					continue;
+				}
+				object value = f.GetValue(c);
+				if (value is UnityEngine.Object ? (UnityEngine.Object)value != null : value != null)
+				{
+					continue;
+				}
+				Type ft = f.FieldType;
+				if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(ft))
+				{
+					f.SetValue(c, Activator.CreateInstance(ft));
+				}
+				else if (ft == typeof(GameObject))
+				{
+					f.SetValue(c, Child(c.transform, f.Name));
+				}
+				else if (ft == typeof(Transform) || ft == typeof(RectTransform))
+				{
+					var go = Child(c.transform, f.Name);
+					f.SetValue(c, ft == typeof(RectTransform) ? (object)Add<RectTransform>(go) : go.transform);
+				}
+				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Camera))
+				{
+					Component own = c.GetComponent(ft);
+					if (own == null || own == c)
+					{
+						own = Add(Child(c.transform, f.Name), ft);
+						if (own is ScrollRect)
+						{
+							((ScrollRect)own).content = Add<RectTransform>(Child(own.transform, "Content"));
+						}
+						if (ft.Assembly == typeof(SceneEdit).Assembly)
+						{
+							Wire(own);
+						}
+					}
+					f.SetValue(c, own);
+				}
+			}
+		}
+	}
+
+	static FieldInfo FindField(Type type, string name)
+	{
+		for (; type != null; type = type.BaseType)
+		{
+			FieldInfo f = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			if (f != null)
+			{
+				return f;
+			}
+		}
+		throw new MissingFieldException(name);
+	}
+
+	/// <summary>A serialized field's value; with create, a wired child is made for an empty one first.</summary>
+	static T Field<T>(object o, string name, bool create = false)
+	{
+		FieldInfo f = FindField(o.GetType(), name);
+		if (create && (UnityEngine.Object)f.GetValue(o) == null)
+		{
+			var owner = (Component)o;
+			var comp = Add(Child(owner.transform, name), f.FieldType);
+			f.SetValue(o, comp);
+			Wire(comp);
+		}
+		return (T)f.GetValue(o);
+	}
+
+	static void Set(object o, string name, object value)
+	{
+		FindField(o.GetType(), name).SetValue(o, value);
+	}
+
+	static void Click(Button button, int frames = 30)
+	{
+		button.onClick.Invoke();
+		EngineHost.Step(frames);
+	}
+
+	static void Click(Component owner, string buttonField, int frames = 30)
+	{
+		object b = Field<object>(owner, buttonField);
+		Click(b is Button ? (Button)b : ((ButtonSelectSystem)b).Button, frames);
+	}
+
+	/// <summary>The active buttons a list built in its scroll content, by name.</summary>
+	static T[] Listed<T>(Component window, string scrollField) where T : Component
+	{
+		return Field<ScrollRect>(window, scrollField).content.GetComponentsInChildren<T>(false);
+	}
+
+	/// <summary>Opens the edit menu's category of the given button and clicks its entry for the part.</summary>
+	static void OpenCategory(SceneEdit scene, string menuButton)
+	{
+		if (scene.EditMenuUI.State != rentara.FadePanelBase.PanelState.Open)
+		{
+			Click(scene.MainMenuUI, "m_buttonCustomize");
+		}
+		Click(scene.EditMenuUI, menuButton);
+	}
+
+	static SceneEditCategoryButton CategoryButton(SceneEdit scene, MPN mpn)
+	{
+		int index = EditCategoryPartsData.DataList
+			.Where(d => EditCategoryPartsData.EnabledList.Contains(d.ID) && d.Type == EditCategoryPartsData.DataList.First(e => e.Mpn == mpn && EditCategoryPartsData.EnabledList.Contains(e.ID)).Type)
+			.ToList().FindIndex(d => d.Mpn == mpn);
+		return Listed<SceneEditCategoryButton>(scene.CategoryWindow, "m_scrollView")[index];
+	}
+
+	static SceneEditMenuItemContentButton ItemButton(SceneEdit scene, string menuFileName)
+	{
+		return scene.MenuItemWindow.ItemButtonList[EditMenuItemData.ItemFileNameDic[menuFileName]];
+	}
+
+	// ---- the jobs ----
+
+	[Fact]
+	public void PickingAnItemPutsItOnThePartAndTattoosStack()
+	{
+		var scene = SetUp();
+		Maid maid = scene.EditMaid;
+
+		OpenCategory(scene, "m_buttonDressParts");
+		Click(CategoryButton(scene, MPN.wear).Button);
+		Click(ItemButton(scene, "wear_edit_b.menu").Button, 60);
+		Assert.Equal("wear_edit_b.menu", maid.GetProp(MPN.wear).strFileName);
+
+		Click(scene.EditMenuUI, "m_buttonBodyParts");
+		Click(CategoryButton(scene, MPN.acctatoo).Button);
+		Click(ItemButton(scene, "acctatoo_edit_a.menu").Button, 60);
+		Click(ItemButton(scene, "acctatoo_edit_b.menu").Button, 60);
+		Assert.Equal("acctatoo_edit_a.menu", maid.GetSubProp(MPN.acctatoo, 0).strFileName);
+		Assert.Equal("acctatoo_edit_b.menu", maid.GetSubProp(MPN.acctatoo, 1).strFileName);
+	}
+
+	[Fact]
+	public void PaletteChangesAColourAndPresetsSaveLoadAndDelete()
+	{
+		var scene = SetUp();
+		MaidParts parts = scene.EditMaid.Parts;
+		var palette = scene.ColorPaletteWindow;
+
+		palette.ColorPaletteShow(MaidParts.PARTS_COLOR.EYE_BROW);
+		EngineHost.Step(30);
+		Field<Slider>(palette, "m_hueSlider").value = 120;
+		Assert.Equal(120, parts.GetPartsColor(MaidParts.PARTS_COLOR.EYE_BROW).m_nMainHue);
+
+		var presets = Field<ColorPresetMgr>(palette, "m_colorPreset");
+		Click(palette, "m_buttonPreset");
+		Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
+		string file = Path.Combine(SceneEdit.SaveFilePath, "ColorPreset.csv");
+		Assert.StartsWith("1,120,", File.ReadAllLines(file)[0]);
+
+		Click(palette, "m_buttonMainColor");
+		Field<Slider>(palette, "m_hueSlider").value = 30;
+		Click(palette, "m_buttonPreset");
+		Click(presets, "_buttonLoad");
+		Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
+		Assert.Equal(120, parts.GetPartsColor(MaidParts.PARTS_COLOR.EYE_BROW).m_nMainHue);
+
+		Click(presets, "_buttonDelete");
+		Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
+		Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
+		Assert.StartsWith("0,", File.ReadAllLines(file)[0]);
+	}
+
+	[Fact]
+	public void BodyFigureSliderSetsTheBodyValue()
+	{
+		var scene = SetUp();
+
+		OpenCategory(scene, "m_buttonBodyFigure");
+		Click(Listed<SceneEditCategoryButton>(scene.CategoryWindow, "m_scrollView")[0].Button);
+		SceneEditBodyFigureSlider slider = scene.BodyFigureWindow.GetComponentsInChildren<SceneEditBodyFigureSlider>(false)
+			.First(s => s.Label.text == EditCategoryBodyFigureData.DataList[0].MpnDic[MPN.sintyou]);
+		slider.Slider.value = 70;
+		EngineHost.Step(30);
+
+		Assert.Equal(70, scene.EditMaid.GetProp(MPN.sintyou).value);
+	}
+
+	static SceneEditCharacterPresetButton[] OpenPresets(SceneEdit scene, SceneEditCharacterPresetWindow.PresetMode mode)
+	{
+		var data = EditCategoryCharaPresetData.DataList.Where(d => EditCategoryCharaPresetData.EnabledList.Contains(d.Id)).ToList();
+		Click(Listed<SceneEditCategoryButton>(scene.CategoryWindow, "m_scrollView")[data.FindIndex(d => d.Mode == mode)].Button);
+		return Listed<SceneEditCharacterPresetButton>(scene.CharacterPresetWindow, "m_scrollView");
+	}
+
+	[Fact]
+	public void CharacterPresetSavesOverwritesLoadsAndDeletes()
+	{
+		var scene = SetUp();
+		Maid maid = scene.EditMaid;
+		CharacterMgr mgr = GameMain.Instance.CharacterMgr;
+		OpenCategory(scene, "m_buttonPreset");
+
+		maid.SetProp(MPN.sintyou, 20);
+		Click(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.SAVE_MODE_ALL).Last().Button, 60);
+		Assert.Single(mgr.PresetListLoad());
+
+		maid.SetProp(MPN.sintyou, 40);
+		var saved = OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.SAVE_MODE_ALL)[0];
+		Click(saved.Button);
+		Click(saved.Button, 60);
+		Assert.Single(mgr.PresetListLoad());
+
+		maid.SetProp(MPN.sintyou, 90);
+		Click(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.LOAD_MODE_ALL)[0].Button, 120);
+		Assert.Equal(40, maid.GetProp(MPN.sintyou).value);
+
+		var doomed = OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.DELETE_MODE)[0];
+		Click(doomed.Button);
+		Click(doomed.Button, 60);
+		Assert.Empty(mgr.PresetListLoad());
+	}
+
+	[Fact]
+	public void PartsCustomChangesHairLengthAttachPointAndOpacity()
+	{
+		var scene = SetUp();
+		Maid maid = scene.EditMaid;
+		var window = scene.PartsCustomWindow;
+		maid.SetProp(MPN.hairf, "hairf_edit_a.menu", 0);
+		maid.SetProp(MPN.acchat, "acchat_edit_a.menu", 0);
+		maid.SetSubProp(MPN.acctatoo, 0, "acctatoo_edit_a.menu");
+		maid.AllProcProp();
+		EngineHost.Step(60);
+
+		OpenCategory(scene, "m_buttonPartsCustom");
+		Click(CategoryButton(scene, MPN.hairf).Button);
+		var length = window.GetComponentsInChildren<SCENE_EDIT.CUSTOM_PARTS.CustomPartsLengthSlider>(false).First();
+		length.Slider.value = 30;
+		var hair = maid.body0.GetHairLengthListFromMPN(MPN.hairf).Values.First();
+		Assert.Equal(0.3f, hair.GetLengthRate(), 3);
+
+		Click(window, "m_buttonOK");
+		OpenCategory(scene, "m_buttonPartsCustom");
+		Click(CategoryButton(scene, MPN.acchat).Button);
+		var point = maid.body0.GetAttachPointListFromMPN(MPN.acchat)[0];
+		Field<XYZPositionHandle>(window, "m_positionHandle").OnHandleMove(new Vector3(0.1f, 1.5f, 0.2f));
+		Vector3 pos; Quaternion rot; Vector3 scale;
+		maid.body0.GetAttachPointWorld(point.Key, point.Value, out pos, out rot, out scale);
+		Assert.True(Vector3.Distance(new Vector3(0.1f, 1.5f, 0.2f), pos) < 0.001f);
+
+		Click(window, "m_buttonOK");
+		OpenCategory(scene, "m_buttonPartsCustom");
+		Click(CategoryButton(scene, MPN.acctatoo).Button);
+		Field<Slider>(window, "m_sliderColor").value = 0.25f;
+		Assert.Equal(0.25f, maid.GetSubProp(MPN.acctatoo, 0).fTexMulAlpha, 3);
+	}
+
+	[Fact]
+	public void RandomChangesOnlyTheChosenParts()
+	{
+		var scene = SetUp();
+		Maid maid = scene.EditMaid;
+		string shoes = maid.GetProp(MPN.shoes).strFileName;
+
+		OpenCategory(scene, "m_buttonRandom");
+		var listed = Listed<SceneEditCategoryButton>(scene.RandomWindow, "m_scrollView");
+		Click(scene.RandomWindow, "m_buttonAllDisable");
+		Click(listed[EditRandomData.DataList.FindIndex(d => d.Mpn == MPN.hairf)].Button);
+		Click(scene.RandomWindow, "m_buttonExecute", 60);
+
+		var hairs = EditMenuItemData.ItemMenuDic[MPN.hairf].Where(i => !i.IsDelete).Select(i => i.MenuFileName);
+		Assert.Contains(maid.GetProp(MPN.hairf).strFileName, hairs);
+		Assert.Equal(shoes, maid.GetProp(MPN.shoes).strFileName);
+
+		Click(scene.RandomWindow, "m_buttonBack");
+		Assert.Contains("hairf,True", File.ReadAllLines(Path.Combine(SceneEdit.SaveFilePath, "RandomPreset.csv")));
+	}
+
+	[Fact]
+	public void PoseButtonPlaysThePose()
+	{
+		var scene = SetUp();
+
+		Click(scene.MainMenuUI, "m_buttonPose");
+		Click(Listed<SceneEditPoseButton>(scene.PoseWindow, "m_scrollView")[1].Button, 60);
+
+		EditPoseData pose = EditPoseData.DataList.Where(d => EditPoseData.EnabledList.Contains(d.ID)).ElementAt(1);
+		Assert.True(scene.EditMaid.body0.GetAnimation().IsPlaying(pose.MotionFileName.ToLower()));
+	}
+
+	[Fact]
+	public void BackgroundButtonChangesTheBackground()
+	{
+		var scene = SetUp();
+
+		Click(scene.MainMenuUI, "m_buttonBg");
+		Click(Listed<SceneEditCategoryButton>(scene.BgWindow, "m_scrollView")[1].Button, 60);
+
+		Assert.Equal(EditBgData.DataList[1].Name, GameMain.Instance.BgMgr.GetBGName());
+	}
+
+	[Fact]
+	public void OptionMenuTogglesEyeToCameraAndAutoCamera()
+	{
+		var scene = SetUp();
+		Click(scene.MainMenuUI, "m_buttonOption");
+
+		Click(scene.OptionMenuUI, "m_buttonEyeToCam");
+		Assert.False(scene.IsUseEyeToCam);
+		Assert.False(scene.EditMaid.body0.boEyeToCam);
+		Click(scene.OptionMenuUI, "m_buttonEyeToCam");
+		Assert.True(scene.EditMaid.body0.boEyeToCam);
+
+		Click(scene.OptionMenuUI, "m_buttonAutoCam");
+		Assert.False(scene.IsUseAutoCam);
+		var support = scene.GetComponent<WfCameraMoveSupport>();
+		float distance = support.distance;
+		scene.LookToBody(0f);
+		EngineHost.Step(60);
+		Assert.Equal(distance, support.distance);
+	}
+
+	[Fact]
+	public void ViewModeHidesTheEditWindowAndTheUiFadesWhenLeft()
+	{
+		var scene = SetUp();
+
+		Click(scene.MainMenuUI, "m_buttonView");
+		Assert.True(scene.MainMenuUI.IsViewMode);
+		Assert.Equal(0.5f, scene.MainMenuUI.Alpha);
+		Assert.NotEqual(rentara.FadePanelBase.PanelState.Open, scene.EditWindow.State);
+		Click(scene.MainMenuUI, "m_buttonView");
+		Assert.False(scene.MainMenuUI.IsViewMode);
+		Assert.Equal(rentara.FadePanelBase.PanelState.Open, scene.EditWindow.State);
+
+		var canvas = Field<CanvasGroup>(scene.UIAutoFade, "_canvasRoot");
+		scene.UIAutoFade.StartAutoView();
+		EngineHost.Step((int)(scene.AutoViewModeWaitTimeSec * 60) + 60);
+		Assert.Equal(0.5f, canvas.alpha);
+		scene.UIAutoFade.CancelAutoView();
+		Assert.Equal(1f, canvas.alpha);
+	}
+
+	[Fact]
+	public void SaveAndExitWritesTheCharacterAndLoadsMain()
+	{
+		var scene = SetUp();
+		CharacterMgr mgr = GameMain.Instance.CharacterMgr;
+		Maid maid = scene.EditMaid;
+		maid.Status.m_firstName = "Edit";
+		SceneEdit.GUID = Guid.NewGuid().ToString("N");
+		mgr.MaidFileSave("20260101000000_MaidData_" + SceneEdit.GUID, maid);
+		maid.SetProp(MPN.sintyou, 77);
+
+		Click(scene.MainMenuUI, "m_buttonExitAndSave");
+		var dialog = UnityEngine.Object.FindObjectOfType<uGUISystemDialog>();
+		Click(Field<Button>(dialog, "m_ButtonYes"));
+		Click(Field<Button>(dialog, "m_ButtonYes"), 120);
+
+		Assert.Equal("SceneMain", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		var file = mgr.GetMaidDataByGuid(SceneEdit.GUID);
+		Assert.Equal(77, file.preset.listMprop.First(p => p.idx == (int)MPN.sintyou).value);
+	}
+}

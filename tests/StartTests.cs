@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class StartTests
+{
+	static string RepoRoot()
+	{
+		string dir = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(dir, "GameData")) || !Directory.Exists(Path.Combine(dir, "Resources")))
+		{
+			dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
+		}
+		return dir;
+	}
+
+	static string Fresh()
+	{
+		EngineHost.Reset();
+		Application.dataPath = RepoRoot();
+		string save = Path.Combine(Path.GetTempPath(), "StartTests-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(save);
+		Application.persistentDataPath = save;
+		return save;
+	}
+
+	static GameObject Add(GameObject parent, string name, params Type[] components)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+		{
+			go.transform.SetParent(parent.transform, false);
+		}
+		foreach (Type component in components)
+		{
+			go.AddComponent(component);
+		}
+		return go;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	/// <summary>The first scene, as example/Player builds it.</summary>
+	static Button BuildFirstScene()
+	{
+		GameObject main = new GameObject("__GameMain__");
+		main.SetActive(false);
+		Add(Add(Add(main, "BG"), "Canvas2DBG", typeof(Canvas)), "BG-Texture", typeof(RawImage));
+		GameObject camera = Add(main, "Camera");
+		GameObject mainCamera = Add(camera, "MainCamera", typeof(Camera), typeof(UltimateOrbitCamera), typeof(FadeInAndFadeOutOnGUI), typeof(CameraMain));
+		mainCamera.GetComponent<CameraMain>().m_FadeTargetCamera = mainCamera.GetComponent<FadeInAndFadeOutOnGUI>();
+		GameObject thumCamera = Add(camera, "ThumCamera", typeof(Camera));
+		GameObject light = Add(main, "Light", typeof(Light), typeof(LightMain));
+		Add(main, "LoadIcon", typeof(GUITexture), typeof(LoadIcon)).GetComponent<LoadIcon>().FrameTextures = new Texture2D[] { new Texture2D(32, 32) };
+		Add(Add(main, "SoundMgr", typeof(SoundMgr)), "BGM", typeof(AudioSource)).GetComponent<AudioSource>().outputAudioMixerGroup = new UnityEngine.Audio.AudioMixerGroup();
+		foreach (string part in new string[] { "SettingUI", "SystemDialog", "SNSShare" })
+		{
+			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SceneFirst/" + part), main.transform);
+		}
+		GameMain gameMain = main.AddComponent<GameMain>();
+		Set(gameMain, "m_camMainCamera", mainCamera.GetComponent<CameraMain>());
+		Set(gameMain, "m_camThumCamera", thumCamera.GetComponent<Camera>());
+		Set(gameMain, "m_camMainLight", light.GetComponent<LightMain>());
+		main.SetActive(true);
+
+		GameObject title = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SceneFirst/SceneTitle"));
+		return title.transform.Find("Start").GetComponent<Button>();
+	}
+
+	[Fact]
+	public void TitleStartBootsToSceneMainWithAVisibleMaid()
+	{
+		Fresh();
+		Button start = BuildFirstScene();
+
+		EngineHost.Step(90);
+		Assert.NotNull(GameMain.Instance.BgMgr);
+		Assert.NotNull(GameMain.Instance.SettingUIMgr);
+		Assert.Null(GameMain.Instance.CharacterMgr);
+
+		start.onClick.Invoke();
+		for (int i = 0; i < 3600 && SceneManager.GetActiveScene().name != "SceneMain"; i++)
+		{
+			EngineHost.Step();
+		}
+
+		Assert.Equal("SceneMain", SceneManager.GetActiveScene().name);
+		Assert.NotNull(GameMain.Instance.LipSyncMgr);
+		Assert.NotNull(GameMain.Instance.LiveMgr);
+		Assert.NotNull(GameMain.Instance.SNSShare);
+		Maid maid = GameMain.Instance.CharacterMgr.GetMaid(0);
+		Assert.NotNull(maid);
+		Assert.True(maid.Visible);
+		Assert.False(GameMain.Instance.CharacterMgr.IsBusy());
+	}
+
+	[Fact]
+	public void CMSystemSettingsAreSavedAndReadBack()
+	{
+		Fresh();
+		CMSystem system = new CMSystem();
+		system.Antialias = CMSystem.AntiAliasType.X4;
+		system.BloomValue = 42;
+		system.SConfig.OvrDDtoBG = false;
+		CMSystem.TransDD dd = new CMSystem.TransDD();
+		dd.m_vPos = new Vector3(1f, 2.5f, -3f);
+		dd.m_bShow = false;
+		system.OvrDDBG.Add("__NoDDtoBG", dd);
+		system.SaveIni();
+		system.SaveSystem();
+
+		CMSystem loaded = new CMSystem();
+		loaded.LoadIni();
+		Assert.Equal(CMSystem.AntiAliasType.X4, loaded.Antialias);
+		Assert.Equal(42, loaded.BloomValue);
+		Assert.False(loaded.SConfig.OvrDDtoBG);
+		Assert.Equal(new Vector3(1f, 2.5f, -3f), loaded.OvrDDBG["__NoDDtoBG"].m_vPos);
+		Assert.False(loaded.OvrDDBG["__NoDDtoBG"].m_bShow);
+		Assert.Equal(4, QualitySettings.antiAliasing);
+	}
+
+	[Fact]
+	public void CameraFadeOutEndsDarkAndCallsBackAfterItsTime()
+	{
+		Fresh();
+		GameObject go = Add(null, "MainCamera", typeof(Camera), typeof(FadeInAndFadeOutOnGUI), typeof(CameraMain));
+		CameraMain cam = go.GetComponent<CameraMain>();
+		cam.m_FadeTargetCamera = go.GetComponent<FadeInAndFadeOutOnGUI>();
+		int called = 0;
+
+		cam.FadeOut(0.5f, false, () => called++);
+		EngineHost.Step(15);
+		Assert.True(cam.IsFadeProc());
+		Assert.Equal(0, called);
+		Assert.InRange(cam.m_FadeTargetCamera.intensity, 0.01f, 0.99f);
+
+		EngineHost.Step(20);
+		Assert.False(cam.IsFadeProc());
+		Assert.Equal(1, called);
+		Assert.Equal(0f, cam.m_FadeTargetCamera.intensity);
+	}
+
+	[Fact]
+	public void DataRepairDownloadsOnlyWhatDiffersFromTheLocalList()
+	{
+		string save = Fresh();
+		string server = Path.Combine(save, "server");
+		Directory.CreateDirectory(server);
+		File.WriteAllText(Path.Combine(server, "a.txt"), "A");
+		File.WriteAllText(Path.Combine(server, "b.txt"), "B2");
+		FilePathListSerializer list = new FilePathListSerializer();
+		list.dataList = new List<FilePathListSerializer.Data>();
+		list.dataList.Add(new FilePathListSerializer.Data("a.txt", 1, 11UL, 1));
+		list.dataList.Add(new FilePathListSerializer.Data("b.txt", 2, 22UL, 2));
+		list.Write(Path.Combine(server, "path_list.json"));
+		// Locally a.txt is current; b.txt has an older CRC.
+		File.WriteAllText(Path.Combine(save, "a.txt"), "A");
+		File.WriteAllText(Path.Combine(save, "b.txt"), "B1");
+		FilePathListSerializer local = new FilePathListSerializer();
+		local.dataList = new List<FilePathListSerializer.Data>();
+		local.dataList.Add(new FilePathListSerializer.Data("a.txt", 1, 11UL, 1));
+		local.dataList.Add(new FilePathListSerializer.Data("b.txt", 1, 21UL, 2));
+		local.Write(Path.Combine(save, "path_list.json"));
+
+		AssetDownloaderChecker checker = Add(null, "Downloader", typeof(AssetDownloaderChecker)).GetComponent<AssetDownloaderChecker>();
+		Set(checker, "m_strServerUrl", server);
+		checker.Init();
+		checker.strPathsFileName = "path_list.json";
+		bool? listOk = null;
+		checker.DownloadPathListFile(ok => listOk = ok);
+		for (int i = 0; i < 300 && listOk == null; i++)
+		{
+			EngineHost.Step();
+		}
+		Assert.True(listOk);
+
+		List<FilePathListSerializer.Data> required = null;
+		checker.CheckAndGetUpdateRequiredFileDataList((ok, result) => required = result);
+		Assert.Single(required);
+		Assert.Equal("b.txt", required[0].strFileName);
+
+		bool? downloadOk = null;
+		checker.DownloadAllFiles(new string[] { "b.txt" }, ok => downloadOk = ok);
+		for (int i = 0; i < 300 && downloadOk == null; i++)
+		{
+			EngineHost.Step();
+		}
+		Assert.True(downloadOk);
+		Assert.Equal("B2", File.ReadAllText(Path.Combine(save, "b.txt")));
+		checker.ConfirmPathListTempFile();
+		Assert.Equal(22UL, FilePathListSerializer.Read(Path.Combine(save, "path_list.json")).dataList[1].crc);
+	}
+}
