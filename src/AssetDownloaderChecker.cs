@@ -132,8 +132,17 @@ public class AssetDownloaderChecker : MonoBehaviour
 		}
 		else
 		{
-			string localPath = uri != null ? uri.LocalPath : url;
-			task = Task.Run(() => File.ReadAllBytes(localPath));
+			// ローカルのフォルダからはその場で読む
+			TaskCompletionSource<byte[]> local = new TaskCompletionSource<byte[]>();
+			try
+			{
+				local.SetResult(File.ReadAllBytes(uri != null ? uri.LocalPath : url));
+			}
+			catch (Exception e)
+			{
+				local.SetException(e);
+			}
+			task = local.Task;
 		}
 		while (!task.IsCompleted)
 		{

@@ -175,13 +175,20 @@ public class CharacterMorph
 		BlendValuesFinal[idx] = Mathf.Max(BlendValuesFinal[idx], EyeMabataki);
 		if (boLipSync)
 		{
-			BlendValuesFinal[GetKeyIndex("moutha")] = LipSync1;
-			BlendValuesFinal[GetKeyIndex("mouthi")] = LipSync2;
-			BlendValuesFinal[GetKeyIndex("mouths")] = LipSync3;
+			SetFinal("moutha", LipSync1);
+			SetFinal("mouthi", LipSync2);
+			SetFinal("mouths", LipSync3);
 		}
-		BlendValuesFinal[GetKeyIndex("tooth")] = boLookTooth ? 1f : 0f;
-		BlendValuesFinal[GetKeyIndex("mouthopen")] = boBallGAG ? 1f : 0f;
-		BlendValuesFinal[GetKeyIndex("nosefook")] = boNoseFook ? 1f : 0f;
+		SetFinal("tooth", boLookTooth ? 1f : 0f);
+		SetFinal("mouthopen", boBallGAG ? 1f : 0f);
+		SetFinal("nosefook", boNoseFook ? 1f : 0f);
+	}
+
+	private void SetFinal(string f_strKey, float f_fValue)
+	{
+		// The index first: adding a key replaces the arrays.
+		int idx = GetKeyIndex(f_strKey);
+		BlendValuesFinal[idx] = f_fValue;
 	}
 
 	//--------------------------------------------------------------

@@ -631,8 +631,9 @@ public abstract class GenericUICreater : MonoBehaviour {
         tar.transform.SetParent(parent.transform, false);
         T comp = tar.GetComponent<T>();
         // Init runs on the clone and never on the template, so every row wires its own listeners.
-        comp.Init();
+        // The clone is shown first, as Init looks its buttons up among active children.
         comp.gameObject.SetActive(true);
+        comp.Init();
         comp.label.text = itemLabel;
         m_ItemDic.Add(itemLabel, comp);
         return comp;

@@ -12,7 +12,6 @@ using UnityEngine;
 /// or colour is one field of numbers separated by spaces.
 ///   category     mpn                              the part the following items belong to
 ///   setprop      mpn  value|file.menu             sets a slider value or a part's menu
-///   delprop      mpn                              takes a part off (its remove menu)
 ///   additem      model  slot  [materials]         loads a placeholder item into a slot
 ///   delitem      slot                             empties a slot
 ///   attachpoint  slot  name  bone  x y z  x y z    an attach point of the slot's item: bone,
@@ -69,10 +68,6 @@ public class Menu
 				{
 					f_maid.SetProp(cols[1], cols[2], 0, f_bTemp);
 				}
-			}
-			else if (cmd == "delprop")
-			{
-				f_maid.DelProp((MPN)Enum.Parse(typeof(MPN), cols[1]), f_bTemp);
 			}
 			else if (cmd == "additem")
 			{

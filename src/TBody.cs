@@ -68,14 +68,9 @@ public class TBody : MonoBehaviour
 		Normal,
 	}
 
-	/// <summary>
-	/// Underwear hides the outer clothes, Nude hides the underwear as well.
-	/// </summary>
 	public enum MaskMode
 	{
 		None,
-		Underwear,
-		Nude,
 	}
 
 	/// <summary>
@@ -170,7 +165,6 @@ public class TBody : MonoBehaviour
 	private Dictionary<string, float> m_dicVertexMorph = new Dictionary<string, float>();
 	private Dictionary<string, SortedDictionary<int, MulTexLayer>> m_dicMulTex = new Dictionary<string, SortedDictionary<int, MulTexLayer>>();
 	private Animation m_Animation;
-	private MaskMode m_eMaskMode = MaskMode.None;
 	private bool m_bHideAll;
 	private bool m_bLoadedBody;
 	private float m_fHeadWeight;
@@ -480,9 +474,9 @@ public class TBody : MonoBehaviour
 	//--------------------------------------------------------------
 	// masks and visibility
 
+	/// <summary>Back to the masks of the items worn.</summary>
 	public void SetMaskMode(MaskMode f_eMode)
 	{
-		m_eMaskMode = f_eMode;
 		FixMaskFlag();
 		FixVisibleFlag(false);
 	}
@@ -506,22 +500,6 @@ public class TBody : MonoBehaviour
 				{
 					target.boMasked = true;
 				}
-			}
-		}
-		if (m_eMaskMode != MaskMode.None)
-		{
-			SlotID[] aryOuter = { SlotID.wear, SlotID.skirt, SlotID.onepiece, SlotID.glove, SlotID.shoes };
-			foreach (SlotID id in aryOuter)
-			{
-				goSlot[(int)id].boMasked = true;
-			}
-		}
-		if (m_eMaskMode == MaskMode.Nude)
-		{
-			SlotID[] aryUnder = { SlotID.bra, SlotID.panz, SlotID.mizugi, SlotID.stkg };
-			foreach (SlotID id in aryUnder)
-			{
-				goSlot[(int)id].boMasked = true;
 			}
 		}
 	}

@@ -71,16 +71,32 @@ public class CharacterTests
 	public void StockMaidActivatedEndsNotBusyWithBonesAndDefaultItems()
 	{
 		CharacterMgr mgr = Fresh();
-		Maid maid = mgr.AddStockMaid();
-		mgr.SetActiveMaid(maid, 0);
-		maid.Visible = true;
-		Assert.True(maid.IsBusy);
-
-		for (int i = 0; i < 600 && maid.IsBusy; i++)
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		Maid maid;
+		try
 		{
-			EngineHost.Step();
+			maid = mgr.AddStockMaid();
+			mgr.SetActiveMaid(maid, 0);
+			maid.Visible = true;
+			Assert.True(maid.IsBusy);
+
+			for (int i = 0; i < 600 && maid.IsBusy; i++)
+			{
+				EngineHost.Step();
+			}
+			EngineHost.Step(10);
+		}
+		finally
+		{
+			Console.SetOut(console);
 		}
 
+		// The engine logs what the frames threw; the build and the first frames log no fault.
+		Assert.DoesNotContain("Exception:", log.ToString());
+		Assert.DoesNotContain("Error:", log.ToString());
+		Assert.DoesNotContain("Warning:", log.ToString());
 		Assert.False(maid.IsBusy);
 		Assert.False(mgr.IsBusy());
 		Assert.Same(maid, mgr.GetMaid(0));
@@ -315,7 +331,7 @@ public class CharacterTests
 		EngineHost.Step(3);
 
 		Assert.True((hand.position - head.position).magnitude < 0.01f);
-		// Clearing the target leaves the hand where it is and stops the IK.
+		// Clearing the target stops the IK.
 		maid.IKTargetToBone("右手", null, "無し", Vector3.zero);
 		EngineHost.Step();
 		Assert.False(maid.body0.StrIKDataPair["右手"].IsIkExec);

@@ -75,12 +75,13 @@ public class EditSceneTests
 		var fade = Add<FadeInAndFadeOutOnGUI>(mainCamera);
 		Add<CameraMain>(mainCamera).m_FadeTargetCamera = fade;
 		var thumCamera = Add<Camera>(Child(cameras.transform, "ThumCamera"));
+		Add<ThumShot>(thumCamera.gameObject);
 		var light = Child(main.transform, "Light");
 		Add<Light>(light);
 		var loadIcon = Child(main.transform, "LoadIcon");
 		Add<GUITexture>(loadIcon);
 		Add<LoadIcon>(loadIcon).FrameTextures = new Texture2D[] { new Texture2D(32, 32) };
-		Add<AudioSource>(Child(Add<SoundMgr>(Child(main.transform, "SoundMgr")).transform, "BGM"));
+		Add<AudioSource>(Child(Add<SoundMgr>(Child(main.transform, "SoundMgr")).transform, "BGM")).outputAudioMixerGroup = new UnityEngine.Audio.AudioMixerGroup();
 		foreach (string part in new string[] { "SettingUI", "SystemDialog", "SNSShare" })
 		{
 			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SceneFirst/" + part), main.transform);
@@ -219,7 +220,7 @@ public class EditSceneTests
 	static void Click(Component owner, string buttonField, int frames = 30)
 	{
 		object b = Field<object>(owner, buttonField);
-		Click(b is Button ? (Button)b : ((ButtonSelectSystem)b).Button, frames);
+		Click(b is Button ? (Button)b : b is ButtonMgr ? ((ButtonMgr)b).Button : ((ButtonSelectSystem)b).Button, frames);
 	}
 
 	/// <summary>The active buttons a list built in its scroll content, by name.</summary>
@@ -270,6 +271,40 @@ public class EditSceneTests
 		Click(ItemButton(scene, "acctatoo_edit_b.menu").Button, 60);
 		Assert.Equal("acctatoo_edit_a.menu", maid.GetSubProp(MPN.acctatoo, 0).strFileName);
 		Assert.Equal("acctatoo_edit_b.menu", maid.GetSubProp(MPN.acctatoo, 1).strFileName);
+	}
+
+	[Fact]
+	public void AtTheTattooLimitANewPickReplacesTheNewest()
+	{
+		var scene = SetUp();
+		scene.SubPropMax = 2;
+
+		OpenCategory(scene, "m_buttonBodyParts");
+		Click(CategoryButton(scene, MPN.acctatoo).Button);
+		foreach (string file in new[] { "acctatoo_edit_a.menu", "acctatoo_edit_b.menu", "acctatoo_edit_c.menu" })
+		{
+			Click(ItemButton(scene, file).Button, 60);
+		}
+
+		Assert.Equal("acctatoo_edit_a.menu", scene.EditMaid.GetSubProp(MPN.acctatoo, 0).strFileName);
+		Assert.Equal("acctatoo_edit_c.menu", scene.EditMaid.GetSubProp(MPN.acctatoo, 1).strFileName);
+		Assert.Equal("選択 2/2", Field<Text>(scene.MenuItemWindow, "m_subPropCountLabel").text);
+	}
+
+	[Fact]
+	public void PartsCustomButtonsOpenOnlyForWhatIsWorn()
+	{
+		var scene = SetUp();
+
+		OpenCategory(scene, "m_buttonPartsCustom");
+		Assert.Equal(3, Listed<SceneEditCategoryButton>(scene.CategoryWindow, "m_scrollView").Length);
+		Assert.False(CategoryButton(scene, MPN.acctatoo).Button.interactable);
+
+		scene.EditMaid.SetSubProp(MPN.acctatoo, 0, "acctatoo_edit_a.menu");
+		scene.EditMaid.AllProcProp();
+		Click(scene.EditMenuUI, "m_buttonBodyParts");
+		Click(scene.EditMenuUI, "m_buttonPartsCustom");
+		Assert.True(CategoryButton(scene, MPN.acctatoo).Button.interactable);
 	}
 
 	[Fact]
@@ -331,26 +366,29 @@ public class EditSceneTests
 		var scene = SetUp();
 		Maid maid = scene.EditMaid;
 		CharacterMgr mgr = GameMain.Instance.CharacterMgr;
+		var stock = mgr.PresetListLoad().Select(p => p.strFileName).ToList();
+		Func<SceneEditCharacterPresetButton[], SceneEditCharacterPresetButton> mine = buttons =>
+			buttons[Field<System.Collections.Generic.List<CharacterMgr.Preset>>(scene.CharacterPresetWindow, "m_presetList").FindIndex(p => !stock.Contains(p.strFileName))];
 		OpenCategory(scene, "m_buttonPreset");
 
 		maid.SetProp(MPN.sintyou, 20);
 		Click(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.SAVE_MODE_ALL).Last().Button, 60);
-		Assert.Single(mgr.PresetListLoad());
+		Assert.Equal(stock.Count + 1, mgr.PresetListLoad().Count);
 
 		maid.SetProp(MPN.sintyou, 40);
-		var saved = OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.SAVE_MODE_ALL)[0];
+		var saved = mine(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.SAVE_MODE_ALL));
 		Click(saved.Button);
 		Click(saved.Button, 60);
-		Assert.Single(mgr.PresetListLoad());
+		Assert.Equal(stock.Count + 1, mgr.PresetListLoad().Count);
 
 		maid.SetProp(MPN.sintyou, 90);
-		Click(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.LOAD_MODE_ALL)[0].Button, 120);
+		Click(mine(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.LOAD_MODE_ALL)).Button, 120);
 		Assert.Equal(40, maid.GetProp(MPN.sintyou).value);
 
-		var doomed = OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.DELETE_MODE)[0];
+		var doomed = mine(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.DELETE_MODE));
 		Click(doomed.Button);
 		Click(doomed.Button, 60);
-		Assert.Empty(mgr.PresetListLoad());
+		Assert.Equal(stock, mgr.PresetListLoad().Select(p => p.strFileName).ToList());
 	}
 
 	[Fact]
@@ -360,7 +398,7 @@ public class EditSceneTests
 		Maid maid = scene.EditMaid;
 		var window = scene.PartsCustomWindow;
 		maid.SetProp(MPN.hairf, "hairf_edit_a.menu", 0);
-		maid.SetProp(MPN.acchat, "acchat_edit_a.menu", 0);
+		maid.SetProp(MPN.acchead, "_i_acchead001.menu", 0);
 		maid.SetSubProp(MPN.acctatoo, 0, "acctatoo_edit_a.menu");
 		maid.AllProcProp();
 		EngineHost.Step(60);
@@ -374,8 +412,8 @@ public class EditSceneTests
 
 		Click(window, "m_buttonOK");
 		OpenCategory(scene, "m_buttonPartsCustom");
-		Click(CategoryButton(scene, MPN.acchat).Button);
-		var point = maid.body0.GetAttachPointListFromMPN(MPN.acchat)[0];
+		Click(CategoryButton(scene, MPN.acchead).Button);
+		var point = maid.body0.GetAttachPointListFromMPN(MPN.acchead)[0];
 		Field<XYZPositionHandle>(window, "m_positionHandle").OnHandleMove(new Vector3(0.1f, 1.5f, 0.2f));
 		Vector3 pos; Quaternion rot; Vector3 scale;
 		maid.body0.GetAttachPointWorld(point.Key, point.Value, out pos, out rot, out scale);
@@ -480,6 +518,7 @@ public class EditSceneTests
 		var scene = SetUp();
 		CharacterMgr mgr = GameMain.Instance.CharacterMgr;
 		Maid maid = scene.EditMaid;
+		maid.Status = new MaidStatus();
 		maid.Status.m_firstName = "Edit";
 		SceneEdit.GUID = Guid.NewGuid().ToString("N");
 		mgr.MaidFileSave("20260101000000_MaidData_" + SceneEdit.GUID, maid);
@@ -493,5 +532,25 @@ public class EditSceneTests
 		Assert.Equal("SceneMain", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		var file = mgr.GetMaidDataByGuid(SceneEdit.GUID);
 		Assert.Equal(77, file.preset.listMprop.First(p => p.idx == (int)MPN.sintyou).value);
+	}
+	[Fact]
+	public void ExitWithoutSavingLeavesTheFileAsItWas()
+	{
+		var scene = SetUp();
+		Maid maid = scene.EditMaid;
+		maid.Status = new MaidStatus();
+		SceneEdit.GUID = Guid.NewGuid().ToString("N");
+		maid.SetProp(MPN.sintyou, 10);
+		GameMain.Instance.CharacterMgr.MaidFileSave("20260101000000_MaidData_" + SceneEdit.GUID, maid);
+		maid.SetProp(MPN.sintyou, 77);
+
+		Click(scene.MainMenuUI, "m_buttonExitAndSave");
+		var dialog = UnityEngine.Object.FindObjectOfType<uGUISystemDialog>();
+		Click(Field<Button>(dialog, "m_ButtonNo"));
+		Click(Field<Button>(dialog, "m_ButtonYes"), 120);
+
+		Assert.Equal("SceneMain", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		var file = GameMain.Instance.CharacterMgr.GetMaidDataByGuid(SceneEdit.GUID);
+		Assert.Equal(10, file.preset.listMprop.First(p => p.idx == (int)MPN.sintyou).value);
 	}
 }

@@ -173,9 +173,13 @@ public class EngineTests
 		GameObject kept = new GameObject("Kept");
 		Object.DontDestroyOnLoad(kept);
 		GameObject lost = new GameObject("Lost");
-		EngineHost.SceneContents["SceneNext"] = () => new GameObject("Built");
 		List<string> loaded = new List<string>();
-		SceneManager.sceneLoaded += (s, mode) => loaded.Add(s.name);
+		// What the loaded scene holds is put there by its host.
+		SceneManager.sceneLoaded += (s, mode) =>
+		{
+			loaded.Add(s.name);
+			new GameObject("Built");
+		};
 
 		SceneManager.LoadScene("SceneNext");
 		Assert.False(SceneManager.GetSceneByName("SceneNext").isLoaded);

@@ -103,6 +103,24 @@ public class StartTests
 	}
 
 	[Fact]
+	public void TitleDataRepairWithoutAServerReportsTheFailedListDownload()
+	{
+		Fresh();
+		BuildFirstScene();
+		EngineHost.Step(90);
+		Button repair = GameObject.Find("SceneTitle(Clone)/DataRepair").GetComponent<Button>();
+
+		repair.onClick.Invoke();
+		Assert.True(uGUISystemDialog.IsOpen);
+		GameObject dialog = GameObject.Find("Canvas System Dialog(Clone)/Dialog");
+		dialog.transform.Find("Yes").GetComponent<Button>().onClick.Invoke();
+
+		Assert.True(uGUISystemDialog.IsOpen);
+		Assert.StartsWith("更新ファイルリストの\nダウンロードに失敗しました。", dialog.transform.Find("Message").GetComponent<Text>().text);
+		Assert.False(string.IsNullOrEmpty(GameObject.Find("SceneTitle(Clone)/Downloader").GetComponent<AssetDownloaderChecker>().downloaderError));
+	}
+
+	[Fact]
 	public void CMSystemSettingsAreSavedAndReadBack()
 	{
 		Fresh();

@@ -24,7 +24,6 @@ static class Program
 		Directory.CreateDirectory(Application.persistentDataPath);
 
 		BuildFirstScene();
-		try { GameMain.Instance.InitMgr(); GameMain.Instance.InitMgr2(); } catch (Exception e) { Console.WriteLine("DEBUG " + e); }
 		Button start = GameObject.Find("SceneTitle(Clone)/Start").GetComponent<Button>();
 
 		// The title fades in over one second once InitMgr has run.

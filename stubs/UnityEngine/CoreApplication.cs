@@ -51,11 +51,6 @@ namespace UnityEngine
 			set { s_PersistentDataPath = value; }
 		}
 
-		public static string streamingAssetsPath
-		{
-			get { return Path.Combine(dataPath, "StreamingAssets"); }
-		}
-
 		public static bool isPlaying
 		{
 			get { return true; }
@@ -88,11 +83,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild
-		{
-			get { return true; }
-		}
-
 		public static void Log(object message)
 		{
 			Console.WriteLine(message);
@@ -221,13 +211,6 @@ namespace UnityEngine
 			get { return s_Height; }
 		}
 
-		public static float dpi
-		{
-			get { return 96f; }
-		}
-
-		public static bool fullScreen { get; set; }
-
 		public static Resolution currentResolution
 		{
 			get { return new Resolution { width = s_Width, height = s_Height, refreshRate = 60 }; }
@@ -237,14 +220,12 @@ namespace UnityEngine
 		{
 			s_Width = width;
 			s_Height = height;
-			fullScreen = fullscreen;
 		}
 
 		internal static void Reset()
 		{
 			s_Width = 1920;
 			s_Height = 1080;
-			fullScreen = true;
 		}
 
 		static Screen()
@@ -334,21 +315,6 @@ namespace UnityEngine
 		public static int Range(int min, int max)
 		{
 			return max <= min ? min : s_Random.Next(min, max);
-		}
-
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				while (true)
-				{
-					Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f)
-					{
-						return v;
-					}
-				}
-			}
 		}
 	}
 }

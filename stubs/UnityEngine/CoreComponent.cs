@@ -79,11 +79,6 @@ namespace UnityEngine
 			return m_GameObject.GetComponent(type);
 		}
 
-		public Component GetComponent(string type)
-		{
-			return m_GameObject.GetComponent(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_GameObject.GetComponents<T>();
@@ -92,11 +87,6 @@ namespace UnityEngine
 		public void GetComponents<T>(List<T> results)
 		{
 			m_GameObject.GetComponents<T>(results);
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return m_GameObject.GetComponents(type);
 		}
 
 		public T GetComponentInChildren<T>()
@@ -202,21 +192,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			m_GameObject.BroadcastMessage(methodName, parameter, options);
-		}
-
-		public void SendMessageUpwards(string methodName)
-		{
-			m_GameObject.SendMessageUpwards(methodName);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			m_GameObject.SendMessageUpwards(methodName, value);
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			m_GameObject.SendMessageUpwards(methodName, value, options);
 		}
 	}
 

@@ -23,10 +23,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	// Yielded like a nested IEnumerator: the coroutine waits while keepWaiting is true.
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -74,21 +70,6 @@ namespace UnityEngine
 		public override bool keepWaiting
 		{
 			get { return !m_Predicate(); }
-		}
-	}
-
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		private float m_WaitUntilTime;
-
-		public WaitForSecondsRealtime(float time)
-		{
-			m_WaitUntilTime = Time.realtimeSinceStartup + time;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return Time.realtimeSinceStartup < m_WaitUntilTime; }
 		}
 	}
 

@@ -27,11 +27,7 @@ namespace UnityEngine
 		internal static List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		internal static List<Coroutine> s_Coroutines = new List<Coroutine>();
 		internal static List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
-		private static List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
-
-		// What a scene holds: the host registers, per scene name, the code that builds its objects
-		// when SceneManager loads it (objects made there go into that scene).
-		public static Dictionary<string, Action> SceneContents = new Dictionary<string, Action>();
+		private static List<Object> s_Destroys = new List<Object>();
 
 		// Set by Application.Quit.
 		public static bool QuitRequested { get; internal set; }
@@ -127,10 +123,9 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void QueueDestroy(Object obj, float time)
+		internal static void QueueDestroy(Object obj)
 		{
-			obj.m_DestroyPending = true;
-			s_Destroys.Add(new KeyValuePair<Object, float>(obj, time));
+			s_Destroys.Add(obj);
 		}
 
 		// Removes this very item (a destroyed object compares equal to any other destroyed one).
@@ -145,25 +140,17 @@ namespace UnityEngine
 
 		private static void RunDestroys()
 		{
-			List<KeyValuePair<Object, float>> due = new List<KeyValuePair<Object, float>>();
-			for (int i = 0; i < s_Destroys.Count; i++)
+			Object[] due = s_Destroys.ToArray();
+			s_Destroys.Clear();
+			foreach (Object obj in due)
 			{
-				if (Time.time >= s_Destroys[i].Value - 0.00001f)
+				if (obj is Transform)
 				{
-					due.Add(s_Destroys[i]);
-					s_Destroys.RemoveAt(i--);
+					Debug.LogError("Can't destroy Transform component of '" + obj.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead. Destroying the transform component is not allowed.");
 				}
-			}
-			foreach (KeyValuePair<Object, float> pair in due)
-			{
-				if (pair.Key is Transform)
+				else if (!obj.m_Destroyed)
 				{
-					Debug.LogError("Can't destroy Transform component of '" + pair.Key.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead. Destroying the transform component is not allowed.");
-					continue;
-				}
-				if (!pair.Key.m_Destroyed)
-				{
-					pair.Key.DestroyNow();
+					obj.DestroyNow();
 				}
 			}
 		}
@@ -183,7 +170,6 @@ namespace UnityEngine
 			s_Coroutines.Clear();
 			s_Invokes.Clear();
 			s_Destroys.Clear();
-			SceneContents.Clear();
 			Time.Reset();
 			Input.Reset();
 			Resources.Reset();
@@ -205,42 +191,21 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		private static float s_TimeScale = 1f;
-		private static float s_LevelLoadTime;
-
 		public static int frameCount { get; private set; }
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 1f / 60f;
-
-		public static float timeSinceLevelLoad
-		{
-			get { return time - s_LevelLoadTime; }
-		}
-
-		public static float timeScale
-		{
-			get { return s_TimeScale; }
-			set { s_TimeScale = value; }
-		}
 
 		// Every frame is one fixed step of 1/60 s.
 		internal static void Advance()
 		{
 			frameCount++;
-			unscaledDeltaTime = 1f / 60f;
-			deltaTime = unscaledDeltaTime * s_TimeScale;
+			deltaTime = 1f / 60f;
 			time += deltaTime;
-			unscaledTime += unscaledDeltaTime;
-			realtimeSinceStartup += unscaledDeltaTime;
-		}
-
-		internal static void LevelLoaded()
-		{
-			s_LevelLoadTime = time;
+			unscaledTime += deltaTime;
+			realtimeSinceStartup += deltaTime;
 		}
 
 		internal static void Reset()
@@ -249,10 +214,7 @@ namespace UnityEngine
 			time = 0f;
 			deltaTime = 0f;
 			unscaledTime = 0f;
-			unscaledDeltaTime = 0f;
 			realtimeSinceStartup = 0f;
-			s_LevelLoadTime = 0f;
-			s_TimeScale = 1f;
 			fixedDeltaTime = 1f / 60f;
 		}
 	}

@@ -22,8 +22,6 @@ namespace UnityEngine
 		private string m_Tag = "Untagged";
 
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
-
 		public GameObject() : this("New Game Object")
 		{
 		}
@@ -237,18 +235,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-			{
-				if ((c.GetType().Name == type || c.GetType().FullName == type) && !c.m_Destroyed)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> list = new List<T>();
@@ -266,19 +252,6 @@ namespace UnityEngine
 					results.Add((T)(object)c);
 				}
 			}
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in m_Components)
-			{
-				if (type.IsInstanceOfType(c) && !c.m_Destroyed)
-				{
-					list.Add(c);
-				}
-			}
-			return list.ToArray();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -463,30 +436,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in EngineHost.s_GameObjects)
-			{
-				if (go.IsLive && go.m_Tag == tag)
-				{
-					list.Add(go);
-				}
-			}
-			return list.ToArray();
-		}
-
 		// ---- messages ----
 
 		public void SendMessage(string methodName)
@@ -539,31 +488,6 @@ namespace UnityEngine
 				received |= child.m_GameObject.Broadcast(methodName, parameter);
 			}
 			return received;
-		}
-
-		public void SendMessageUpwards(string methodName)
-		{
-			SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, null, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				received |= t.m_GameObject.Deliver(methodName, value);
-			}
-			CheckReceiver(received, methodName, options);
 		}
 
 		private static void CheckReceiver(bool received, string methodName, SendMessageOptions options)

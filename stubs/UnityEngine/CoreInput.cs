@@ -347,12 +347,9 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
-		public float pressure { get; set; }
 	}
 
 	public static class Input
@@ -366,16 +363,9 @@ namespace UnityEngine
 
 		public static Vector3 mousePosition { get; private set; }
 		public static Vector3 acceleration { get; private set; }
-		public static bool multiTouchEnabled { get; set; }
-
 		public static int touchCount
 		{
 			get { return s_Touches.Length; }
-		}
-
-		public static Touch[] touches
-		{
-			get { return (Touch[])s_Touches.Clone(); }
 		}
 
 		public static Touch GetTouch(int index)
@@ -414,32 +404,6 @@ namespace UnityEngine
 			return s_Up.Contains(key);
 		}
 
-		public static bool GetKey(string name)
-		{
-			return GetKey(KeyFromName(name));
-		}
-
-		public static bool GetKeyDown(string name)
-		{
-			return GetKeyDown(KeyFromName(name));
-		}
-
-		public static bool GetKeyUp(string name)
-		{
-			return GetKeyUp(KeyFromName(name));
-		}
-
-		// "a", "left shift", "escape": the KeyCode's name without spaces, in any case.
-		private static KeyCode KeyFromName(string name)
-		{
-			KeyCode key;
-			if (!Enum.TryParse(name.Replace(" ", ""), true, out key))
-			{
-				throw new ArgumentException("Input Key named: " + name + " is unknown");
-			}
-			return key;
-		}
-
 		public static bool GetMouseButton(int button)
 		{
 			return GetKey(KeyCode.Mouse0 + button);
@@ -453,16 +417,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button)
 		{
 			return GetKeyUp(KeyCode.Mouse0 + button);
-		}
-
-		public static bool anyKey
-		{
-			get { return s_Held.Count > 0; }
-		}
-
-		public static bool anyKeyDown
-		{
-			get { return s_Down.Count > 0; }
 		}
 
 		public static float GetAxis(string axisName)

@@ -64,7 +64,9 @@ namespace UnityEngine
 				}
 				if (c.DefaultCreator == null && !objectType.IsAbstract)
 				{
-					c.DefaultCreator = () => Activator.CreateInstance(objectType, true);
+					// Like the engine's serializer, a class without a parameterless constructor is made without one.
+					bool hasDefault = objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+					c.DefaultCreator = () => hasDefault ? Activator.CreateInstance(objectType, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
 				}
 				return c;
 			}

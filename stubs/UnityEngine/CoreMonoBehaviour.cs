@@ -15,11 +15,6 @@ namespace UnityEngine
 		internal bool m_Started;
 		internal List<Coroutine> m_Coroutines = new List<Coroutine>();
 
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		// ---- messages ----
 
 		// The script's own method of that name (private or public, also in base classes), or null.
@@ -251,33 +246,9 @@ namespace UnityEngine
 			EngineHost.s_Invokes.Add(new EngineHost.InvokeEntry(this, methodName, Time.time + time, -1f));
 		}
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			if (repeatRate <= 0.00001f && repeatRate != 0.0f)
-			{
-				throw new UnityException("Invoke repeat rate has to be larger than 0.00001F)");
-			}
-			EngineHost.s_Invokes.Add(new EngineHost.InvokeEntry(this, methodName, Time.time + time, repeatRate));
-		}
-
-		public void CancelInvoke()
+		internal void CancelInvoke()
 		{
 			EngineHost.s_Invokes.RemoveAll((e) => e.m_Target == this);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			EngineHost.s_Invokes.RemoveAll((e) => e.m_Target == this && e.m_Method == methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return EngineHost.s_Invokes.Exists((e) => e.m_Target == this);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineHost.s_Invokes.Exists((e) => e.m_Target == this && e.m_Method == methodName);
 		}
 	}
 

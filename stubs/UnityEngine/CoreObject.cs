@@ -6,19 +6,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
-
 	public class Object
 	{
 		private static int s_NextInstanceID = 1;
@@ -26,9 +13,6 @@ namespace UnityEngine
 		private int m_InstanceID;
 		private string m_Name = "";
 		internal bool m_Destroyed;
-		internal bool m_DestroyPending;
-
-		public HideFlags hideFlags { get; set; }
 
 		public Object()
 		{
@@ -74,7 +58,7 @@ namespace UnityEngine
 		public override bool Equals(object other)
 		{
 			Object o = other as Object;
-			if (o == null && other != null && !(other is Object))
+			if ((object)o == null && other != null)
 			{
 				return false;
 			}
@@ -116,7 +100,6 @@ namespace UnityEngine
 			Object copy = (Object)MemberwiseClone();
 			copy.NewInstanceID();
 			copy.m_Destroyed = false;
-			copy.m_DestroyPending = false;
 			return copy;
 		}
 
@@ -217,33 +200,21 @@ namespace UnityEngine
 
 		// ---- Destroy ----
 
+		// The object goes at the end of the frame.
 		public static void Destroy(Object obj)
 		{
-			Destroy(obj, 0f);
-		}
-
-		// The object goes at the end of the frame (or of the frame in which t seconds have passed).
-		public static void Destroy(Object obj, float t)
-		{
-			if (IsNull(obj))
+			if (!IsNull(obj))
 			{
-				return;
+				EngineHost.QueueDestroy(obj);
 			}
-			EngineHost.QueueDestroy(obj, Time.time + t);
 		}
 
 		public static void DestroyImmediate(Object obj)
 		{
-			DestroyImmediate(obj, false);
-		}
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			if (IsNull(obj))
+			if (!IsNull(obj))
 			{
-				return;
+				obj.DestroyNow();
 			}
-			obj.DestroyNow();
 		}
 
 		internal virtual void DestroyNow()
@@ -272,19 +243,14 @@ namespace UnityEngine
 
 		// ---- Find ----
 
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] all = FindObjectsOfType(type);
-			return all.Length > 0 ? all[0] : null;
-		}
-
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			return (T)FindObjectOfType(typeof(T));
+			Object[] all = FindObjectsOfType(typeof(T));
+			return all.Length > 0 ? (T)all[0] : null;
 		}
 
 		// Only objects active in a loaded scene, as in the engine.
-		public static Object[] FindObjectsOfType(Type type)
+		private static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> result = new List<Object>();
 			foreach (GameObject go in EngineHost.s_GameObjects)
@@ -310,13 +276,7 @@ namespace UnityEngine
 
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			Object[] all = FindObjectsOfType(typeof(T));
-			T[] result = new T[all.Length];
-			for (int i = 0; i < all.Length; i++)
-			{
-				result[i] = (T)all[i];
-			}
-			return result;
+			return Array.ConvertAll(FindObjectsOfType(typeof(T)), (o) => (T)o);
 		}
 	}
 }
@@ -379,6 +339,11 @@ namespace UnityEngine
 			keep = false;
 			if (v == null)
 			{
+				// The serializer leaves no serializable class, list or array field null.
+				if (fieldType.IsClass && fieldType != typeof(string) && !typeof(Object).IsAssignableFrom(fieldType) && IsSerializableType(fieldType))
+				{
+					return fieldType.IsArray ? Array.CreateInstance(fieldType.GetElementType(), 0) : Activator.CreateInstance(fieldType, true);
+				}
 				return null;
 			}
 			Type t = v.GetType();

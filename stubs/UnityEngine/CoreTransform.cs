@@ -23,26 +23,24 @@ namespace UnityEngine
 		{
 		}
 
-		public bool hasChanged { get; set; }
-
 		// ---- local ----
 
 		public Vector3 localPosition
 		{
 			get { return m_LocalPosition; }
-			set { m_LocalPosition = value; hasChanged = true; }
+			set { m_LocalPosition = value; }
 		}
 
 		public Quaternion localRotation
 		{
 			get { return m_LocalRotation; }
-			set { m_LocalRotation = value; hasChanged = true; }
+			set { m_LocalRotation = value; }
 		}
 
 		public Vector3 localScale
 		{
 			get { return m_LocalScale; }
-			set { m_LocalScale = value; hasChanged = true; }
+			set { m_LocalScale = value; }
 		}
 
 		public Vector3 localEulerAngles
@@ -117,11 +115,6 @@ namespace UnityEngine
 			return position;
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			if (m_Parent != null)
@@ -132,42 +125,9 @@ namespace UnityEngine
 			return DivideScale(position, m_LocalScale);
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z)
-		{
-			return InverseTransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 TransformDirection(Vector3 direction)
 		{
 			return rotation * direction;
-		}
-
-		public Vector3 TransformDirection(float x, float y, float z)
-		{
-			return TransformDirection(new Vector3(x, y, z));
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			for (Transform t = this; t != null; t = t.m_Parent)
-			{
-				vector = t.m_LocalRotation * Vector3.Scale(t.m_LocalScale, vector);
-			}
-			return vector;
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			if (m_Parent != null)
-			{
-				vector = m_Parent.InverseTransformVector(vector);
-			}
-			return DivideScale(Quaternion.Inverse(m_LocalRotation) * vector, m_LocalScale);
 		}
 
 		private static Vector3 DivideScale(Vector3 v, Vector3 s)
@@ -175,38 +135,7 @@ namespace UnityEngine
 			return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
 		}
 
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-		{
-			this.position = position;
-			this.rotation = rotation;
-		}
-
 		// ---- moves ----
-
-		public void Translate(Vector3 translation)
-		{
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
-		}
 
 		public void Rotate(Vector3 eulers)
 		{
@@ -252,13 +181,6 @@ namespace UnityEngine
 			{
 				rotation = q * rotation;
 			}
-		}
-
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 
 		public void LookAt(Transform target)
@@ -365,7 +287,6 @@ namespace UnityEngine
 				m_LocalRotation = parent == null ? rot : Quaternion.Inverse(parent.rotation) * rot;
 				m_LocalScale = parent == null ? scale : DivideScale(scale, parent.lossyScale);
 			}
-			hasChanged = true;
 			return true;
 		}
 
@@ -402,12 +323,7 @@ namespace UnityEngine
 			return t;
 		}
 
-		public int GetSiblingIndex()
-		{
-			return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index)
+		private void SetSiblingIndex(int index)
 		{
 			if (m_Parent == null)
 			{
@@ -428,14 +344,6 @@ namespace UnityEngine
 			if (m_Parent != null)
 			{
 				SetSiblingIndex(m_Parent.m_Children.Count - 1);
-			}
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in m_Children.ToArray())
-			{
-				child.SetParent(null, true);
 			}
 		}
 

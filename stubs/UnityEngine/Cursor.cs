@@ -12,5 +12,11 @@ namespace UnityEngine
 	{
 		public static bool visible { get; set; } = true;
 		public static CursorLockMode lockState { get; set; }
+
+		internal static void ResetStatics()
+		{
+			visible = true;
+			lockState = CursorLockMode.None;
+		}
 	}
 }

@@ -76,7 +76,7 @@ namespace UnityEngine
 			maxFreq = 0;
 		}
 
-		internal static void ResetDevice()
+		internal static void ResetStatics()
 		{
 			s_Recordings.Clear();
 			devices = s_DefaultDevices;

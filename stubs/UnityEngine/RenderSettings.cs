@@ -18,7 +18,7 @@ namespace UnityEngine
 		public static float fogDensity { get; set; } = 0.01f;
 		public static Material skybox { get; set; }
 
-		internal static void ResetSettings()
+		internal static void ResetStatics()
 		{
 			ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 			ambientIntensity = 1f;

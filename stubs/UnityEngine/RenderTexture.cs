@@ -122,7 +122,6 @@ namespace UnityEngine
 				s_TemporaryFree.Add(temp);
 		}
 
-		// For EngineHost.Reset.
 		internal static void ResetStatics()
 		{
 			s_Active = null;

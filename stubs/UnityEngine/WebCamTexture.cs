@@ -14,7 +14,7 @@ namespace UnityEngine
 		// The cameras the host offers; one front camera unless it sets others.
 		public static WebCamDevice[] devices { get; set; } = s_DefaultDevices;
 
-		internal static void ResetDevice()
+		internal static void ResetStatics()
 		{
 			devices = s_DefaultDevices;
 		}
