@@ -6,6 +6,7 @@ using SCENE_EDIT;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using CategoryType = SCENE_EDIT.SceneEditCategoryWindow.CategoryType;
 
 /// <summary>
 /// The edit scene's jobs, driven through its own windows and buttons.
@@ -223,13 +224,13 @@ public class EditSceneTests
 		Click(b is Button ? (Button)b : b is ButtonMgr ? ((ButtonMgr)b).Button : ((ButtonSelectSystem)b).Button, frames);
 	}
 
-	/// <summary>The active buttons a list built in its scroll content, by name.</summary>
+	/// <summary>The active buttons a window built in its scroll content, in list order.</summary>
 	static T[] Listed<T>(Component window, string scrollField) where T : Component
 	{
 		return Field<ScrollRect>(window, scrollField).content.GetComponentsInChildren<T>(false);
 	}
 
-	/// <summary>Opens the edit menu's category of the given button and clicks its entry for the part.</summary>
+	/// <summary>Opens the edit menu if needed and clicks one of its category buttons.</summary>
 	static void OpenCategory(SceneEdit scene, string menuButton)
 	{
 		if (scene.EditMenuUI.State != rentara.FadePanelBase.PanelState.Open)
@@ -239,10 +240,11 @@ public class EditSceneTests
 		Click(scene.EditMenuUI, menuButton);
 	}
 
-	static SceneEditCategoryButton CategoryButton(SceneEdit scene, MPN mpn)
+	/// <summary>The category window's button for the part, among the enabled entries of the type.</summary>
+	static SceneEditCategoryButton CategoryButton(SceneEdit scene, CategoryType type, MPN mpn)
 	{
 		int index = EditCategoryPartsData.DataList
-			.Where(d => EditCategoryPartsData.EnabledList.Contains(d.ID) && d.Type == EditCategoryPartsData.DataList.First(e => e.Mpn == mpn && EditCategoryPartsData.EnabledList.Contains(e.ID)).Type)
+			.Where(d => EditCategoryPartsData.EnabledList.Contains(d.ID) && d.Type == type)
 			.ToList().FindIndex(d => d.Mpn == mpn);
 		return Listed<SceneEditCategoryButton>(scene.CategoryWindow, "m_scrollView")[index];
 	}
@@ -261,12 +263,12 @@ public class EditSceneTests
 		Maid maid = scene.EditMaid;
 
 		OpenCategory(scene, "m_buttonDressParts");
-		Click(CategoryButton(scene, MPN.wear).Button);
+		Click(CategoryButton(scene, CategoryType.DRESS_PARTS, MPN.wear).Button);
 		Click(ItemButton(scene, "wear_edit_b.menu").Button, 60);
 		Assert.Equal("wear_edit_b.menu", maid.GetProp(MPN.wear).strFileName);
 
 		Click(scene.EditMenuUI, "m_buttonBodyParts");
-		Click(CategoryButton(scene, MPN.acctatoo).Button);
+		Click(CategoryButton(scene, CategoryType.BODY_PARTS, MPN.acctatoo).Button);
 		Click(ItemButton(scene, "acctatoo_edit_a.menu").Button, 60);
 		Click(ItemButton(scene, "acctatoo_edit_b.menu").Button, 60);
 		Assert.Equal("acctatoo_edit_a.menu", maid.GetSubProp(MPN.acctatoo, 0).strFileName);
@@ -280,7 +282,7 @@ public class EditSceneTests
 		scene.SubPropMax = 2;
 
 		OpenCategory(scene, "m_buttonBodyParts");
-		Click(CategoryButton(scene, MPN.acctatoo).Button);
+		Click(CategoryButton(scene, CategoryType.BODY_PARTS, MPN.acctatoo).Button);
 		foreach (string file in new[] { "acctatoo_edit_a.menu", "acctatoo_edit_b.menu", "acctatoo_edit_c.menu" })
 		{
 			Click(ItemButton(scene, file).Button, 60);
@@ -298,13 +300,13 @@ public class EditSceneTests
 
 		OpenCategory(scene, "m_buttonPartsCustom");
 		Assert.Equal(3, Listed<SceneEditCategoryButton>(scene.CategoryWindow, "m_scrollView").Length);
-		Assert.False(CategoryButton(scene, MPN.acctatoo).Button.interactable);
+		Assert.False(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.acctatoo).Button.interactable);
 
 		scene.EditMaid.SetSubProp(MPN.acctatoo, 0, "acctatoo_edit_a.menu");
 		scene.EditMaid.AllProcProp();
 		Click(scene.EditMenuUI, "m_buttonBodyParts");
 		Click(scene.EditMenuUI, "m_buttonPartsCustom");
-		Assert.True(CategoryButton(scene, MPN.acctatoo).Button.interactable);
+		Assert.True(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.acctatoo).Button.interactable);
 	}
 
 	[Fact]
@@ -404,7 +406,7 @@ public class EditSceneTests
 		EngineHost.Step(60);
 
 		OpenCategory(scene, "m_buttonPartsCustom");
-		Click(CategoryButton(scene, MPN.hairf).Button);
+		Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.hairf).Button);
 		var length = window.GetComponentsInChildren<SCENE_EDIT.CUSTOM_PARTS.CustomPartsLengthSlider>(false).First();
 		length.Slider.value = 30;
 		var hair = maid.body0.GetHairLengthListFromMPN(MPN.hairf).Values.First();
@@ -412,7 +414,7 @@ public class EditSceneTests
 
 		Click(window, "m_buttonOK");
 		OpenCategory(scene, "m_buttonPartsCustom");
-		Click(CategoryButton(scene, MPN.acchead).Button);
+		Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.acchead).Button);
 		var point = maid.body0.GetAttachPointListFromMPN(MPN.acchead)[0];
 		Field<XYZPositionHandle>(window, "m_positionHandle").OnHandleMove(new Vector3(0.1f, 1.5f, 0.2f));
 		Vector3 pos; Quaternion rot; Vector3 scale;
@@ -421,7 +423,7 @@ public class EditSceneTests
 
 		Click(window, "m_buttonOK");
 		OpenCategory(scene, "m_buttonPartsCustom");
-		Click(CategoryButton(scene, MPN.acctatoo).Button);
+		Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.acctatoo).Button);
 		Field<Slider>(window, "m_sliderColor").value = 0.25f;
 		Assert.Equal(0.25f, maid.GetSubProp(MPN.acctatoo, 0).fTexMulAlpha, 3);
 	}
@@ -504,11 +506,21 @@ public class EditSceneTests
 		Assert.False(scene.MainMenuUI.IsViewMode);
 		Assert.Equal(rentara.FadePanelBase.PanelState.Open, scene.EditWindow.State);
 
+		// A touch off the UI starts the fade; with auto fade switched off, one does nothing.
 		var canvas = Field<CanvasGroup>(scene.UIAutoFade, "_canvasRoot");
-		scene.UIAutoFade.StartAutoView();
-		EngineHost.Step((int)(scene.AutoViewModeWaitTimeSec * 60) + 60);
+		Add<UnityEngine.EventSystems.EventSystem>(new GameObject("EventSystem"));
+		Action touchWorld = () =>
+		{
+			Input.SetTouches(new Touch { fingerId = 0, phase = TouchPhase.Ended, position = new Vector2(5f, 5f) });
+			EngineHost.Step();
+			Input.SetTouches();
+			EngineHost.Step((int)(scene.AutoViewModeWaitTimeSec * 60) + 60);
+		};
+		touchWorld();
 		Assert.Equal(0.5f, canvas.alpha);
-		scene.UIAutoFade.CancelAutoView();
+		scene.UIAutoFade.SetEnable(false);
+		Assert.Equal(1f, canvas.alpha);
+		touchWorld();
 		Assert.Equal(1f, canvas.alpha);
 	}
 
@@ -540,7 +552,7 @@ public class EditSceneTests
 		Maid maid = scene.EditMaid;
 		maid.Status = new MaidStatus();
 		SceneEdit.GUID = Guid.NewGuid().ToString("N");
-		maid.SetProp(MPN.sintyou, 10);
+		maid.SetProp(MPN.sintyou, 40);
 		GameMain.Instance.CharacterMgr.MaidFileSave("20260101000000_MaidData_" + SceneEdit.GUID, maid);
 		maid.SetProp(MPN.sintyou, 77);
 
@@ -551,6 +563,6 @@ public class EditSceneTests
 
 		Assert.Equal("SceneMain", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		var file = GameMain.Instance.CharacterMgr.GetMaidDataByGuid(SceneEdit.GUID);
-		Assert.Equal(10, file.preset.listMprop.First(p => p.idx == (int)MPN.sintyou).value);
+		Assert.Equal(40, file.preset.listMprop.First(p => p.idx == (int)MPN.sintyou).value);
 	}
 }
