@@ -10,8 +10,6 @@ public class CMDlibFaceTracking : MonoBehaviour
 	public enum TrackingAccuracy
 	{
 		Low,
-		Middle,
-		High,
 	}
 
 	[SerializeField]

@@ -10,7 +10,6 @@ public class CameraMain : MonoBehaviour
 	public enum CameraType
 	{
 		Target,
-		Free,
 	}
 
 	public delegate void dgOnCompleteFade();
@@ -163,8 +162,7 @@ public class CameraMain : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Target: the camera looks at the origin from the default distance and angle. Free: the
-	/// camera stays where it is and orbits the point in front of it.
+	/// Target: the camera looks at the origin from the default distance and angle.
 	/// </summary>
 	public void Reset(CameraType f_eType, bool f_bControl = true)
 	{
@@ -173,10 +171,6 @@ public class CameraMain : MonoBehaviour
 			SetTargetPos(Vector3.zero);
 			SetDistance(3f);
 			SetAroundAngle(Vector2.zero);
-		}
-		else
-		{
-			SetTargetPos(transform.position + transform.forward * GetDistance());
 		}
 		SetControl(f_bControl);
 	}

@@ -48,7 +48,6 @@ public class CharacterMorph
 		new KeyValuePair<AddBlendType, string>(AddBlendType.Shock, "shock"),
 	};
 
-	public TBodySkin bodyskin;
 	public Dictionary<string, int> hash = new Dictionary<string, int>();
 	public float[] BlendValues = new float[0];
 	public float[] BlendValuesFinal = new float[0];
@@ -68,7 +67,6 @@ public class CharacterMorph
 
 	public CharacterMorph(TBodySkin f_skin)
 	{
-		bodyskin = f_skin;
 	}
 
 	/// <summary>Returns the index of a blend key, adding the key when it is new.</summary>

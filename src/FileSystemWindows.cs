@@ -1,10 +1,6 @@
 /// <summary>
-/// The mod folder: loose files under base_path + "Mod/" (Misc.MOD_PATH) that add to the game data.
+/// The file system of the mod folder.
 /// </summary>
 public class FileSystemWindows : AFileSystemBase
 {
-	public FileSystemWindows()
-	{
-		AddFolder(base_path + Misc.MOD_PATH + "/");
-	}
 }

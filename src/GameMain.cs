@@ -271,9 +271,6 @@ public class GameMain : MonoSingleton<GameMain>
 
 		m_SysDlg = GetComponentInChildren<SystemDialog>(true);
 		m_SysDlg.Init();
-		m_SysShortcut = GetComponentInChildren<SystemShortcut>(true);
-		m_FpsCounter = GetComponentInChildren<FpsCounter>(true);
-		m_cameraOverLimiter = m_camMainCamera.GetComponent<CameraOverLimiter>();
 	}
 	
 	bool m_initedMgrs = false;

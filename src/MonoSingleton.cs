@@ -8,11 +8,6 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
 {
 	private static T m_Instance = null;
 
-	public static T Instance
-	{
-		get { return m_Instance; }
-	}
-
 	protected virtual void Awake()
 	{
 		if (m_Instance != null && m_Instance != this)

@@ -169,7 +169,6 @@ public class TBody : MonoBehaviour
 	private bool m_bLoadedBody;
 	private float m_fHeadWeight;
 	private float m_fEyeWeight;
-	private float m_fBoneHitHeightY;
 
 	public bool isLoadedBody
 	{
@@ -689,7 +688,6 @@ public class TBody : MonoBehaviour
 
 	public void SetBoneHitHeightY(float f_fY)
 	{
-		m_fBoneHitHeightY = f_fY;
 	}
 
 	//--------------------------------------------------------------

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A page of a screen: Call fades it in, it then waits, and Finish fades it out again.
+/// A page of a screen: it fades in, then waits, and Finish fades it out again.
 /// </summary>
 public abstract class WfScreenChildren : MonoBehaviour
 {
@@ -29,12 +29,6 @@ public abstract class WfScreenChildren : MonoBehaviour
 	public void SetFadeTime(float time)
 	{
 		m_fFadeTime = time;
-	}
-
-	public void Call()
-	{
-		OnCall();
-		FadeIn();
 	}
 
 	protected abstract void OnCall();

@@ -2,65 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class CharacterTests
 {
-	static string RepoRoot()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "GameData")) || !Directory.Exists(Path.Combine(dir, "Resources")))
-		{
-			dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
-		}
-		return dir;
-	}
-
-	/// <summary>
-	/// A fresh engine and save folder, the game data opened, and what the character code looks up
-	/// on GameMain: its thumbnail camera and the character manager.
-	/// </summary>
-	static CharacterMgr Fresh()
-	{
-		EngineHost.Reset();
-		Application.dataPath = RepoRoot();
-		string save = Path.Combine(Path.GetTempPath(), "CharacterTests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(save);
-		Application.persistentDataPath = save;
-		GameUty.Init();
-
-		GameObject main = new GameObject("__GameMain__");
-		main.SetActive(false);
-		GameObject thum = new GameObject("ThumCamera");
-		thum.transform.SetParent(main.transform, false);
-		Camera cam = thum.AddComponent<Camera>();
-		thum.AddComponent<ThumShot>();
-		GameMain gameMain = main.AddComponent<GameMain>();
-		typeof(GameMain).GetField("m_objInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, gameMain);
-		typeof(GameMain).GetField("m_camThumCamera", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(gameMain, cam);
-
-		// GameMain stays inactive (its start-up needs the whole first scene), so the characters
-		// are moved out from under it.
-		CharacterMgr mgr = new GameObject("CharacterMgr").AddComponent<CharacterMgr>();
-		mgr.Init(gameMain);
-		mgr.CharacterAll.transform.SetParent(null, false);
-		return mgr;
-	}
-
-	static Maid ActiveMaid(CharacterMgr mgr, int slot)
-	{
-		Maid maid = mgr.AddStockMaid();
-		mgr.SetActiveMaid(maid, slot);
-		maid.Visible = true;
-		for (int i = 0; i < 600 && maid.IsBusy; i++)
-		{
-			EngineHost.Step();
-		}
-		return maid;
-	}
-
 	static string ItemIn(Maid maid, TBody.SlotID slot)
 	{
 		TBodySkin skin = maid.body0.goSlot[(int)slot];
@@ -70,7 +16,8 @@ public class CharacterTests
 	[Fact]
 	public void StockMaidActivatedEndsNotBusyWithBonesAndDefaultItems()
 	{
-		CharacterMgr mgr = Fresh();
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();
 		Console.SetOut(log);
@@ -119,8 +66,9 @@ public class CharacterTests
 	[Fact]
 	public void SetPropOfAnItemAndAllProcPropPutsItInItsSlot()
 	{
-		CharacterMgr mgr = Fresh();
-		Maid maid = ActiveMaid(mgr, 0);
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
 
 		maid.SetProp(MPN.hairt, "_i_hairt001.menu", 0);
 		maid.AllProcProp();
@@ -139,8 +87,9 @@ public class CharacterTests
 	[Fact]
 	public void SavedMaidLoadsBackWithNamesPropsAndColours()
 	{
-		CharacterMgr mgr = Fresh();
-		Maid maid = ActiveMaid(mgr, 0);
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
 		maid.Status = new MaidStatus();
 		maid.Status.m_lastName = "山田";
 		maid.Status.m_firstName = "花子";
@@ -160,7 +109,7 @@ public class CharacterTests
 		CharacterMgr.MaidFileData data = Assert.Single(mgr.MaidFileListLoad());
 		Assert.Equal(guid, data.guid);
 		Assert.NotNull(data.preset.texThum);
-		Maid other = ActiveMaid(mgr, 1);
+		Maid other = TestScene.ActiveMaid(mgr, 1);
 		other.Status = new MaidStatus();
 		Assert.True(mgr.MaidFileLoad(data, other));
 
@@ -180,8 +129,9 @@ public class CharacterTests
 	[Fact]
 	public void PresetSavesListsAppliesToAnotherMaidAndDeletes()
 	{
-		CharacterMgr mgr = Fresh();
-		Maid maid = ActiveMaid(mgr, 0);
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
 		maid.SetProp(MPN.megane, "_i_megane001.menu", 0);
 		maid.SetProp(MPN.bra, "bra031_i_.menu", 0);
 		maid.SetProp(MPN.sintyou, 70);
@@ -192,7 +142,7 @@ public class CharacterTests
 		CharacterMgr.Preset listed = Assert.Single(list, p => p.strFileName == pre.strFileName);
 		Assert.Equal(CharacterMgr.PresetType.Wear, listed.ePreType);
 
-		Maid other = ActiveMaid(mgr, 1);
+		Maid other = TestScene.ActiveMaid(mgr, 1);
 		mgr.PresetSet(other, listed);
 		Assert.Equal("megane001", ItemIn(other, TBody.SlotID.megane));
 		// A wear preset (props 53..82) leaves the body alone, and the underwear is always the fixed pair.
@@ -206,13 +156,14 @@ public class CharacterTests
 	[Fact]
 	public void FirstRunListsTheDefaultMaidsAndPresetsFromResources()
 	{
-		CharacterMgr mgr = Fresh();
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
 		List<CharacterMgr.MaidFileData> maids = mgr.MaidFileListLoad();
 		Assert.Equal(3, maids.Count);
 		Assert.All(maids, m => Assert.False(string.IsNullOrEmpty(m.status.m_firstName)));
 		Assert.Equal(3, mgr.PresetListLoad().Count);
 
-		Maid maid = ActiveMaid(mgr, 0);
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
 		mgr.MaidFileLoad(maids[0], maid);
 		Assert.True(maid.body0.isLoadedBody);
 		Assert.NotNull(ItemIn(maid, TBody.SlotID.hairF));
@@ -221,8 +172,9 @@ public class CharacterTests
 	[Fact]
 	public void OnePieceHidesTopAndSkirtAndATopBringsTheSkirtBack()
 	{
-		CharacterMgr mgr = Fresh();
-		Maid maid = ActiveMaid(mgr, 0);
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
 
 		maid.SetProp(MPN.onepiece, "_i_onepiece001.menu", 0);
 		maid.AllProcProp();
@@ -243,8 +195,9 @@ public class CharacterTests
 	[Fact]
 	public void AMenuThatCannotBeOpenedFallsBackToTheRemoveItem()
 	{
-		CharacterMgr mgr = Fresh();
-		Maid maid = ActiveMaid(mgr, 0);
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
 		maid.SetProp(MPN.acchead, "_i_acchead001.menu", 0);
 		maid.AllProcProp();
 		Assert.Equal("acchead001", ItemIn(maid, TBody.SlotID.accHead));
@@ -259,8 +212,9 @@ public class CharacterTests
 	[Fact]
 	public void AMovedAttachPointIsKeptForItsItemOnly()
 	{
-		CharacterMgr mgr = Fresh();
-		Maid maid = ActiveMaid(mgr, 0);
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
 		maid.SetProp(MPN.acchead, "_i_acchead001.menu", 0);
 		maid.AllProcProp();
 		Vector3 pos, scale;
@@ -279,8 +233,9 @@ public class CharacterTests
 	[Fact]
 	public void LowCapacityPropsComeBackWithDefaultsForWhatWasNotWritten()
 	{
-		CharacterMgr mgr = Fresh();
-		Maid maid = ActiveMaid(mgr, 0);
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
 		maid.SetProp(MPN.west, 12);
 		maid.SetProp(MPN.hairr, "_i_hairr002.menu", 0);
 		maid.SetSubProp(MPN.acctatoo, 1, "_i_acctatoo002.menu");
@@ -301,8 +256,9 @@ public class CharacterTests
 	[Fact]
 	public void AnExpressionFadesInOverFramesAndTheEyeSliderStays()
 	{
-		CharacterMgr mgr = Fresh();
-		Maid maid = ActiveMaid(mgr, 0);
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
 		maid.SetProp(MPN.EyeClose, 40);
 		maid.AllProcProp();
 		CharacterMorph face = maid.body0.Face.morph;
@@ -321,8 +277,9 @@ public class CharacterTests
 	[Fact]
 	public void AHandWithABoneTargetReachesIt()
 	{
-		CharacterMgr mgr = Fresh();
-		Maid maid = ActiveMaid(mgr, 0);
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
 		Transform hand = maid.body0.GetBone("Bip01 R Hand");
 		Transform head = maid.body0.GetBone("Bip01 Head");
 		Assert.True((hand.position - head.position).magnitude > 0.3f);

@@ -1,32 +1,16 @@
-using System;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
 
 public class DataTests
 {
-	private static string m_RepoRoot;
-
 	/// <summary>
-	/// Fresh engine, the repo's GameData, an empty save folder and the game's file system.
+	/// Fresh engine, an empty save folder and the game's file system.
 	/// </summary>
 	private static void Setup()
 	{
-		EngineHost.Reset();
-		if (m_RepoRoot == null)
-		{
-			DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
-			while (!Directory.Exists(Path.Combine(dir.FullName, "GameData")))
-			{
-				dir = dir.Parent;
-			}
-			m_RepoRoot = dir.FullName;
-		}
-		Application.dataPath = m_RepoRoot;
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "h3_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Application.persistentDataPath);
+		TestScene.Fresh();
 		GameUty.Init();
 	}
 
@@ -103,30 +87,6 @@ public class DataTests
 		{
 			Assert.False(file.IsValid());
 			Assert.False(csv.Open(file));
-		}
-	}
-
-	[Fact]
-	public void ModFolderIsSearchedSecondUnlessGivenPriority()
-	{
-		Setup();
-		string modFolder = AFileSystemBase.base_path + "Mod/";
-		Directory.CreateDirectory(modFolder);
-		File.WriteAllText(modFolder + "live_stamp_list.csv", "ID,Text\n1,mod\n");
-		File.WriteAllText(modFolder + "mod_only.csv", "ID\n");
-		FieldInfo modField = typeof(GameUty).GetField("m_ModFileSystem", BindingFlags.NonPublic | BindingFlags.Static);
-		modField.SetValue(null, new FileSystemWindows());
-		try
-		{
-			Assert.True(GameUty.IsExistFile("mod_only.csv"));
-			Assert.NotEqual("ID,Text\n1,mod\n", Encoding.UTF8.GetString(GameUty.FileOpen("live_stamp_list.csv").ReadAll()));
-			GameUty.ModPriorityToModFolder = true;
-			Assert.Equal("ID,Text\n1,mod\n", Encoding.UTF8.GetString(GameUty.FileOpen("live_stamp_list.csv").ReadAll()));
-		}
-		finally
-		{
-			GameUty.ModPriorityToModFolder = false;
-			modField.SetValue(null, null);
 		}
 	}
 }

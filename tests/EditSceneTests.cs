@@ -15,24 +15,10 @@ public class EditSceneTests
 {
 	// ---- set-up: what the edit scene would hold ----
 
-	static string RepoRoot()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "GameData")))
-		{
-			dir = Path.GetDirectoryName(dir);
-		}
-		return dir;
-	}
-
 	/// <summary>Starts the game's managers and character, builds the edit scene and runs its set-up.</summary>
 	static SceneEdit SetUp()
 	{
-		EngineHost.Reset();
-		Application.dataPath = RepoRoot();
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "h6_" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Application.persistentDataPath);
-
+		TestScene.Fresh();
 		StartGameMain();
 
 		var root = new GameObject("SceneEdit");
@@ -42,22 +28,22 @@ public class EditSceneTests
 		Wire(Add<SceneEditUIAutoFade>(root));
 		var blocker = Child(root.transform, "AwakeBlocker");
 		blocker.SetActive(false);
-		Set(scene, "m_awakeBlocker", blocker);
+		TestScene.Set(scene, "m_awakeBlocker", blocker);
 		// References whose prefab layout the code relies on: named children, a parent, a component.
 		var lengthSlider = Child(root.transform, "CustomPartsLengthSlider");
 		Add<Text>(Child(lengthSlider.transform, "FitText"));
 		Add<Slider>(Child(lengthSlider.transform, "Slider"));
-		Set(Field<SceneEditPartsCustomWindow>(scene, "m_partsCustomWindow", true), "m_lengthSliderPrefab", Add<SCENE_EDIT.CUSTOM_PARTS.CustomPartsLengthSlider>(lengthSlider));
+		TestScene.Set(Field<SceneEditPartsCustomWindow>(scene, "m_partsCustomWindow", true), "m_lengthSliderPrefab", Add<SCENE_EDIT.CUSTOM_PARTS.CustomPartsLengthSlider>(lengthSlider));
 		var menuItemWindow = Field<SceneEditMenuItemWindow>(scene, "m_menuItemWindow", true);
-		Set(menuItemWindow, "m_subPropCountLabel", Add<Text>(Child(Child(menuItemWindow.transform, "PropCount").transform, "Label")));
+		TestScene.Set(menuItemWindow, "m_subPropCountLabel", Add<Text>(Child(Child(menuItemWindow.transform, "PropCount").transform, "Label")));
 		var presets = Field<ColorPresetMgr>(Field<SceneEditColorPaletteWindow>(scene, "m_colorPaletteWindow", true), "m_colorPreset");
 		var presetButton = Add<SceneEditColorPresetButton>(Child(presets.transform, "PresetButton"));
 		Wire(presetButton);
-		Set(presets, "_prefabPresetButton", presetButton.gameObject);
+		TestScene.Set(presets, "_prefabPresetButton", presetButton.gameObject);
 		Wire(scene);
 		// The main menu and the edit window are open when the scene starts.
-		Set(scene.MainMenuUI, "m_isStartWithOpen", true);
-		Set(scene.EditWindow, "m_isStartWithOpen", true);
+		TestScene.Set(scene.MainMenuUI, "m_isStartWithOpen", true);
+		TestScene.Set(scene.EditWindow, "m_isStartWithOpen", true);
 		root.SetActive(true);
 		EngineHost.Step(120);
 		return scene;
@@ -66,32 +52,7 @@ public class EditSceneTests
 	/// <summary>The game's base objects, as the first scene holds them, with managers and character ready.</summary>
 	static void StartGameMain()
 	{
-		var main = new GameObject("__GameMain__");
-		main.SetActive(false);
-		Add<RawImage>(Child(Add<Canvas>(Child(Child(main.transform, "BG").transform, "Canvas2DBG")).transform, "BG-Texture"));
-		var cameras = Child(main.transform, "Camera");
-		var mainCamera = Child(cameras.transform, "MainCamera");
-		Add<Camera>(mainCamera);
-		Add<UltimateOrbitCamera>(mainCamera);
-		var fade = Add<FadeInAndFadeOutOnGUI>(mainCamera);
-		Add<CameraMain>(mainCamera).m_FadeTargetCamera = fade;
-		var thumCamera = Add<Camera>(Child(cameras.transform, "ThumCamera"));
-		Add<ThumShot>(thumCamera.gameObject);
-		var light = Child(main.transform, "Light");
-		Add<Light>(light);
-		var loadIcon = Child(main.transform, "LoadIcon");
-		Add<GUITexture>(loadIcon);
-		Add<LoadIcon>(loadIcon).FrameTextures = new Texture2D[] { new Texture2D(32, 32) };
-		Add<AudioSource>(Child(Add<SoundMgr>(Child(main.transform, "SoundMgr")).transform, "BGM")).outputAudioMixerGroup = new UnityEngine.Audio.AudioMixerGroup();
-		foreach (string part in new string[] { "SettingUI", "SystemDialog", "SNSShare" })
-		{
-			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SceneFirst/" + part), main.transform);
-		}
-		var gameMain = Add<GameMain>(main);
-		Set(gameMain, "m_camMainCamera", mainCamera.GetComponent<CameraMain>());
-		Set(gameMain, "m_camThumCamera", thumCamera);
-		Set(gameMain, "m_camMainLight", Add<LightMain>(light));
-		main.SetActive(true);
+		Program.BuildGameMain();
 		EngineHost.Step();
 		GameMain.Instance.InitMgr();
 		GameMain.Instance.InitMgr2();
@@ -180,23 +141,10 @@ public class EditSceneTests
 		}
 	}
 
-	static FieldInfo FindField(Type type, string name)
-	{
-		for (; type != null; type = type.BaseType)
-		{
-			FieldInfo f = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			if (f != null)
-			{
-				return f;
-			}
-		}
-		throw new MissingFieldException(name);
-	}
-
 	/// <summary>A serialized field's value; with create, a wired child is made for an empty one first.</summary>
 	static T Field<T>(object o, string name, bool create = false)
 	{
-		FieldInfo f = FindField(o.GetType(), name);
+		FieldInfo f = TestScene.FindField(o.GetType(), name);
 		if (create && (UnityEngine.Object)f.GetValue(o) == null)
 		{
 			var owner = (Component)o;
@@ -205,11 +153,6 @@ public class EditSceneTests
 			Wire(comp);
 		}
 		return (T)f.GetValue(o);
-	}
-
-	static void Set(object o, string name, object value)
-	{
-		FindField(o.GetType(), name).SetValue(o, value);
 	}
 
 	static void Click(Button button, int frames = 30)

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -9,77 +7,12 @@ using Xunit;
 
 public class StartTests
 {
-	static string RepoRoot()
-	{
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "GameData")) || !Directory.Exists(Path.Combine(dir, "Resources")))
-		{
-			dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
-		}
-		return dir;
-	}
-
-	static string Fresh()
-	{
-		EngineHost.Reset();
-		Application.dataPath = RepoRoot();
-		string save = Path.Combine(Path.GetTempPath(), "StartTests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(save);
-		Application.persistentDataPath = save;
-		return save;
-	}
-
-	static GameObject Add(GameObject parent, string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		if (parent != null)
-		{
-			go.transform.SetParent(parent.transform, false);
-		}
-		foreach (Type component in components)
-		{
-			go.AddComponent(component);
-		}
-		return go;
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
-	/// <summary>The first scene, as example/Player builds it.</summary>
-	static Button BuildFirstScene()
-	{
-		GameObject main = new GameObject("__GameMain__");
-		main.SetActive(false);
-		Add(Add(Add(main, "BG"), "Canvas2DBG", typeof(Canvas)), "BG-Texture", typeof(RawImage));
-		GameObject camera = Add(main, "Camera");
-		GameObject mainCamera = Add(camera, "MainCamera", typeof(Camera), typeof(UltimateOrbitCamera), typeof(FadeInAndFadeOutOnGUI), typeof(CameraMain));
-		mainCamera.GetComponent<CameraMain>().m_FadeTargetCamera = mainCamera.GetComponent<FadeInAndFadeOutOnGUI>();
-		GameObject thumCamera = Add(camera, "ThumCamera", typeof(Camera));
-		GameObject light = Add(main, "Light", typeof(Light), typeof(LightMain));
-		Add(main, "LoadIcon", typeof(GUITexture), typeof(LoadIcon)).GetComponent<LoadIcon>().FrameTextures = new Texture2D[] { new Texture2D(32, 32) };
-		Add(Add(main, "SoundMgr", typeof(SoundMgr)), "BGM", typeof(AudioSource)).GetComponent<AudioSource>().outputAudioMixerGroup = new UnityEngine.Audio.AudioMixerGroup();
-		foreach (string part in new string[] { "SettingUI", "SystemDialog", "SNSShare" })
-		{
-			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SceneFirst/" + part), main.transform);
-		}
-		GameMain gameMain = main.AddComponent<GameMain>();
-		Set(gameMain, "m_camMainCamera", mainCamera.GetComponent<CameraMain>());
-		Set(gameMain, "m_camThumCamera", thumCamera.GetComponent<Camera>());
-		Set(gameMain, "m_camMainLight", light.GetComponent<LightMain>());
-		main.SetActive(true);
-
-		GameObject title = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SceneFirst/SceneTitle"));
-		return title.transform.Find("Start").GetComponent<Button>();
-	}
-
 	[Fact]
 	public void TitleStartBootsToSceneMainWithAVisibleMaid()
 	{
-		Fresh();
-		Button start = BuildFirstScene();
+		TestScene.Fresh();
+		Program.BuildGameMain();
+		Button start = Program.BuildTitle();
 
 		EngineHost.Step(90);
 		Assert.NotNull(GameMain.Instance.BgMgr);
@@ -105,8 +38,9 @@ public class StartTests
 	[Fact]
 	public void TitleDataRepairWithoutAServerReportsTheFailedListDownload()
 	{
-		Fresh();
-		BuildFirstScene();
+		TestScene.Fresh();
+		Program.BuildGameMain();
+		Program.BuildTitle();
 		EngineHost.Step(90);
 		Button repair = GameObject.Find("SceneTitle(Clone)/DataRepair").GetComponent<Button>();
 
@@ -123,7 +57,7 @@ public class StartTests
 	[Fact]
 	public void CMSystemSettingsAreSavedAndReadBack()
 	{
-		Fresh();
+		TestScene.Fresh();
 		CMSystem system = new CMSystem();
 		system.Antialias = CMSystem.AntiAliasType.X4;
 		system.BloomValue = 42;
@@ -148,8 +82,8 @@ public class StartTests
 	[Fact]
 	public void CameraFadeOutEndsDarkAndCallsBackAfterItsTime()
 	{
-		Fresh();
-		GameObject go = Add(null, "MainCamera", typeof(Camera), typeof(FadeInAndFadeOutOnGUI), typeof(CameraMain));
+		TestScene.Fresh();
+		GameObject go = new GameObject("MainCamera", typeof(Camera), typeof(FadeInAndFadeOutOnGUI), typeof(CameraMain));
 		CameraMain cam = go.GetComponent<CameraMain>();
 		cam.m_FadeTargetCamera = go.GetComponent<FadeInAndFadeOutOnGUI>();
 		int called = 0;
@@ -169,7 +103,7 @@ public class StartTests
 	[Fact]
 	public void DataRepairDownloadsOnlyWhatDiffersFromTheLocalList()
 	{
-		string save = Fresh();
+		string save = TestScene.Fresh();
 		string server = Path.Combine(save, "server");
 		Directory.CreateDirectory(server);
 		File.WriteAllText(Path.Combine(server, "a.txt"), "A");
@@ -188,8 +122,8 @@ public class StartTests
 		local.dataList.Add(new FilePathListSerializer.Data("b.txt", 1, 21UL, 2));
 		local.Write(Path.Combine(save, "path_list.json"));
 
-		AssetDownloaderChecker checker = Add(null, "Downloader", typeof(AssetDownloaderChecker)).GetComponent<AssetDownloaderChecker>();
-		Set(checker, "m_strServerUrl", server);
+		AssetDownloaderChecker checker = new GameObject("Downloader", typeof(AssetDownloaderChecker)).GetComponent<AssetDownloaderChecker>();
+		TestScene.Set(checker, "m_strServerUrl", server);
 		checker.Init();
 		checker.strPathsFileName = "path_list.json";
 		bool? listOk = null;

@@ -6,25 +6,20 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
-/// The start: sets the data and save folders, builds the first scene (__GameMain__ with its
-/// cameras, light and managers' objects, and the title screen), runs frames, presses Start and
-/// runs on until "SceneMain" is loaded.
+/// The start: sets the save folder, builds the first scene (__GameMain__ with its cameras, light
+/// and managers' objects, and the title screen), runs frames, presses Start and runs on until
+/// "SceneMain" is loaded. The data folder (with GameData/ and Resources/) is found by the
+/// engine's default, the first folder upwards that has GameData/.
 /// </summary>
-static class Program
+public static class Program
 {
 	static int Main(string[] args)
 	{
-		string root = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(root, "GameData")) || !Directory.Exists(Path.Combine(root, "Resources")))
-		{
-			root = Path.GetDirectoryName(root.TrimEnd('/', '\\'));
-		}
-		Application.dataPath = root;
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "PlayerSave");
 		Directory.CreateDirectory(Application.persistentDataPath);
 
-		BuildFirstScene();
-		Button start = GameObject.Find("SceneTitle(Clone)/Start").GetComponent<Button>();
+		BuildGameMain();
+		Button start = BuildTitle();
 
 		// The title fades in over one second once InitMgr has run.
 		EngineHost.Step(90);
@@ -41,9 +36,9 @@ static class Program
 
 	/// <summary>
 	/// What the first scene holds: GameMain's object with BG, Camera (main and thumbnail
-	/// cameras), light, load icon, sound, settings UI, system dialog and share UI; and the title.
+	/// cameras), light, load icon, sound, settings UI, system dialog and share UI.
 	/// </summary>
-	static void BuildFirstScene()
+	public static GameMain BuildGameMain()
 	{
 		GameObject main = new GameObject("__GameMain__");
 		main.SetActive(false);
@@ -51,7 +46,7 @@ static class Program
 		GameObject camera = Add(main, "Camera");
 		GameObject mainCamera = Add(camera, "MainCamera", typeof(Camera), typeof(UltimateOrbitCamera), typeof(FadeInAndFadeOutOnGUI), typeof(CameraMain));
 		mainCamera.GetComponent<CameraMain>().m_FadeTargetCamera = mainCamera.GetComponent<FadeInAndFadeOutOnGUI>();
-		GameObject thumCamera = Add(camera, "ThumCamera", typeof(Camera));
+		GameObject thumCamera = Add(camera, "ThumCamera", typeof(Camera), typeof(ThumShot));
 		GameObject light = Add(main, "Light", typeof(Light), typeof(LightMain));
 		Add(main, "LoadIcon", typeof(GUITexture), typeof(LoadIcon)).GetComponent<LoadIcon>().FrameTextures = new Texture2D[] { new Texture2D(32, 32) };
 		Add(Add(main, "SoundMgr", typeof(SoundMgr)), "BGM", typeof(AudioSource)).GetComponent<AudioSource>().outputAudioMixerGroup = new UnityEngine.Audio.AudioMixerGroup();
@@ -64,8 +59,14 @@ static class Program
 		Set(gameMain, "m_camThumCamera", thumCamera.GetComponent<Camera>());
 		Set(gameMain, "m_camMainLight", light.GetComponent<LightMain>());
 		main.SetActive(true);
+		return gameMain;
+	}
 
-		UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SceneFirst/SceneTitle"));
+	/// <summary>The title screen; returns its Start button.</summary>
+	public static Button BuildTitle()
+	{
+		GameObject title = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SceneFirst/SceneTitle"));
+		return title.transform.Find("Start").GetComponent<Button>();
 	}
 
 	static GameObject Add(GameObject parent, string name, params Type[] components)

@@ -14,12 +14,10 @@ namespace SCENE_EDIT
 		[Header("Path : ScrollRect")]
 		[SerializeField]
 		private ScrollRect m_scrollView = null;
-		private const string ScrollViewFindPath = "ScrollRect";
 
 		[Header("Path : ScrollRect/Viewport/Content/BgButton")]
 		[SerializeField]
 		private SceneEditCategoryButton m_bgButtonPrefab = null;
-		private const string BgButtonPrefabFindPath = "ScrollRect/Viewport/Content/BgButton";
 
 		private Coroutine m_createView = null;
 		private bool IsCreateViewRunning { get { return this.m_createView != null; } }

@@ -16,18 +16,6 @@ namespace UnityEngine
 		PlayNow = 2
 	}
 
-	public enum AnimationBlendMode
-	{
-		Blend = 0,
-		Additive = 1
-	}
-
-	public enum AnimationCullingType
-	{
-		AlwaysAnimate = 0,
-		BasedOnRenderers = 1
-	}
-
 	// Time runs from Time.time while the state is enabled; it is worked out when read, so no frame hook is needed.
 	public sealed class AnimationState : TrackedReference
 	{
@@ -52,7 +40,6 @@ namespace UnityEngine
 		public string name { get { return m_Name; } set { m_Name = value; } }
 		public float weight { get; set; }
 		public int layer { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 		public WrapMode wrapMode { get; set; }
 
 		public float length { get { return m_Clip != null ? m_Clip.length : 0f; } }
@@ -109,27 +96,6 @@ namespace UnityEngine
 			set { time = value * length; }
 		}
 
-		public float speed
-		{
-			get { return m_Speed; }
-			set
-			{
-				m_Time = time;
-				m_Clock = Time.time;
-				m_Speed = value;
-			}
-		}
-
-		public float normalizedSpeed
-		{
-			get
-			{
-				float len = length;
-				return len > 0f ? m_Speed / len : 0f;
-			}
-			set { speed = value * length; }
-		}
-
 		private float RawTime
 		{
 			get { return m_Enabled ? m_Time + (Time.time - m_Clock) * m_Speed : m_Time; }
@@ -171,18 +137,6 @@ namespace UnityEngine
 			m_Time = 0f;
 			m_Clock = Time.time;
 		}
-
-		public void AddMixingTransform(Transform mix)
-		{
-		}
-
-		public void AddMixingTransform(Transform mix, bool recursive)
-		{
-		}
-
-		public void RemoveMixingTransform(Transform mix)
-		{
-		}
 	}
 
 	public class TrackedReference
@@ -203,9 +157,6 @@ namespace UnityEngine
 
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public bool playAutomatically { get { return m_PlayAutomatically; } set { m_PlayAutomatically = value; } }
-		public bool animatePhysics { get; set; }
-		public AnimationCullingType cullingType { get; set; }
-		public Bounds localBounds { get; set; }
 
 		public WrapMode wrapMode
 		{
@@ -282,11 +233,6 @@ namespace UnityEngine
 			return s != null && s.enabled;
 		}
 
-		public int GetClipCount()
-		{
-			return m_States.Count;
-		}
-
 		public AnimationClip GetClip(string name)
 		{
 			AnimationState s = Find(name);
@@ -299,33 +245,6 @@ namespace UnityEngine
 			if (old != null)
 				m_States.Remove(old);
 			m_States.Add(new AnimationState(this, clip, newName));
-		}
-
-		public void RemoveClip(string clipName)
-		{
-			m_States.RemoveAll(s => s.name == clipName);
-			m_Queue.RemoveAll(s => s.name == clipName);
-		}
-
-		public void RemoveClip(AnimationClip clip)
-		{
-			m_States.RemoveAll(s => s.clip == clip);
-			m_Queue.RemoveAll(s => s.clip == clip);
-		}
-
-		public bool Play()
-		{
-			return m_Clip != null && Play(m_Clip.name, PlayMode.StopSameLayer);
-		}
-
-		public bool Play(PlayMode mode)
-		{
-			return m_Clip != null && Play(m_Clip.name, mode);
-		}
-
-		public bool Play(string animation)
-		{
-			return Play(animation, PlayMode.StopSameLayer);
 		}
 
 		public bool Play(string animation, PlayMode mode)
@@ -345,12 +264,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		// The fade is not modelled: the target plays at full weight and the others in its layer stop.
-		public void CrossFade(string animation)
-		{
-			CrossFade(animation, 0.3f, PlayMode.StopSameLayer);
-		}
-
 		public void CrossFade(string animation, float fadeLength)
 		{
 			CrossFade(animation, fadeLength, PlayMode.StopSameLayer);
@@ -359,22 +272,6 @@ namespace UnityEngine
 		public void CrossFade(string animation, float fadeLength, PlayMode mode)
 		{
 			Play(animation, mode);
-		}
-
-		public void Blend(string animation, float targetWeight, float fadeLength)
-		{
-			Refresh();
-			AnimationState state = Find(animation);
-			if (state == null)
-				return;
-			state.weight = targetWeight;
-			if (!state.enabled)
-				state.Start(Time.time);
-		}
-
-		public AnimationState PlayQueued(string animation)
-		{
-			return PlayQueued(animation, QueueMode.CompleteOthers);
 		}
 
 		public AnimationState PlayQueued(string animation, QueueMode queue)
@@ -400,11 +297,6 @@ namespace UnityEngine
 			return state;
 		}
 
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
-		{
-			return PlayQueued(animation, queue);
-		}
-
 		public void Stop()
 		{
 			m_Queue.Clear();
@@ -418,30 +310,6 @@ namespace UnityEngine
 			if (s != null)
 				s.Stop();
 			m_Queue.RemoveAll(q => q.name == name);
-		}
-
-		public void Rewind()
-		{
-			foreach (AnimationState s in m_States)
-				s.time = 0f;
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState s = Find(name);
-			if (s != null)
-				s.time = 0f;
-		}
-
-		// Puts the playing states' curves at their current times onto the transforms.
-		public void Sample()
-		{
-			Refresh();
-			foreach (AnimationState s in m_States)
-			{
-				if (s.enabled && s.clip != null && s.weight > 0f)
-					s.clip.SampleAnimation(gameObject, s.time);
-			}
 		}
 
 		public IEnumerator GetEnumerator()

@@ -3,14 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-	public enum AudioDataLoadState
-	{
-		Unloaded = 0,
-		Loading = 1,
-		Loaded = 2,
-		Failed = 3
-	}
-
 	public sealed class AudioClip : Object
 	{
 		public delegate void PCMReaderCallback(float[] data);
@@ -28,11 +20,6 @@ namespace UnityEngine
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
 			return Create(name, lengthSamples, channels, frequency, stream, null, null);
-		}
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream, PCMReaderCallback pcmreadercallback)
-		{
-			return Create(name, lengthSamples, channels, frequency, stream, pcmreadercallback, null);
 		}
 
 		// The reader callback, when given, fills the whole clip at once.
@@ -58,21 +45,7 @@ namespace UnityEngine
 		}
 
 		public float length { get { return (float)m_Samples / m_Frequency; } }
-		public int samples { get { return m_Samples; } }
-		public int channels { get { return m_Channels; } }
 		public int frequency { get { return m_Frequency; } }
-		public AudioDataLoadState loadState { get { return AudioDataLoadState.Loaded; } }
-		public bool preloadAudioData { get { return true; } }
-
-		public bool LoadAudioData()
-		{
-			return true;
-		}
-
-		public bool UnloadAudioData()
-		{
-			return true;
-		}
 
 		// Reads data.Length interleaved values from the sample frame offsetSamples on, wrapping round the clip's end.
 		public bool GetData(float[] data, int offsetSamples)

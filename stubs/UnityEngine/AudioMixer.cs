@@ -7,22 +7,10 @@ namespace UnityEngine.Audio
 	{
 		private readonly Dictionary<string, float> m_Parameters = new Dictionary<string, float>();
 
-		public AudioMixerGroup outputAudioMixerGroup { get; set; }
-
 		public bool SetFloat(string name, float value)
 		{
 			m_Parameters[name] = value;
 			return true;
-		}
-
-		public bool GetFloat(string name, out float value)
-		{
-			return m_Parameters.TryGetValue(name, out value);
-		}
-
-		public bool ClearFloat(string name)
-		{
-			return m_Parameters.Remove(name);
 		}
 	}
 

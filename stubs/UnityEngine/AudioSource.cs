@@ -5,19 +5,7 @@ namespace UnityEngine
 {
 	public enum FFTWindow
 	{
-		Rectangular = 0,
-		Triangle = 1,
-		Hamming = 2,
-		Hanning = 3,
-		Blackman = 4,
 		BlackmanHarris = 5
-	}
-
-	public enum AudioRolloffMode
-	{
-		Logarithmic = 0,
-		Linear = 1,
-		Custom = 2
 	}
 
 	// The play position runs from the unscaled clock while playing, worked out when read.
@@ -26,15 +14,9 @@ namespace UnityEngine
 		[SerializeField]
 		private AudioClip m_Clip;
 		[SerializeField]
-		private float m_Volume = 1f;
-		[SerializeField]
 		private float m_Pitch = 1f;
 		[SerializeField]
 		private bool m_Loop;
-		[SerializeField]
-		private bool m_Mute;
-		[SerializeField]
-		private bool m_PlayOnAwake = true;
 		[SerializeField]
 		private AudioMixerGroup m_OutputAudioMixerGroup;
 
@@ -54,17 +36,7 @@ namespace UnityEngine
 			}
 		}
 
-		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
-		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 		public AudioMixerGroup outputAudioMixerGroup { get { return m_OutputAudioMixerGroup; } set { m_OutputAudioMixerGroup = value; } }
-		public float spatialBlend { get; set; }
-		public float panStereo { get; set; }
-		public float minDistance { get; set; } = 1f;
-		public float maxDistance { get; set; } = 500f;
-		public AudioRolloffMode rolloffMode { get; set; }
-		public int priority { get; set; } = 128;
-		public bool bypassEffects { get; set; }
 
 		public float pitch
 		{
@@ -156,57 +128,11 @@ namespace UnityEngine
 			m_Clock = Time.unscaledTime;
 		}
 
-		public void Play(ulong delay)
-		{
-			Play();
-		}
-
-		public void PlayDelayed(float delay)
-		{
-			Play();
-			m_Time = -delay * m_Pitch;
-		}
-
 		public void Stop()
 		{
 			m_Playing = false;
 			m_Paused = false;
 			m_Time = 0f;
-		}
-
-		public void Pause()
-		{
-			if (!m_Playing || m_Paused)
-				return;
-			m_Time = RawTime;
-			m_Paused = true;
-		}
-
-		public void UnPause()
-		{
-			if (!m_Paused)
-				return;
-			m_Paused = false;
-			m_Clock = Time.unscaledTime;
-		}
-
-		// One-shots are fire and forget; with no output there is nothing to keep.
-		public void PlayOneShot(AudioClip clip)
-		{
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-		}
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
-		{
-		}
-
-		// Nothing is heard, so the output and its spectrum are silence.
-		public void GetOutputData(float[] samples, int channel)
-		{
-			System.Array.Clear(samples, 0, samples.Length);
 		}
 
 		public void GetSpectrumData(float[] samples, int channel, FFTWindow window)

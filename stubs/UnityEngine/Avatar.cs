@@ -98,8 +98,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static int BoneCount { get { return (int)HumanBodyBones.LastBone; } }
-
 		private static readonly HumanBodyBones[] s_Required = new HumanBodyBones[]
 		{
 			HumanBodyBones.Hips, HumanBodyBones.LeftUpperLeg, HumanBodyBones.RightUpperLeg, HumanBodyBones.LeftLowerLeg, HumanBodyBones.RightLowerLeg,
@@ -117,10 +115,6 @@ namespace UnityEngine
 	public struct HumanLimit
 	{
 		public bool useDefaultValues;
-		public Vector3 min;
-		public Vector3 max;
-		public Vector3 center;
-		public float axisLength;
 	}
 
 	[Serializable]
@@ -164,20 +158,6 @@ namespace UnityEngine
 		public bool isValid { get; internal set; }
 		public bool isHuman { get; internal set; }
 		public HumanDescription humanDescription { get; internal set; }
-
-		// The name of the transform mapped to a human bone, or null.
-		internal string GetBoneName(HumanBodyBones bone)
-		{
-			if (humanDescription.human == null || bone < 0 || bone >= HumanBodyBones.LastBone)
-				return null;
-			string humanName = HumanTrait.BoneName[(int)bone];
-			foreach (HumanBone hb in humanDescription.human)
-			{
-				if (hb.humanName == humanName)
-					return hb.boneName;
-			}
-			return null;
-		}
 	}
 
 	public static class AvatarBuilder
@@ -210,15 +190,6 @@ namespace UnityEngine
 			}
 			avatar.isValid = valid;
 			avatar.isHuman = valid;
-			return avatar;
-		}
-
-		public static Avatar BuildGenericAvatar(GameObject go, string rootMotionTransformName)
-		{
-			Avatar avatar = new Avatar();
-			avatar.name = go.name;
-			avatar.isValid = true;
-			avatar.isHuman = false;
 			return avatar;
 		}
 

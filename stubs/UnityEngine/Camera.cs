@@ -1,26 +1,8 @@
 // Stands in for the Unity engine's Camera (settings and the projection maths; Render draws nothing).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags
-	{
-		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
-	}
-
-	public enum StereoTargetEyeMask
-	{
-		None = 0,
-		Left = 1,
-		Right = 2,
-		Both = 3
-	}
-
 	public sealed class Camera : Behaviour
 	{
 		[SerializeField]
@@ -34,14 +16,6 @@ namespace UnityEngine
 		[SerializeField]
 		private float m_FarClipPlane = 1000f;
 		[SerializeField]
-		private CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
-		[SerializeField]
-		private Color m_BackgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
-		[SerializeField]
-		private int m_CullingMask = -1;
-		[SerializeField]
-		private float m_Depth;
-		[SerializeField]
 		private RenderTexture m_TargetTexture;
 		[SerializeField]
 		private Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
@@ -53,22 +27,9 @@ namespace UnityEngine
 		private Matrix4x4 m_WorldToCameraMatrix;
 		private bool m_HasWorldToCameraMatrix;
 
-		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-		public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
-		public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
-		public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
-		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
-		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-		public int eventMask { get; set; } = -1;
-		public float depth { get { return m_Depth; } set { m_Depth = value; } }
 		public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
-		public bool allowHDR { get; set; }
-		public bool allowMSAA { get; set; } = true;
-		public bool useOcclusionCulling { get; set; } = true;
-		public StereoTargetEyeMask stereoTargetEye { get; set; } = StereoTargetEyeMask.Both;
-		public DepthTextureMode depthTextureMode { get; set; }
 
 		// Normalised viewport rectangle, each side clamped to 0..1 as the engine does.
 		public Rect rect
@@ -91,9 +52,6 @@ namespace UnityEngine
 			set { rect = new Rect(value.x / TargetWidth, value.y / TargetHeight, value.width / TargetWidth, value.height / TargetHeight); }
 		}
 
-		public int pixelWidth { get { return (int)Math.Round(pixelRect.width); } }
-		public int pixelHeight { get { return (int)Math.Round(pixelRect.height); } }
-
 		public float aspect
 		{
 			get
@@ -108,11 +66,6 @@ namespace UnityEngine
 				m_Aspect = value;
 				m_HasAspect = true;
 			}
-		}
-
-		public void ResetAspect()
-		{
-			m_HasAspect = false;
 		}
 
 		// OpenGL-style projection from the settings unless one has been set.
@@ -137,11 +90,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void ResetProjectionMatrix()
-		{
-			m_HasProjectionMatrix = false;
-		}
-
 		// Camera space looks down -Z (OpenGL), so the transform's Z is flipped; its scale is ignored.
 		public Matrix4x4 worldToCameraMatrix
 		{
@@ -158,18 +106,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void ResetWorldToCameraMatrix()
-		{
-			m_HasWorldToCameraMatrix = false;
-		}
-
 		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 
-		public Vector3 velocity { get { return Vector3.zero; } }
-
 		// ---- the cameras in the scenes ----
-
-		public static Camera current { get; private set; }
 
 		// The first enabled camera tagged "MainCamera".
 		public static Camera main
@@ -199,38 +138,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static int allCamerasCount { get { return allCameras.Length; } }
-
-		public static int GetAllCameras(Camera[] cameras)
-		{
-			Camera[] all = allCameras;
-			int n = Math.Min(all.Length, cameras.Length);
-			Array.Copy(all, cameras, n);
-			return n;
-		}
-
-		// Nothing is drawn; the camera is current while it "renders".
+		// Nothing is drawn.
 		public void Render()
 		{
-			current = this;
-			current = null;
-		}
-
-		public void CopyFrom(Camera other)
-		{
-			m_FieldOfView = other.m_FieldOfView;
-			m_Orthographic = other.m_Orthographic;
-			m_OrthographicSize = other.m_OrthographicSize;
-			m_NearClipPlane = other.m_NearClipPlane;
-			m_FarClipPlane = other.m_FarClipPlane;
-			m_ClearFlags = other.m_ClearFlags;
-			m_BackgroundColor = other.m_BackgroundColor;
-			m_CullingMask = other.m_CullingMask;
-			m_Depth = other.m_Depth;
-			m_TargetTexture = other.m_TargetTexture;
-			m_Rect = other.m_Rect;
-			transform.position = other.transform.position;
-			transform.rotation = other.transform.rotation;
 		}
 
 		// ---- conversions between world, viewport and screen ----
@@ -291,14 +201,5 @@ namespace UnityEngine
 		{
 			return ViewportPointToRay(ScreenToViewportPoint(position));
 		}
-	}
-
-	[Flags]
-	public enum DepthTextureMode
-	{
-		None = 0,
-		Depth = 1,
-		DepthNormals = 2,
-		MotionVectors = 4
 	}
 }

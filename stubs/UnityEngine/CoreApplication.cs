@@ -138,52 +138,11 @@ namespace UnityEngine
 			LogException(exception);
 		}
 
-		public static void Assert(bool condition)
-		{
-			if (!condition)
-			{
-				LogError("Assertion failed");
-			}
-		}
-
-		public static void Assert(bool condition, object message)
-		{
-			if (!condition)
-			{
-				LogError("Assertion failed: " + message);
-			}
-		}
-
-		// Nothing is drawn.
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
 		public static void DrawLine(Vector3 start, Vector3 end, Color color)
 		{
 		}
 
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir)
-		{
-		}
-
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest)
 		{
 		}
 	}
@@ -192,7 +151,6 @@ namespace UnityEngine
 	{
 		public int width { get; set; }
 		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	// The window the host shows; SetResolution sets its size.
@@ -213,7 +171,7 @@ namespace UnityEngine
 
 		public static Resolution currentResolution
 		{
-			get { return new Resolution { width = s_Width, height = s_Height, refreshRate = 60 }; }
+			get { return new Resolution { width = s_Width, height = s_Height }; }
 		}
 
 		public static void SetResolution(int width, int height, bool fullscreen)
@@ -299,16 +257,6 @@ namespace UnityEngine
 		public static void InitState(int seed)
 		{
 			s_Random = new System.Random(seed);
-		}
-
-		public static float value
-		{
-			get { return (float)s_Random.NextDouble(); }
-		}
-
-		public static float Range(float min, float max)
-		{
-			return min + (max - min) * value;
 		}
 
 		// max is excluded; when max <= min, min comes back.

@@ -11,46 +11,33 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public abstract class PropertyAttribute : Attribute
 	{
-		public int order { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
 	public class HeaderAttribute : PropertyAttribute
 	{
-		public readonly string header;
-
 		public HeaderAttribute(string header)
 		{
-			this.header = header;
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public sealed class RangeAttribute : PropertyAttribute
 	{
-		public readonly float min;
-		public readonly float max;
-
 		public RangeAttribute(float min, float max)
 		{
-			this.min = min;
-			this.max = max;
 		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
 	public class SpaceAttribute : PropertyAttribute
 	{
-		public readonly float height;
-
 		public SpaceAttribute()
 		{
-			height = 8f;
 		}
 
 		public SpaceAttribute(float height)
 		{
-			this.height = height;
 		}
 	}
 
@@ -71,19 +58,6 @@ namespace UnityEngine
 		{
 			m_Type0 = requiredComponent;
 		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-			m_Type2 = requiredComponent3;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
@@ -99,14 +73,8 @@ namespace UnityEngine
 
 namespace UnityEngine.Assertions
 {
+	// The scripts only name the namespace in a using directive.
 	public static class Assert
 	{
-		public static void IsTrue(bool condition, string message)
-		{
-			if (!condition)
-			{
-				Debug.LogError("Assertion failed. Value was False\nExpected: True\n" + message);
-			}
-		}
 	}
 }

@@ -1,6 +1,5 @@
 // Stands in for the Unity engine's Component and Behaviour.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -84,11 +83,6 @@ namespace UnityEngine
 			return m_GameObject.GetComponents<T>();
 		}
 
-		public void GetComponents<T>(List<T> results)
-		{
-			m_GameObject.GetComponents<T>(results);
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return m_GameObject.GetComponentInChildren<T>(false);
@@ -97,16 +91,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			return m_GameObject.GetComponentInChildren<T>(includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type t)
-		{
-			return m_GameObject.GetComponentInChildren(t, false);
-		}
-
-		public Component GetComponentInChildren(Type t, bool includeInactive)
-		{
-			return m_GameObject.GetComponentInChildren(t, includeInactive);
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -119,69 +103,9 @@ namespace UnityEngine
 			return m_GameObject.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public void GetComponentsInChildren<T>(List<T> results)
-		{
-			m_GameObject.GetComponentsInChildren<T>(false, results);
-		}
-
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-		{
-			m_GameObject.GetComponentsInChildren<T>(includeInactive, result);
-		}
-
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false)
-		{
-			return m_GameObject.GetComponentsInChildren(t, includeInactive);
-		}
-
 		public T GetComponentInParent<T>()
 		{
 			return m_GameObject.GetComponentInParent<T>();
-		}
-
-		public Component GetComponentInParent(Type t)
-		{
-			return m_GameObject.GetComponentInParent(t);
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return m_GameObject.GetComponentsInParent<T>(false);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			return m_GameObject.GetComponentsInParent<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			m_GameObject.SendMessage(methodName);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			m_GameObject.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			m_GameObject.SendMessage(methodName, options);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_GameObject.SendMessage(methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			m_GameObject.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			m_GameObject.BroadcastMessage(methodName, parameter);
 		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options)

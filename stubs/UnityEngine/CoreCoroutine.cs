@@ -5,11 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float m_Seconds;
 
@@ -19,7 +15,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
+	public sealed class WaitForEndOfFrame
 	{
 	}
 
@@ -58,23 +54,8 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		private Func<bool> m_Predicate;
-
-		public WaitUntil(Func<bool> predicate)
-		{
-			m_Predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return !m_Predicate(); }
-		}
-	}
-
 	// A running coroutine: a stack of IEnumerators (a yielded IEnumerator runs nested) and what it waits for.
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Routine;

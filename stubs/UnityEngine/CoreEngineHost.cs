@@ -7,26 +7,9 @@ namespace UnityEngine
 {
 	public static class EngineHost
 	{
-		internal class InvokeEntry
-		{
-			public MonoBehaviour m_Target;
-			public string m_Method;
-			public float m_Time;
-			public float m_Rate;
-
-			public InvokeEntry(MonoBehaviour target, string method, float time, float rate)
-			{
-				m_Target = target;
-				m_Method = method;
-				m_Time = time;
-				m_Rate = rate;
-			}
-		}
-
 		internal static List<GameObject> s_GameObjects = new List<GameObject>();
 		internal static List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
 		internal static List<Coroutine> s_Coroutines = new List<Coroutine>();
-		internal static List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 		private static List<Object> s_Destroys = new List<Object>();
 
 		// Set by Application.Quit.
@@ -40,7 +23,7 @@ namespace UnityEngine
 			}
 		}
 
-		// One frame: time, scene loads, FixedUpdate, Start, Update, Invoke, coroutines, LateUpdate,
+		// One frame: time, scene loads, FixedUpdate, Start, Update, coroutines, LateUpdate,
 		// end-of-frame coroutines, then the destroys of the frame.
 		public static void Step()
 		{
@@ -69,7 +52,6 @@ namespace UnityEngine
 					mb.Message("Update");
 				}
 			}
-			RunInvokes();
 			foreach (Coroutine c in s_Coroutines.ToArray())
 			{
 				if (c.IsReady(false))
@@ -93,34 +75,6 @@ namespace UnityEngine
 			}
 			RunDestroys();
 			Input.EndFrame();
-		}
-
-		private static void RunInvokes()
-		{
-			foreach (InvokeEntry e in s_Invokes.ToArray())
-			{
-				if (!s_Invokes.Contains(e) || Time.time < e.m_Time - 0.00001f)
-				{
-					continue;
-				}
-				if (e.m_Target == null)
-				{
-					s_Invokes.Remove(e);
-					continue;
-				}
-				if (e.m_Rate > 0f)
-				{
-					e.m_Time += e.m_Rate;
-				}
-				else
-				{
-					s_Invokes.Remove(e);
-				}
-				if (!e.m_Target.CallMessage(e.m_Method, null))
-				{
-					Debug.LogError("Trying to Invoke method: " + e.m_Target.GetType().Name + "." + e.m_Method + " couldn't be called.");
-				}
-			}
 		}
 
 		internal static void QueueDestroy(Object obj)
@@ -168,7 +122,6 @@ namespace UnityEngine
 			s_GameObjects.Clear();
 			s_Behaviours.Clear();
 			s_Coroutines.Clear();
-			s_Invokes.Clear();
 			s_Destroys.Clear();
 			Time.Reset();
 			Input.Reset();
@@ -196,7 +149,6 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float fixedDeltaTime { get; set; } = 1f / 60f;
 
 		// Every frame is one fixed step of 1/60 s.
 		internal static void Advance()
@@ -215,7 +167,6 @@ namespace UnityEngine
 			deltaTime = 0f;
 			unscaledTime = 0f;
 			realtimeSinceStartup = 0f;
-			fixedDeltaTime = 1f / 60f;
 		}
 	}
 }

@@ -1,8 +1,6 @@
 // Stands in for the Unity engine's GameObject (hierarchy, components, activation, find, messages).
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -69,11 +67,6 @@ namespace UnityEngine
 		public Transform transform
 		{
 			get { return m_Transform; }
-		}
-
-		public SceneManagement.Scene scene
-		{
-			get { return new SceneManagement.Scene(m_SceneHandle); }
 		}
 
 		public string tag
@@ -264,11 +257,6 @@ namespace UnityEngine
 			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentInChildren(type, false);
-		}
-
 		// Depth first, this object first; inactive objects only when asked for.
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
@@ -304,22 +292,10 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public void GetComponentsInChildren<T>(List<T> results)
-		{
-			GetComponentsInChildren<T>(false, results);
-		}
-
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
 		{
 			results.Clear();
 			CollectInChildren(typeof(T), includeInactive, (c) => results.Add((T)(object)c));
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			List<Component> list = new List<Component>();
-			CollectInChildren(type, includeInactive, (c) => list.Add(c));
-			return list.ToArray();
 		}
 
 		private void CollectInChildren(Type type, bool includeInactive, Action<Component> add)
@@ -365,31 +341,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return GetComponentsInParent<T>(false);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> list = new List<T>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (!includeInactive && !t.m_GameObject.activeInHierarchy)
-				{
-					continue;
-				}
-				foreach (Component c in t.m_GameObject.m_Components)
-				{
-					if (c is T && !c.m_Destroyed)
-					{
-						list.Add((T)(object)c);
-					}
-				}
-			}
-			return list.ToArray();
 		}
 
 		// ---- find ----
@@ -438,35 +389,10 @@ namespace UnityEngine
 
 		// ---- messages ----
 
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, object value)
-		{
-			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			bool received = Deliver(methodName, value);
 			CheckReceiver(received, methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
 		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options)

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 
@@ -80,11 +79,6 @@ namespace UnityEngine
 			MaxDepth = 10
 		});
 
-		public static string ToJson(object obj)
-		{
-			return ToJson(obj, false);
-		}
-
 		public static string ToJson(object obj, bool prettyPrint)
 		{
 			if (obj == null)
@@ -119,22 +113,6 @@ namespace UnityEngine
 			try
 			{
 				return s_Serializer.Deserialize(new StringReader(json), type);
-			}
-			catch (JsonException e)
-			{
-				throw new ArgumentException("JSON parse error: " + e.Message);
-			}
-		}
-
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			if (string.IsNullOrEmpty(json))
-			{
-				return;
-			}
-			try
-			{
-				s_Serializer.Populate(new StringReader(json), objectToOverwrite);
 			}
 			catch (JsonException e)
 			{

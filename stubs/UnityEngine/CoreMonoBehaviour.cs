@@ -1,4 +1,4 @@
-// Stands in for the Unity engine's MonoBehaviour (script messages by reflection, coroutines, Invoke).
+// Stands in for the Unity engine's MonoBehaviour (script messages by reflection, coroutines).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -150,7 +150,6 @@ namespace UnityEngine
 			{
 				Message("OnDestroy");
 			}
-			CancelInvoke();
 			base.DestroyNow();
 			EngineHost.RemoveRef(EngineHost.s_Behaviours, this);
 		}
@@ -173,11 +172,6 @@ namespace UnityEngine
 			EngineHost.s_Coroutines.Add(c);
 			c.Advance();
 			return c;
-		}
-
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
 		}
 
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -238,26 +232,10 @@ namespace UnityEngine
 				c.Stop();
 			}
 		}
-
-		// ---- Invoke ----
-
-		public void Invoke(string methodName, float time)
-		{
-			EngineHost.s_Invokes.Add(new EngineHost.InvokeEntry(this, methodName, Time.time + time, -1f));
-		}
-
-		internal void CancelInvoke()
-		{
-			EngineHost.s_Invokes.RemoveAll((e) => e.m_Target == this);
-		}
 	}
 
 	public class UnityException : Exception
 	{
-		public UnityException()
-		{
-		}
-
 		public UnityException(string message) : base(message)
 		{
 		}

@@ -158,21 +158,6 @@ namespace UnityEngine
 			return CloneFor(original, parent, false, false, Vector3.zero, Quaternion.identity);
 		}
 
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return CloneFor(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return CloneFor(original, null, false, true, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return CloneFor(original, parent, true, true, position, rotation);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Instantiate((Object)original);
@@ -181,21 +166,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Transform parent) where T : Object
 		{
 			return (T)Instantiate((Object)original, parent);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent, worldPositionStays);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation, parent);
 		}
 
 		// ---- Destroy ----

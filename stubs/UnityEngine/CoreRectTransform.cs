@@ -13,18 +13,6 @@ namespace UnityEngine
 		{
 		}
 
-		public Vector2 anchorMin
-		{
-			get { return m_AnchorMin; }
-			set { Vector2 p = anchoredPosition; m_AnchorMin = value; anchoredPosition = p; }
-		}
-
-		public Vector2 anchorMax
-		{
-			get { return m_AnchorMax; }
-			set { Vector2 p = anchoredPosition; m_AnchorMax = value; anchoredPosition = p; }
-		}
-
 		public Vector2 sizeDelta
 		{
 			get { return m_SizeDelta; }

@@ -1,5 +1,4 @@
 // Stands in for the Unity engine's Transform (a real hierarchy with local and world position, rotation, scale).
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -7,7 +6,6 @@ namespace UnityEngine
 {
 	public enum Space
 	{
-		World = 0,
 		Self = 1
 	}
 
@@ -41,12 +39,6 @@ namespace UnityEngine
 		{
 			get { return m_LocalScale; }
 			set { m_LocalScale = value; }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return m_LocalRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
 		}
 
 		// ---- world ----
@@ -137,11 +129,6 @@ namespace UnityEngine
 
 		// ---- moves ----
 
-		public void Rotate(Vector3 eulers)
-		{
-			Rotate(eulers, Space.Self);
-		}
-
 		public void Rotate(Vector3 eulers, Space relativeTo)
 		{
 			Quaternion q = Quaternion.Euler(eulers);
@@ -158,39 +145,6 @@ namespace UnityEngine
 		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
 			Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-		}
-
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
-		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
-		}
-
-		public void Rotate(Vector3 axis, float angle)
-		{
-			Rotate(axis, angle, Space.Self);
-		}
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			if (relativeTo == Space.Self)
-			{
-				localRotation = m_LocalRotation * q;
-			}
-			else
-			{
-				rotation = q * rotation;
-			}
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			LookAt(target.position, worldUp);
 		}
 
 		public void LookAt(Vector3 worldPosition)
@@ -213,19 +167,6 @@ namespace UnityEngine
 		{
 			get { return m_Parent; }
 			set { SetParent(value, true); }
-		}
-
-		public Transform root
-		{
-			get
-			{
-				Transform t = this;
-				while (t.m_Parent != null)
-				{
-					t = t.m_Parent;
-				}
-				return t;
-			}
 		}
 
 		public int childCount

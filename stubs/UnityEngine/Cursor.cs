@@ -4,8 +4,7 @@ namespace UnityEngine
 	public enum CursorLockMode
 	{
 		None = 0,
-		Locked = 1,
-		Confined = 2
+		Locked = 1
 	}
 
 	public class Cursor

@@ -53,11 +53,6 @@ namespace UnityEngine.Events
 		{
 			calls.Clear();
 		}
-
-		public int GetPersistentEventCount()
-		{
-			return 0;
-		}
 	}
 
 	[Serializable]
@@ -107,16 +102,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEvent<T0, T1> : UnityEventBase
 	{
-		public void AddListener(UnityAction<T0, T1> call)
-		{
-			AddCall(call);
-		}
-
-		public void RemoveListener(UnityAction<T0, T1> call)
-		{
-			RemoveCall(call);
-		}
-
 		public void Invoke(T0 arg0, T1 arg1)
 		{
 			foreach (Delegate d in GetCalls())
@@ -129,16 +114,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
 	{
-		public void AddListener(UnityAction<T0, T1, T2> call)
-		{
-			AddCall(call);
-		}
-
-		public void RemoveListener(UnityAction<T0, T1, T2> call)
-		{
-			RemoveCall(call);
-		}
-
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
 		{
 			foreach (Delegate d in GetCalls())
@@ -151,16 +126,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEvent<T0, T1, T2, T3> : UnityEventBase
 	{
-		public void AddListener(UnityAction<T0, T1, T2, T3> call)
-		{
-			AddCall(call);
-		}
-
-		public void RemoveListener(UnityAction<T0, T1, T2, T3> call)
-		{
-			RemoveCall(call);
-		}
-
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
 		{
 			foreach (Delegate d in GetCalls())

@@ -6,15 +6,11 @@ namespace UnityEngine
 		public Gyroscope()
 		{
 			attitude = Quaternion.identity;
-			updateInterval = 1f / 60f;
 		}
 
 		public bool enabled { get; set; }
-		public float updateInterval { get; set; }
 		public Quaternion attitude { get; set; }
-		public Vector3 rotationRate { get; set; }
 		public Vector3 rotationRateUnbiased { get; set; }
-		public Vector3 gravity { get; set; }
 		public Vector3 userAcceleration { get; set; }
 	}
 }

@@ -102,71 +102,7 @@ namespace UnityEngine
 			return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
 		}
 
-		public Vector4 GetRow(int index)
-		{
-			return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-		}
-
-		public void SetColumn(int index, Vector4 column)
-		{
-			this[0, index] = column.x;
-			this[1, index] = column.y;
-			this[2, index] = column.z;
-			this[3, index] = column.w;
-		}
-
-		public void SetRow(int index, Vector4 row)
-		{
-			this[index, 0] = row.x;
-			this[index, 1] = row.y;
-			this[index, 2] = row.z;
-			this[index, 3] = row.w;
-		}
-
-		public Matrix4x4 transpose
-		{
-			get
-			{
-				Matrix4x4 r = new Matrix4x4();
-				for (int row = 0; row < 4; row++)
-					for (int col = 0; col < 4; col++)
-						r[row, col] = this[col, row];
-				return r;
-			}
-		}
-
 		public Matrix4x4 inverse { get { return Inverse(this); } }
-
-		public float determinant
-		{
-			get
-			{
-				double[] m = ToArray(this);
-				double[] inv;
-				return (float)Invert(m, out inv);
-			}
-		}
-
-		public bool isIdentity { get { return this == identity; } }
-
-		public Quaternion rotation
-		{
-			get
-			{
-				Vector3 x = new Vector3(m00, m10, m20).normalized;
-				Vector3 y = new Vector3(m01, m11, m21).normalized;
-				Vector3 z = new Vector3(m02, m12, m22).normalized;
-				return Quaternion.FromAxes(x, y, z);
-			}
-		}
-
-		public Vector3 lossyScale
-		{
-			get
-			{
-				return new Vector3(new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude);
-			}
-		}
 
 		public Vector3 MultiplyPoint(Vector3 point)
 		{
@@ -200,11 +136,6 @@ namespace UnityEngine
 			return res;
 		}
 
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-		{
-			this = TRS(pos, q, s);
-		}
-
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
 			Matrix4x4 r = Rotate(q);
@@ -215,15 +146,6 @@ namespace UnityEngine
 			r.m13 = pos.y;
 			r.m23 = pos.z;
 			return r;
-		}
-
-		public static Matrix4x4 Translate(Vector3 vector)
-		{
-			Matrix4x4 m = identity;
-			m.m03 = vector.x;
-			m.m13 = vector.y;
-			m.m23 = vector.z;
-			return m;
 		}
 
 		public static Matrix4x4 Scale(Vector3 vector)
@@ -354,13 +276,6 @@ namespace UnityEngine
 			res.w = lhs.m30 * vector.x + lhs.m31 * vector.y + lhs.m32 * vector.z + lhs.m33 * vector.w;
 			return res;
 		}
-
-		public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-		{
-			return lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1) && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
-		}
-
-		public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) { return !(lhs == rhs); }
 
 		public override bool Equals(object other)
 		{

@@ -6,11 +6,7 @@ namespace UnityEngine
 {
 	public enum MeshTopology
 	{
-		Triangles = 0,
-		Quads = 2,
-		Lines = 3,
-		LineStrip = 4,
-		Points = 5
+		Triangles = 0
 	}
 
 	[Serializable]
@@ -53,7 +49,6 @@ namespace UnityEngine
 		private List<int[]> m_SubMeshes = new List<int[]> { new int[0] };
 		private List<MeshTopology> m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
 		private List<BlendShape> m_BlendShapes = new List<BlendShape>();
-		private Bounds m_Bounds;
 
 		public Mesh()
 		{
@@ -66,33 +61,11 @@ namespace UnityEngine
 
 		public Vector3[] vertices { get { return Copy(m_Vertices); } set { m_Vertices = Copy(value); } }
 		public Vector3[] normals { get { return Copy(m_Normals); } set { m_Normals = Copy(value); } }
-		public Vector4[] tangents { get { return Copy(m_Tangents); } set { m_Tangents = Copy(value); } }
 		public Vector2[] uv { get { return Copy(m_UV); } set { m_UV = Copy(value); } }
-		public Vector2[] uv2 { get { return Copy(m_UV2); } set { m_UV2 = Copy(value); } }
-		public Color[] colors { get { return Copy(m_Colors); } set { m_Colors = Copy(value); } }
 		public BoneWeight[] boneWeights { get { return Copy(m_BoneWeights); } set { m_BoneWeights = Copy(value); } }
 		public Matrix4x4[] bindposes { get { return Copy(m_Bindposes); } set { m_Bindposes = Copy(value); } }
 
-		public Color32[] colors32
-		{
-			get
-			{
-				Color32[] c = new Color32[m_Colors.Length];
-				for (int i = 0; i < c.Length; i++)
-					c[i] = m_Colors[i];
-				return c;
-			}
-			set
-			{
-				m_Colors = new Color[value == null ? 0 : value.Length];
-				for (int i = 0; i < m_Colors.Length; i++)
-					m_Colors[i] = value[i];
-			}
-		}
-
 		public int vertexCount { get { return m_Vertices.Length; } }
-
-		public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
 
 		// All sub-meshes' triangles, one after another.
 		public int[] triangles
@@ -133,81 +106,13 @@ namespace UnityEngine
 			}
 		}
 
-		public int[] GetIndices(int submesh)
-		{
-			return Copy(m_SubMeshes[submesh]);
-		}
-
 		public int[] GetTriangles(int submesh)
 		{
 			return m_Topologies[submesh] == MeshTopology.Triangles ? Copy(m_SubMeshes[submesh]) : new int[0];
 		}
 
-		public MeshTopology GetTopology(int submesh)
-		{
-			return m_Topologies[submesh];
-		}
-
-		public void SetIndices(int[] indices, MeshTopology topology, int submesh)
-		{
-			if (submesh >= m_SubMeshes.Count)
-				subMeshCount = submesh + 1;
-			m_SubMeshes[submesh] = Copy(indices);
-			m_Topologies[submesh] = topology;
-		}
-
-		public void SetTriangles(int[] triangles, int submesh)
-		{
-			SetIndices(triangles, MeshTopology.Triangles, submesh);
-		}
-
-		public void SetVertices(List<Vector3> inVertices) { m_Vertices = inVertices.ToArray(); }
-		public void SetNormals(List<Vector3> inNormals) { m_Normals = inNormals.ToArray(); }
-		public void SetUVs(int channel, List<Vector2> uvs)
-		{
-			if (channel == 0)
-				m_UV = uvs.ToArray();
-			else if (channel == 1)
-				m_UV2 = uvs.ToArray();
-		}
-
-		public void Clear()
-		{
-			Clear(true);
-		}
-
-		public void Clear(bool keepVertexLayout)
-		{
-			m_Vertices = new Vector3[0];
-			m_Normals = new Vector3[0];
-			m_Tangents = new Vector4[0];
-			m_UV = new Vector2[0];
-			m_UV2 = new Vector2[0];
-			m_Colors = new Color[0];
-			m_BoneWeights = new BoneWeight[0];
-			m_SubMeshes = new List<int[]> { new int[0] };
-			m_Topologies = new List<MeshTopology> { MeshTopology.Triangles };
-			m_BlendShapes.Clear();
-			m_Bounds = new Bounds();
-		}
-
 		public void RecalculateBounds()
 		{
-			if (m_Vertices.Length == 0)
-			{
-				m_Bounds = new Bounds();
-				return;
-			}
-			Vector3 min = m_Vertices[0];
-			Vector3 max = m_Vertices[0];
-			for (int i = 1; i < m_Vertices.Length; i++)
-			{
-				min = Vector3.Min(min, m_Vertices[i]);
-				max = Vector3.Max(max, m_Vertices[i]);
-			}
-			Bounds b = new Bounds();
-			b.SetMinMax(min, max);
-			m_Bounds = b;
 		}
 
 		// Area-weighted face normals summed per vertex.
@@ -233,19 +138,6 @@ namespace UnityEngine
 			for (int i = 0; i < n.Length; i++)
 				n[i] = n[i].normalized;
 			m_Normals = n;
-		}
-
-		public void RecalculateTangents()
-		{
-			m_Tangents = new Vector4[m_Vertices.Length];
-		}
-
-		public void MarkDynamic()
-		{
-		}
-
-		public void UploadMeshData(bool markNoLongerReadable)
-		{
 		}
 
 		// ---- blend shapes ----
@@ -280,19 +172,9 @@ namespace UnityEngine
 			return m_BlendShapes[shapeIndex].name;
 		}
 
-		public int GetBlendShapeIndex(string blendShapeName)
-		{
-			return m_BlendShapes.FindIndex(s => s.name == blendShapeName);
-		}
-
 		public int GetBlendShapeFrameCount(int shapeIndex)
 		{
 			return m_BlendShapes[shapeIndex].frames.Count;
-		}
-
-		public float GetBlendShapeFrameWeight(int shapeIndex, int frameIndex)
-		{
-			return m_BlendShapes[shapeIndex].frames[frameIndex].weight;
 		}
 
 		public void GetBlendShapeFrameVertices(int shapeIndex, int frameIndex, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
@@ -304,11 +186,6 @@ namespace UnityEngine
 				Array.Copy(frame.deltaNormals, deltaNormals, Math.Min(deltaNormals.Length, frame.deltaNormals.Length));
 			if (deltaTangents != null)
 				Array.Copy(frame.deltaTangents, deltaTangents, Math.Min(deltaTangents.Length, frame.deltaTangents.Length));
-		}
-
-		public void ClearBlendShapes()
-		{
-			m_BlendShapes.Clear();
 		}
 
 		internal override Object CloneObject()

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		[SerializeField]
 		private Mesh m_Mesh;
-		private bool m_Instanced;
 
 		public Mesh sharedMesh
 		{
@@ -13,33 +12,6 @@ namespace UnityEngine
 			set
 			{
 				m_Mesh = value;
-				m_Instanced = false;
-			}
-		}
-
-		// This filter's own copy of the mesh, made on first use, as the engine does.
-		public Mesh mesh
-		{
-			get
-			{
-				if (m_Mesh == null)
-				{
-					m_Mesh = new Mesh();
-					m_Instanced = true;
-				}
-				else if (!m_Instanced)
-				{
-					Mesh copy = Instantiate(m_Mesh);
-					copy.name = m_Mesh.name + " Instance";
-					m_Mesh = copy;
-					m_Instanced = true;
-				}
-				return m_Mesh;
-			}
-			set
-			{
-				m_Mesh = value;
-				m_Instanced = true;
 			}
 		}
 	}

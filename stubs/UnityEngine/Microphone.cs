@@ -8,8 +8,6 @@ namespace UnityEngine
 		private class Recording
 		{
 			public AudioClip clip;
-			public bool loop;
-			public float startClock;
 		}
 
 		private static readonly string[] s_DefaultDevices = new string[] { "Built-in Microphone" };
@@ -36,8 +34,6 @@ namespace UnityEngine
 			}
 			Recording rec = new Recording();
 			rec.clip = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
-			rec.loop = loop;
-			rec.startClock = Time.unscaledTime;
 			s_Recordings[device] = rec;
 			return rec.clip;
 		}
@@ -45,35 +41,6 @@ namespace UnityEngine
 		public static void End(string deviceName)
 		{
 			s_Recordings.Remove(Resolve(deviceName));
-		}
-
-		public static bool IsRecording(string deviceName)
-		{
-			Recording rec;
-			if (!s_Recordings.TryGetValue(Resolve(deviceName), out rec))
-				return false;
-			if (!rec.loop && (Time.unscaledTime - rec.startClock) * rec.clip.frequency >= rec.clip.samples)
-				return false;
-			return true;
-		}
-
-		// The sample the recording has reached, wrapping round a looped clip.
-		public static int GetPosition(string deviceName)
-		{
-			Recording rec;
-			if (!s_Recordings.TryGetValue(Resolve(deviceName), out rec))
-				return 0;
-			int pos = (int)((Time.unscaledTime - rec.startClock) * rec.clip.frequency);
-			if (rec.loop)
-				return pos % rec.clip.samples;
-			return System.Math.Min(pos, rec.clip.samples);
-		}
-
-		public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq)
-		{
-			// 0 and 0: any frequency, as the engine reports for such devices.
-			minFreq = 0;
-			maxFreq = 0;
 		}
 
 		internal static void ResetStatics()

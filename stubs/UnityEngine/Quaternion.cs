@@ -21,53 +21,12 @@ namespace UnityEngine
 			this.w = w;
 		}
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-				case 0: return x;
-				case 1: return y;
-				case 2: return z;
-				case 3: return w;
-				default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-				case 0: x = value; break;
-				case 1: y = value; break;
-				case 2: z = value; break;
-				case 3: w = value; break;
-				default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-		}
-
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-		public void Set(float newX, float newY, float newZ, float newW)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-			w = newW;
-		}
 
 		public Vector3 eulerAngles
 		{
 			get { return ToEulerDegrees(this); }
 			set { this = Euler(value); }
-		}
-
-		public Quaternion normalized { get { return Normalize(this); } }
-
-		public void Normalize()
-		{
-			this = Normalize(this);
 		}
 
 		public static Quaternion Normalize(Quaternion q)
@@ -86,12 +45,6 @@ namespace UnityEngine
 		private static bool IsEqualUsingDot(float dot)
 		{
 			return dot > 1f - kEpsilon;
-		}
-
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float dot = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-			return IsEqualUsingDot(dot) ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
 		}
 
 		// Rotation by z degrees about Z, then x about X, then y about Y.
@@ -120,11 +73,6 @@ namespace UnityEngine
 		public static Quaternion EulerRotation(float x, float y, float z)
 		{
 			return Euler(x * Mathf.Rad2Deg, y * Mathf.Rad2Deg, z * Mathf.Rad2Deg);
-		}
-
-		public static Quaternion EulerRotation(Vector3 euler)
-		{
-			return EulerRotation(euler.x, euler.y, euler.z);
 		}
 
 		private static float MakePositive(double degrees)
@@ -187,34 +135,6 @@ namespace UnityEngine
 			double half = angle * Math.PI / 360.0;
 			float s = (float)Math.Sin(half);
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
-		}
-
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			if (q.w < 0f)
-				q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float s = (float)Math.Sqrt(1.0 - q.w * q.w);
-			if (s < 0.001f)
-				axis = new Vector3(1f, 0f, 0f);
-			else
-				axis = new Vector3(q.x / s, q.y / s, q.z / s);
-		}
-
-		public void SetLookRotation(Vector3 view)
-		{
-			this = LookRotation(view);
-		}
-
-		public void SetLookRotation(Vector3 view, Vector3 up)
-		{
-			this = LookRotation(view, up);
-		}
-
-		public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			this = FromToRotation(fromDirection, toDirection);
 		}
 
 		public static Quaternion LookRotation(Vector3 forward)
@@ -309,11 +229,6 @@ namespace UnityEngine
 			return new Quaternion(-rotation.x / n, -rotation.y / n, -rotation.z / n, rotation.w / n);
 		}
 
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			return LerpUnclamped(a, b, Mathf.Clamp01(t));
-		}
-
 		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
 		{
 			if (Dot(a, b) < 0f)
@@ -346,14 +261,6 @@ namespace UnityEngine
 				(float)(a.y * wa + b.y * wb),
 				(float)(a.z * wa + b.z * wb),
 				(float)(a.w * wa + b.w * wb)));
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f)
-				return to;
-			return SlerpUnclamped(from, to, Mathf.Min(1f, maxDegreesDelta / angle));
 		}
 
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)

@@ -1,5 +1,4 @@
 // Stands in for the Unity engine's Renderer (materials and render settings; nothing is drawn).
-using System.Collections.Generic;
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -12,8 +11,6 @@ namespace UnityEngine
 		private Material[] m_Materials = new Material[0];
 		[SerializeField]
 		private ShadowCastingMode m_ShadowCastingMode = ShadowCastingMode.On;
-		[SerializeField]
-		private bool m_ReceiveShadows = true;
 		[SerializeField]
 		private int m_SortingOrder;
 		[SerializeField]
@@ -107,12 +104,6 @@ namespace UnityEngine
 			set { m_ShadowCastingMode = value; }
 		}
 
-		public bool receiveShadows
-		{
-			get { return m_ReceiveShadows; }
-			set { m_ReceiveShadows = value; }
-		}
-
 		public int sortingOrder
 		{
 			get { return m_SortingOrder; }
@@ -124,64 +115,9 @@ namespace UnityEngine
 			get { return m_SortingLayerName; }
 			set { m_SortingLayerName = value; }
 		}
-
-		public int sortingLayerID { get; set; }
-
-		public Matrix4x4 localToWorldMatrix { get { return transform.localToWorldMatrix; } }
-		public Matrix4x4 worldToLocalMatrix { get { return transform.worldToLocalMatrix; } }
-
-		// The mesh's box in the renderer's own space.
-		internal virtual Bounds GetLocalBounds()
-		{
-			return new Bounds();
-		}
-
-		// World-space box around the transformed local box.
-		public Bounds bounds
-		{
-			get
-			{
-				Bounds local = GetLocalBounds();
-				Matrix4x4 m = transform.localToWorldMatrix;
-				Vector3 c = local.center;
-				Vector3 e = local.extents;
-				Bounds world = new Bounds(m.MultiplyPoint3x4(c - e), Vector3.zero);
-				for (int i = 1; i < 8; i++)
-				{
-					Vector3 corner = new Vector3((i & 1) != 0 ? e.x : -e.x, (i & 2) != 0 ? e.y : -e.y, (i & 4) != 0 ? e.z : -e.z);
-					world.Encapsulate(m.MultiplyPoint3x4(c + corner));
-				}
-				return world;
-			}
-		}
-
-		// Whether any enabled camera has the box's centre in its view.
-		public bool isVisible
-		{
-			get
-			{
-				if (!m_Enabled || gameObject == null || !gameObject.activeInHierarchy)
-					return false;
-				Vector3 center = bounds.center;
-				foreach (Camera cam in Camera.allCameras)
-				{
-					Vector3 vp = cam.WorldToViewportPoint(center);
-					if (vp.z > cam.nearClipPlane && vp.z < cam.farClipPlane && vp.x >= 0f && vp.x <= 1f && vp.y >= 0f && vp.y <= 1f)
-						return true;
-				}
-				return false;
-			}
-		}
 	}
 
 	public class MeshRenderer : Renderer
 	{
-		internal override Bounds GetLocalBounds()
-		{
-			MeshFilter filter = GetComponent<MeshFilter>();
-			if (filter != null && filter.sharedMesh != null)
-				return filter.sharedMesh.bounds;
-			return new Bounds();
-		}
 	}
 }

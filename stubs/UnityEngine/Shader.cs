@@ -6,8 +6,6 @@ namespace UnityEngine
 	public sealed class Shader : Object
 	{
 		private static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
-		private static readonly Dictionary<string, int> s_PropertyIds = new Dictionary<string, int>();
-		private static readonly List<string> s_PropertyNames = new List<string>();
 
 		private Shader(string name)
 		{
@@ -16,8 +14,6 @@ namespace UnityEngine
 		}
 
 		public int renderQueue { get; private set; }
-
-		public bool isSupported { get { return true; } }
 
 		// No shader is compiled here, so every name finds one (the same object for the same name).
 		public static Shader Find(string name)
@@ -31,23 +27,6 @@ namespace UnityEngine
 				s_Shaders[name] = shader;
 			}
 			return shader;
-		}
-
-		public static int PropertyToID(string name)
-		{
-			int id;
-			if (!s_PropertyIds.TryGetValue(name, out id))
-			{
-				id = s_PropertyNames.Count;
-				s_PropertyNames.Add(name);
-				s_PropertyIds[name] = id;
-			}
-			return id;
-		}
-
-		internal static string IDToProperty(int id)
-		{
-			return id >= 0 && id < s_PropertyNames.Count ? s_PropertyNames[id] : null;
 		}
 	}
 }

@@ -7,18 +7,6 @@ namespace UnityEngine.U2D
 	{
 		private readonly List<Sprite> m_Sprites = new List<Sprite>();
 
-		public SpriteAtlas()
-		{
-		}
-
-		// The host (an asset loader or a test) packs the sprites in.
-		public SpriteAtlas(IEnumerable<Sprite> sprites)
-		{
-			m_Sprites.AddRange(sprites);
-		}
-
-		public int spriteCount { get { return m_Sprites.Count; } }
-
 		// As in the engine: a copy of the sprite of that name, or null.
 		public Sprite GetSprite(string name)
 		{
@@ -28,14 +16,6 @@ namespace UnityEngine.U2D
 					return Instantiate(sprite);
 			}
 			return null;
-		}
-
-		public int GetSprites(Sprite[] sprites)
-		{
-			int n = 0;
-			for (; n < sprites.Length && n < m_Sprites.Count; n++)
-				sprites[n] = Instantiate(m_Sprites[n]);
-			return n;
 		}
 	}
 }

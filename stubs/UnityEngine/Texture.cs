@@ -3,17 +3,7 @@ namespace UnityEngine
 {
 	public enum TextureWrapMode
 	{
-		Repeat = 0,
-		Clamp = 1,
-		Mirror = 2,
-		MirrorOnce = 3
-	}
-
-	public enum FilterMode
-	{
-		Point = 0,
-		Bilinear = 1,
-		Trilinear = 2
+		Clamp = 1
 	}
 
 	public class Texture : Object
@@ -25,13 +15,5 @@ namespace UnityEngine
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
 
 		public TextureWrapMode wrapMode { get; set; }
-		public FilterMode filterMode { get; set; }
-		public int anisoLevel { get; set; }
-		public float mipMapBias { get; set; }
-
-		public Vector2 texelSize
-		{
-			get { return new Vector2(1f / width, 1f / height); }
-		}
 	}
 }

@@ -7,10 +7,6 @@ namespace UnityEngine
 	{
 		private Color[] m_Pixels;
 		private TextureFormat m_Format;
-		private bool m_MipChain;
-
-		private static Texture2D s_WhiteTexture;
-		private static Texture2D s_BlackTexture;
 
 		public Texture2D(int width, int height)
 			: this(width, height, TextureFormat.RGBA32, true, false)
@@ -27,7 +23,6 @@ namespace UnityEngine
 			m_Width = width;
 			m_Height = height;
 			m_Format = textureFormat;
-			m_MipChain = mipChain;
 			m_Pixels = new Color[width * height];
 			// A new texture starts filled with the engine's default grey-white.
 			Color initial = new Color(0.8039216f, 0.8039216f, 0.8039216f, 0.8039216f);
@@ -37,53 +32,6 @@ namespace UnityEngine
 
 		public override int width { get { return m_Width; } set { throw new Exception("Texture2D width is read-only; use Resize."); } }
 		public override int height { get { return m_Height; } set { throw new Exception("Texture2D height is read-only; use Resize."); } }
-
-		public TextureFormat format { get { return m_Format; } }
-
-		public int mipmapCount
-		{
-			get
-			{
-				if (!m_MipChain)
-					return 1;
-				int size = Math.Max(m_Width, m_Height);
-				int count = 1;
-				while (size > 1)
-				{
-					size >>= 1;
-					count++;
-				}
-				return count;
-			}
-		}
-
-		public static Texture2D whiteTexture
-		{
-			get
-			{
-				if (s_WhiteTexture == null)
-					s_WhiteTexture = Filled(Color.white);
-				return s_WhiteTexture;
-			}
-		}
-
-		public static Texture2D blackTexture
-		{
-			get
-			{
-				if (s_BlackTexture == null)
-					s_BlackTexture = Filled(new Color(0f, 0f, 0f, 0f));
-				return s_BlackTexture;
-			}
-		}
-
-		private static Texture2D Filled(Color c)
-		{
-			Texture2D tex = new Texture2D(4, 4, TextureFormat.RGBA32, false);
-			for (int i = 0; i < tex.m_Pixels.Length; i++)
-				tex.m_Pixels[i] = c;
-			return tex;
-		}
 
 		private bool HasAlpha
 		{
@@ -112,84 +60,11 @@ namespace UnityEngine
 			return c;
 		}
 
-		private int Index(int x, int y)
-		{
-			if (wrapMode == TextureWrapMode.Repeat)
-			{
-				x = ((x % m_Width) + m_Width) % m_Width;
-				y = ((y % m_Height) + m_Height) % m_Height;
-			}
-			else
-			{
-				x = Mathf.Clamp(x, 0, m_Width - 1);
-				y = Mathf.Clamp(y, 0, m_Height - 1);
-			}
-			return y * m_Width + x;
-		}
-
-		public Color GetPixel(int x, int y)
-		{
-			if (m_Pixels.Length == 0)
-				return Color.clear;
-			return m_Pixels[Index(x, y)];
-		}
-
-		public Color GetPixelBilinear(float u, float v)
-		{
-			float fx = u * m_Width - 0.5f;
-			float fy = v * m_Height - 0.5f;
-			int x0 = Mathf.FloorToInt(fx);
-			int y0 = Mathf.FloorToInt(fy);
-			float tx = fx - x0;
-			float ty = fy - y0;
-			Color bottom = Color.LerpUnclamped(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-			Color top = Color.LerpUnclamped(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-			return Color.LerpUnclamped(bottom, top, ty);
-		}
-
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x < 0 || y < 0 || x >= m_Width || y >= m_Height)
 				return;
 			m_Pixels[y * m_Width + x] = Store(color);
-		}
-
-		public Color[] GetPixels()
-		{
-			return (Color[])m_Pixels.Clone();
-		}
-
-		public Color[] GetPixels(int miplevel)
-		{
-			return GetPixels();
-		}
-
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			Color[] block = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++)
-					block[j * blockWidth + i] = m_Pixels[(y + j) * m_Width + x + i];
-			return block;
-		}
-
-		public void SetPixels(Color[] colors)
-		{
-			SetPixels(0, 0, m_Width, m_Height, colors);
-		}
-
-		public void SetPixels(Color[] colors, int miplevel)
-		{
-			SetPixels(colors);
-		}
-
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-		{
-			if (colors == null || colors.Length < blockWidth * blockHeight)
-				throw new ArgumentException("Array size must be at least width*height");
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++)
-					m_Pixels[(y + j) * m_Width + x + i] = Store(colors[j * blockWidth + i]);
 		}
 
 		public Color32[] GetPixels32()
@@ -211,29 +86,6 @@ namespace UnityEngine
 		// Nothing to upload: the pixels are already what reads return.
 		public void Apply()
 		{
-		}
-
-		public void Apply(bool updateMipmaps)
-		{
-		}
-
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-		{
-		}
-
-		public bool Resize(int width, int height)
-		{
-			m_Width = width;
-			m_Height = height;
-			m_Pixels = new Color[width * height];
-			return true;
-		}
-
-		public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-		{
-			m_Format = format;
-			m_MipChain = hasMipMap;
-			return Resize(width, height);
 		}
 
 		// Nothing is rendered, so the pixels read from the screen or RenderTexture.active are blank.

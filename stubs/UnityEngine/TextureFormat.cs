@@ -3,17 +3,12 @@ namespace UnityEngine
 {
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		ARGB4444 = 2,
 		RGB24 = 3,
 		RGBA32 = 4,
 		ARGB32 = 5,
 		RGB565 = 7,
 		R16 = 9,
 		DXT1 = 10,
-		DXT5 = 12,
-		RGBA4444 = 13,
-		BGRA32 = 14,
 		RHalf = 15,
 		RGHalf = 16,
 		RGBAHalf = 17,
@@ -21,7 +16,6 @@ namespace UnityEngine
 		RGFloat = 19,
 		RGBAFloat = 20,
 		ETC_RGB4 = 34,
-		ETC2_RGB = 45,
-		ETC2_RGBA8 = 47
+		ETC2_RGB = 45
 	}
 }

@@ -5,18 +5,13 @@ namespace UnityEngine
 {
 	public enum RenderMode
 	{
-		ScreenSpaceOverlay = 0,
-		ScreenSpaceCamera = 1,
-		WorldSpace = 2
+		ScreenSpaceOverlay = 0
 	}
 
 	public sealed class Canvas : Behaviour
 	{
 		private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
 		private Camera m_WorldCamera;
-		private int m_SortingOrder;
-		private bool m_OverrideSorting;
-		private float m_ScaleFactor = 1.0f;
 
 		public RenderMode renderMode
 		{
@@ -28,29 +23,6 @@ namespace UnityEngine
 		{
 			get { return m_WorldCamera; }
 			set { m_WorldCamera = value; }
-		}
-
-		public int sortingOrder
-		{
-			get { return m_SortingOrder; }
-			set { m_SortingOrder = value; }
-		}
-
-		public bool overrideSorting
-		{
-			get { return m_OverrideSorting; }
-			set { m_OverrideSorting = value; }
-		}
-
-		public float scaleFactor
-		{
-			get { return m_ScaleFactor; }
-			set { m_ScaleFactor = value; }
-		}
-
-		// Nothing is laid out or drawn here, so there is nothing to bring up to date.
-		public static void ForceUpdateCanvases()
-		{
 		}
 	}
 
@@ -89,13 +61,6 @@ namespace UnityEngine
 	public sealed class CanvasRenderer : Component
 	{
 		private Color m_Color = Color.white;
-		private bool m_Cull;
-
-		public bool cull
-		{
-			get { return m_Cull; }
-			set { m_Cull = value; }
-		}
 
 		public void SetColor(Color color)
 		{
@@ -173,15 +138,6 @@ namespace UnityEngine
 				return false;
 			}
 			return rect.rect.Contains(localPoint);
-		}
-
-		public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
-		{
-			if (cam == null)
-			{
-				return new Vector2(worldPoint.x, worldPoint.y);
-			}
-			return cam.WorldToScreenPoint(worldPoint);
 		}
 	}
 }

@@ -71,11 +71,6 @@ namespace UnityEngine.UI
 			set { m_RaycastTarget = value; }
 		}
 
-		public virtual Texture mainTexture
-		{
-			get { return null; }
-		}
-
 		public RectTransform rectTransform
 		{
 			get
@@ -104,11 +99,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public Canvas canvas
-		{
-			get { return GetComponentInParent<Canvas>(); }
-		}
-
 		public virtual void SetAllDirty()
 		{
 			SetLayoutDirty();
@@ -126,36 +116,6 @@ namespace UnityEngine.UI
 
 		public virtual void SetMaterialDirty()
 		{
-		}
-
-		// No tween runs here: the end value applies at once.
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-		{
-			CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
-		}
-
-		public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
-		{
-			if (!useRGB && !useAlpha)
-			{
-				return;
-			}
-			Color current = canvasRenderer.GetColor();
-			Color target = targetColor;
-			if (!useRGB)
-			{
-				target = new Color(current.r, current.g, current.b, targetColor.a);
-			}
-			else if (!useAlpha)
-			{
-				target = new Color(targetColor.r, targetColor.g, targetColor.b, current.a);
-			}
-			canvasRenderer.SetColor(target);
-		}
-
-		public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-		{
-			canvasRenderer.SetAlpha(alpha);
 		}
 
 		// Whether the screen point falls on this graphic as far as CanvasGroups let raycasts through.
@@ -194,11 +154,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public abstract class MaskableGraphic : Graphic
-	{
-	}
-
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		[SerializeField]
 		protected string m_Text = string.Empty;
@@ -236,12 +192,10 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		[SerializeField]
 		private Sprite m_Sprite;
-
-		private Sprite m_OverrideSprite;
 
 		public Sprite sprite
 		{
@@ -255,27 +209,9 @@ namespace UnityEngine.UI
 				}
 			}
 		}
-
-		public Sprite overrideSprite
-		{
-			get { return m_OverrideSprite != null ? m_OverrideSprite : sprite; }
-			set
-			{
-				if (m_OverrideSprite != value)
-				{
-					m_OverrideSprite = value;
-					SetAllDirty();
-				}
-			}
-		}
-
-		public override Texture mainTexture
-		{
-			get { return overrideSprite != null ? overrideSprite.texture : null; }
-		}
 	}
 
-	public class RawImage : MaskableGraphic
+	public class RawImage : Graphic
 	{
 		[SerializeField]
 		private Texture m_Texture;
@@ -311,11 +247,6 @@ namespace UnityEngine.UI
 				SetVerticesDirty();
 			}
 		}
-
-		public override Texture mainTexture
-		{
-			get { return m_Texture; }
-		}
 	}
 
 	public class Mask : UIBehaviour
@@ -324,9 +255,9 @@ namespace UnityEngine.UI
 
 	// Finds the canvas's raycast-target graphics under a screen point (no drawing order: children
 	// after parents, last sibling first as the engine reports the topmost first).
-	public class GraphicRaycaster : BaseRaycaster
+	public class GraphicRaycaster : UIBehaviour
 	{
-		public override Camera eventCamera
+		public Camera eventCamera
 		{
 			get
 			{
@@ -339,7 +270,7 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+		public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
 		{
 			Camera cam = eventCamera;
 			Graphic[] graphics = GetComponentsInChildren<Graphic>();
@@ -359,10 +290,6 @@ namespace UnityEngine.UI
 					continue;
 				}
 				var result = new RaycastResult();
-				result.gameObject = graphic.gameObject;
-				result.module = this;
-				result.screenPosition = eventData.position;
-				result.index = resultAppendList.Count;
 				resultAppendList.Add(result);
 			}
 		}

@@ -9,8 +9,6 @@ namespace UnityEngine
 	{
 		public int left;
 		public int right;
-		public int top;
-		public int bottom;
 
 	}
 }
@@ -38,23 +36,11 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-	{
-		[SerializeField]
-		protected float m_Spacing = 0;
-
-		public float spacing
-		{
-			get { return m_Spacing; }
-			set { m_Spacing = value; }
-		}
-	}
-
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	public class HorizontalLayoutGroup : LayoutGroup
 	{
 	}
 
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+	public class VerticalLayoutGroup : LayoutGroup
 	{
 	}
 
@@ -62,15 +48,7 @@ namespace UnityEngine.UI
 	{
 		public enum Axis
 		{
-			Horizontal = 0,
-			Vertical = 1
-		}
-
-		public enum Constraint
-		{
-			Flexible = 0,
-			FixedColumnCount = 1,
-			FixedRowCount = 2
+			Horizontal = 0
 		}
 
 		[SerializeField]
@@ -81,9 +59,6 @@ namespace UnityEngine.UI
 
 		[SerializeField]
 		protected Vector2 m_Spacing = Vector2.zero;
-
-		[SerializeField]
-		protected Constraint m_Constraint = Constraint.Flexible;
 
 		[SerializeField]
 		protected int m_ConstraintCount = 2;
@@ -104,12 +79,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_Spacing; }
 			set { m_Spacing = value; }
-		}
-
-		public Constraint constraint
-		{
-			get { return m_Constraint; }
-			set { m_Constraint = value; }
 		}
 
 		public int constraintCount

@@ -20,69 +20,21 @@ namespace UnityEngine
 			this.z = z;
 		}
 
-		public Vector3(float x, float y)
-		{
-			this.x = x;
-			this.y = y;
-			z = 0f;
-		}
-
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-				case 0: return x;
-				case 1: return y;
-				case 2: return z;
-				default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-				case 0: x = value; break;
-				case 1: y = value; break;
-				case 2: z = value; break;
-				default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-				}
-			}
-		}
-
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
-		public static Vector3 positiveInfinity { get { return new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity); } }
-		public static Vector3 negativeInfinity { get { return new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public Vector3 normalized { get { return Normalize(this); } }
 
-		public void Set(float newX, float newY, float newZ)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-		}
-
 		public void Normalize()
 		{
 			this = Normalize(this);
-		}
-
-		public void Scale(Vector3 scale)
-		{
-			x *= scale.x;
-			y *= scale.y;
-			z *= scale.z;
 		}
 
 		public static Vector3 Normalize(Vector3 value)
@@ -93,7 +45,6 @@ namespace UnityEngine
 			return zero;
 		}
 
-		public static float Magnitude(Vector3 vector) { return vector.magnitude; }
 		public static float SqrMagnitude(Vector3 vector) { return vector.sqrMagnitude; }
 
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
@@ -141,34 +92,6 @@ namespace UnityEngine
 			return Quaternion.AngleAxis(angle, axis.normalized) * dirA * mag;
 		}
 
-		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-		{
-			Vector3 d = target - current;
-			float sqdist = d.sqrMagnitude;
-			if (sqdist == 0f || (maxDistanceDelta >= 0f && sqdist <= maxDistanceDelta * maxDistanceDelta))
-				return target;
-			float dist = (float)Math.Sqrt(sqdist);
-			return current + d / dist * maxDistanceDelta;
-		}
-
-		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-		}
-
-		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			float vx = currentVelocity.x;
-			float vy = currentVelocity.y;
-			float vz = currentVelocity.z;
-			Vector3 result = new Vector3(
-				Mathf.SmoothDamp(current.x, target.x, ref vx, smoothTime, maxSpeed, deltaTime),
-				Mathf.SmoothDamp(current.y, target.y, ref vy, smoothTime, maxSpeed, deltaTime),
-				Mathf.SmoothDamp(current.z, target.z, ref vz, smoothTime, maxSpeed, deltaTime));
-			currentVelocity = new Vector3(vx, vy, vz);
-			return result;
-		}
-
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
 		public static Vector3 Cross(Vector3 lhs, Vector3 rhs)
@@ -177,24 +100,6 @@ namespace UnityEngine
 		}
 
 		public static float Dot(Vector3 lhs, Vector3 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z; }
-
-		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-		{
-			return -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
-		}
-
-		public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-		{
-			float sqrMag = Dot(onNormal, onNormal);
-			if (sqrMag < Mathf.Epsilon)
-				return zero;
-			return onNormal * Dot(vector, onNormal) / sqrMag;
-		}
-
-		public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-		{
-			return vector - Project(vector, planeNormal);
-		}
 
 		public static float Angle(Vector3 from, Vector3 to)
 		{
@@ -205,35 +110,10 @@ namespace UnityEngine
 			return (float)Math.Acos(dot) * Mathf.Rad2Deg;
 		}
 
-		public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-		{
-			float unsignedAngle = Angle(from, to);
-			float sign = Mathf.Sign(Dot(axis, Cross(from, to)));
-			return unsignedAngle * sign;
-		}
-
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-
-		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-		{
-			if (vector.sqrMagnitude > maxLength * maxLength)
-				return vector.normalized * maxLength;
-			return vector;
-		}
-
-		public static Vector3 Min(Vector3 lhs, Vector3 rhs)
-		{
-			return new Vector3(Mathf.Min(lhs.x, rhs.x), Mathf.Min(lhs.y, rhs.y), Mathf.Min(lhs.z, rhs.z));
-		}
-
-		public static Vector3 Max(Vector3 lhs, Vector3 rhs)
-		{
-			return new Vector3(Mathf.Max(lhs.x, rhs.x), Mathf.Max(lhs.y, rhs.y), Mathf.Max(lhs.z, rhs.z));
-		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
@@ -254,11 +134,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
-		}
-
-		public string ToString(string format)
-		{
-			return string.Format("({0}, {1}, {2})", x.ToString(format, System.Globalization.CultureInfo.InvariantCulture), y.ToString(format, System.Globalization.CultureInfo.InvariantCulture), z.ToString(format, System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 }

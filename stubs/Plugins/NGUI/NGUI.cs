@@ -172,7 +172,6 @@ public class UILabel : UIWidget
 
 public class UIPanel : UIRect
 {
-	public int depth;
 	float mAlpha = 1f;
 
 	public override float alpha
@@ -289,7 +288,6 @@ public class UIButtonColor : MonoBehaviour
 	protected Color mDefaultColor;
 	protected bool mInitDone = false;
 	protected UIWidget mWidget;
-	protected State mState = State.Normal;
 
 	public Color defaultColor
 	{
@@ -336,7 +334,6 @@ public class UIButtonColor : MonoBehaviour
 		{
 			OnInit();
 		}
-		mState = state;
 		if (mWidget != null)
 		{
 			mWidget.color = state == State.Hover ? hover : state == State.Pressed ? pressed : state == State.Disabled ? disabledColor : mDefaultColor;

@@ -6,12 +6,10 @@ public static class NativeGallery
 {
 	public enum Permission
 	{
-		Denied = 0,
 		Granted = 1,
-		ShouldAsk = 2,
 	}
 
-	// What the user answers; a test may set Denied.
+	// What the user answers.
 	public static Permission UserAnswer = Permission.Granted;
 
 	public static Permission CheckPermission()

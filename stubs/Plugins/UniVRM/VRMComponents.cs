@@ -123,9 +123,7 @@ namespace VRM
 
 	public enum FirstPersonFlag
 	{
-		Auto,
 		ThirdPersonOnly,
-		FirstPersonOnly,
 		Both,
 	}
 
@@ -190,8 +188,6 @@ namespace VRM
 
 	public enum UpdateType
 	{
-		None,
-		Update,
 		LateUpdate,
 	}
 

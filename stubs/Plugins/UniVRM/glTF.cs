@@ -10,7 +10,6 @@ namespace UniGLTF
 {
 	public class glTFAssets
 	{
-		public string generator = "UniGLTF";
 		public string version = "2.0";
 	}
 
@@ -30,7 +29,6 @@ namespace UniGLTF
 	public class glTFAccessor
 	{
 		public int bufferView;
-		public int byteOffset;
 		public string type;
 		public int componentType;
 		public int count;
@@ -75,7 +73,6 @@ namespace UniGLTF
 	{
 		public float[] baseColorFactor = { 1f, 1f, 1f, 1f };
 		public float metallicFactor = 0f;
-		public float roughnessFactor = 1f;
 	}
 
 	public class glTFMaterial

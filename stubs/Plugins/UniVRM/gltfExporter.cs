@@ -18,17 +18,13 @@ namespace UniGLTF
 			public List<Material> Materials;
 		}
 
-		protected glTF glTF;
-
 		public GameObject Copy { get; protected set; }
 		public List<Transform> Nodes { get; private set; }
-		public List<Mesh> Meshes { get; private set; }
 		public List<Transform> MeshNodes { get; private set; }
 		public List<Material> Materials { get; private set; }
 
 		public gltfExporter(glTF gltf)
 		{
-			glTF = gltf;
 		}
 
 		/// <summary>
@@ -45,7 +41,6 @@ namespace UniGLTF
 		public void SetExported(Exported exported)
 		{
 			Nodes = exported.Nodes;
-			Meshes = exported.Meshes;
 			MeshNodes = exported.MeshNodes;
 			Materials = exported.Materials;
 		}
