@@ -148,9 +148,8 @@ public class SalsaMgr : MonoBehaviour
             }
             set
             {
-                // Code writes are clamped to 1 to 10, the same range the Range attribute gives the
-                // inspector.
-                m_MicSensitivity = Mathf.Clamp(value, SensitivityMin, SensitivityMax);
+                // Up to 10; 0 (the lip sync settings' lowest volume) keeps the mouth still.
+                m_MicSensitivity = Mathf.Clamp(value, 0f, SensitivityMax);
             }
         }
 

@@ -46,6 +46,7 @@ namespace UnityEngine
 
 		public float length { get { return (float)m_Samples / m_Frequency; } }
 		public int frequency { get { return m_Frequency; } }
+		internal int channelCount { get { return m_Channels; } }
 
 		// Reads data.Length interleaved values from the sample frame offsetSamples on, wrapping round the clip's end.
 		public bool GetData(float[] data, int offsetSamples)

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine's AudioSource (play state and position; no sound is made).
+// Stands in for the Unity engine's AudioSource (play state, position and the playing clip's spectrum; no sound is made).
 using UnityEngine.Audio;
 
 namespace UnityEngine
@@ -135,9 +135,39 @@ namespace UnityEngine
 			m_Time = 0f;
 		}
 
+		// The magnitudes of a Blackman-Harris windowed transform of the 2 * samples.Length frames
+		// at the play position of the channel; all 0 while nothing plays.
 		public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
 		{
 			System.Array.Clear(samples, 0, samples.Length);
+			if (!isPlaying)
+				return;
+			int ch = m_Clip.channelCount;
+			int m = samples.Length * 2;
+			float[] data = new float[m * ch];
+			m_Clip.GetData(data, timeSamples);
+			double[] x = new double[m];
+			double[] cos = new double[m];
+			double[] sin = new double[m];
+			for (int n = 0; n < m; n++)
+			{
+				double a = 2.0 * System.Math.PI * n / m;
+				double w = 0.35875 - 0.48829 * System.Math.Cos(a) + 0.14128 * System.Math.Cos(2 * a) - 0.01168 * System.Math.Cos(3 * a);
+				x[n] = data[n * ch + channel] * w;
+				cos[n] = System.Math.Cos(a);
+				sin[n] = System.Math.Sin(a);
+			}
+			for (int k = 0; k < samples.Length; k++)
+			{
+				double re = 0.0, im = 0.0;
+				for (int n = 0; n < m; n++)
+				{
+					int i = (int)((long)k * n % m);
+					re += x[n] * cos[i];
+					im -= x[n] * sin[i];
+				}
+				samples[k] = (float)(System.Math.Sqrt(re * re + im * im) / m);
+			}
 		}
 	}
 }

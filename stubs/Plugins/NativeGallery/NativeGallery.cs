@@ -1,4 +1,4 @@
-// Stands in for NativeGallery (saving pictures to the device gallery): the gallery is a folder under the save folder and the user has granted access.
+// Stands in for NativeGallery (saving pictures to the device gallery): the gallery is a folder under the save folder; the user grants access unless a test sets another answer.
 using System.IO;
 using UnityEngine;
 
@@ -6,6 +6,7 @@ public static class NativeGallery
 {
 	public enum Permission
 	{
+		Denied = 0,
 		Granted = 1,
 	}
 

@@ -9,6 +9,12 @@ namespace CrazyMinnow.SALSA
 		public int sampleRate = 44100;
 		public bool isActive;
 
+		// Like the add-on's auto start: recording begins when the component starts.
+		void Start()
+		{
+			StartMicrophone();
+		}
+
 		public void Init()
 		{
 			if (audioSrc == null)
