@@ -15,34 +15,9 @@ public class CharacterListTests
 	{
 	}
 
-	/// <summary>The title's Start pressed and run on until the main menu scene is loaded.</summary>
-	static void StartToSceneMain()
-	{
-		TestScene.Fresh();
-		Program.BuildGameMain();
-		Button start = Program.BuildTitle();
-		EngineHost.Step(90);
-		start.onClick.Invoke();
-		for (int i = 0; i < 3600 && SceneManager.GetActiveScene().name != "SceneMain"; i++)
-		{
-			EngineHost.Step();
-		}
-	}
-
-	static GameObject Child(Transform parent, string name, params Type[] components)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		foreach (Type t in components)
-		{
-			go.AddComponent(t);
-		}
-		return go;
-	}
-
 	static T Part<T>(Transform parent, string name, params Type[] components) where T : Component
 	{
-		return Child(parent, name, components).GetComponent<T>();
+		return TestScene.Child(parent, name, components).GetComponent<T>();
 	}
 
 	static Button NewButton(Transform parent, string name)
@@ -63,7 +38,7 @@ public class CharacterListTests
 	/// <summary>A list entry template: its button, thumbnail and name.</summary>
 	static GameObject NewEntry(Transform parent, string name)
 	{
-		var entry = Child(parent, name, typeof(Image), typeof(Button), typeof(MaidViewContentData));
+		var entry = TestScene.Child(parent, name, typeof(Image), typeof(Button), typeof(MaidViewContentData));
 		TestScene.Set(entry.GetComponent<MaidViewContentData>(), "_myButton", entry.GetComponent<Button>());
 		TestScene.Set(entry.GetComponent<MaidViewContentData>(), "_thumb", Part<RawImage>(entry.transform, "Thumb", typeof(RawImage)));
 		TestScene.Set(entry.GetComponent<MaidViewContentData>(), "_nameLabel", NewText(entry.transform, "Name"));
@@ -79,14 +54,9 @@ public class CharacterListTests
 	{
 		var panels = new GameObject("Panels");
 		panels.SetActive(false);
-		var root = Child(panels.transform, "MainMenu", typeof(CanvasGroup), typeof(uGUIWindow), typeof(MainMenuUI));
-		var buttons = Child(root.transform, "Buttons");
-		foreach (string name in new[] { "End", "Config", "Live", "Edit" })
-		{
-			NewButton(buttons.transform, name);
-		}
+		var root = TestScene.Child(panels.transform, "MainMenu", typeof(CanvasGroup), typeof(uGUIWindow), typeof(MainMenuUI));
 		var menu = root.GetComponent<MainMenuUI>();
-		TestScene.Set(menu, "m_Buttons", buttons.transform);
+		Transform buttons = TestScene.MenuButtons(menu);
 		TestScene.Set(menu, "m_ConfigWindow", Part<OtherPanel>(panels.transform, "Config", typeof(CanvasGroup), typeof(OtherPanel)));
 		TestScene.Set(menu, "m_LiveWindow", Part<OtherPanel>(panels.transform, "Live", typeof(CanvasGroup), typeof(OtherPanel)));
 
@@ -127,14 +97,8 @@ public class CharacterListTests
 		panels.SetActive(true);
 		EngineHost.Step(60);
 
-		Click(buttons.transform.Find("Edit").GetComponent<Button>());
+		TestScene.Click(buttons.Find("Edit").GetComponent<Button>());
 		return edit;
-	}
-
-	static void Click(Button button, int frames = 30)
-	{
-		button.onClick.Invoke();
-		EngineHost.Step(frames);
 	}
 
 	static Button Find(Component ui, string path)
@@ -147,28 +111,20 @@ public class CharacterListTests
 		return edit.transform.Find("View").GetComponent<MaidView>();
 	}
 
-	/// <summary>Runs frames until the scene has changed to the given one.</summary>
-	static void StepUntilScene(string name)
-	{
-		for (int i = 0; i < 600 && SceneManager.GetActiveScene().name != name; i++)
-		{
-			EngineHost.Step();
-		}
-	}
-
 	[Fact]
 	public void NewCreateSavesTheNamedCharacterAndOpensTheEditScene()
 	{
-		StartToSceneMain();
+		TestScene.Fresh();
+		TestScene.BootToSceneMain();
 		EditSelectUI edit = BuildMainMenu();
 		int before = View(edit).MaidDataList.Count;
 
-		Click(Find(edit, "NewCreate"));
+		TestScene.Click(Find(edit, "NewCreate"));
 		NewCreateDialog dialog = edit.GetComponentInChildren<NewCreateDialog>();
 		dialog.LastNameField.text = "Kobayashi";
 		dialog.FirstNameField.text = "Aoi";
-		Click(Find(dialog, "Yes"));
-		StepUntilScene("SceneEdit");
+		TestScene.Click(Find(dialog, "Yes"));
+		TestScene.StepUntilScene("SceneEdit");
 
 		Assert.Equal("SceneEdit", SceneManager.GetActiveScene().name);
 		CharacterMgr.MaidFileData saved = GameMain.Instance.CharacterMgr.GetMaidDataByGuid(SceneEdit.GUID);
@@ -181,14 +137,15 @@ public class CharacterListTests
 	[Fact]
 	public void NewCreateRefusesANameOfSpacesOnly()
 	{
-		StartToSceneMain();
+		TestScene.Fresh();
+		TestScene.BootToSceneMain();
 		EditSelectUI edit = BuildMainMenu();
 
-		Click(Find(edit, "NewCreate"));
+		TestScene.Click(Find(edit, "NewCreate"));
 		NewCreateDialog dialog = edit.GetComponentInChildren<NewCreateDialog>();
 		dialog.LastNameField.text = "Kobayashi";
 		dialog.FirstNameField.text = "  ";
-		Click(Find(dialog, "Yes"), 90);
+		TestScene.Click(Find(dialog, "Yes"), 90);
 
 		Assert.Equal("姓・名に空白文字のみの設定はできません！", dialog.transform.Find("Error").GetComponent<Text>().text);
 		Assert.True(dialog.gameObject.activeSelf);
@@ -199,14 +156,15 @@ public class CharacterListTests
 	[Fact]
 	public void TappingASavedCharacterInEditModeLoadsItIntoTheEditScene()
 	{
-		StartToSceneMain();
+		TestScene.Fresh();
+		TestScene.BootToSceneMain();
 		EditSelectUI edit = BuildMainMenu();
 		MaidView view = View(edit);
 		CharacterMgr.MaidFileData data = view.MaidDataList[1];
 
-		Click(view.MaidViewList[1].MyButton);
-		Click(Find(edit, "YesNo/Yes"));
-		StepUntilScene("SceneEdit");
+		TestScene.Click(view.MaidViewList[1].MyButton);
+		TestScene.Click(Find(edit, "YesNo/Yes"));
+		TestScene.StepUntilScene("SceneEdit");
 
 		Assert.Equal("SceneEdit", SceneManager.GetActiveScene().name);
 		Assert.Equal(data.guid, SceneEdit.GUID);
@@ -216,14 +174,15 @@ public class CharacterListTests
 	[Fact]
 	public void DeleteModeDeletesTheTappedCharactersFile()
 	{
-		StartToSceneMain();
+		TestScene.Fresh();
+		TestScene.BootToSceneMain();
 		EditSelectUI edit = BuildMainMenu();
 		MaidView view = View(edit);
 		CharacterMgr.MaidFileData data = view.MaidDataList[0];
 
-		Click(Find(edit, "Delete"));
-		Click(view.MaidViewList[0].MyButton);
-		Click(Find(edit, "YesNo/Yes"));
+		TestScene.Click(Find(edit, "Delete"));
+		TestScene.Click(view.MaidViewList[0].MyButton);
+		TestScene.Click(Find(edit, "YesNo/Yes"));
 
 		Assert.False(File.Exists(data.fileName));
 		Assert.Equal(2, view.MaidDataList.Count);
@@ -234,7 +193,8 @@ public class CharacterListTests
 	[Fact]
 	public void ReNameModeSavesTheNewNamesUnderTheSameFile()
 	{
-		StartToSceneMain();
+		TestScene.Fresh();
+		TestScene.BootToSceneMain();
 		EditSelectUI edit = BuildMainMenu();
 		MaidView view = View(edit);
 		// A live character chosen before (the live settings' character select stores it): the
@@ -242,13 +202,13 @@ public class CharacterListTests
 		GameMain.Instance.LiveMgr.SetMaidData(view.MaidDataList[0].guid);
 		CharacterMgr.MaidFileData data = view.MaidDataList[2];
 
-		Click(Find(edit, "ReName"));
-		Click(view.MaidViewList[2].MyButton, 60);
+		TestScene.Click(Find(edit, "ReName"));
+		TestScene.Click(view.MaidViewList[2].MyButton, 60);
 		NewCreateDialog dialog = edit.GetComponentInChildren<NewCreateDialog>();
 		Assert.Equal(data.status.m_firstName, dialog.FirstNameField.text);
 		dialog.LastNameField.text = "Sato";
 		dialog.FirstNameField.text = "Mio";
-		Click(Find(dialog, "Yes"), 60);
+		TestScene.Click(Find(dialog, "Yes"), 60);
 
 		CharacterMgr.MaidFileData renamed = GameMain.Instance.CharacterMgr.MaidFileLoadPre(data.fileName);
 		Assert.Equal("Mio", renamed.status.m_firstName);

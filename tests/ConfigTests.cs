@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -18,22 +16,10 @@ public class ConfigTests
 	{
 	}
 
-	/// <summary>
-	/// The app's start from the title to SceneMain; the settings are read anew from the save
-	/// folder.
-	/// </summary>
+	/// <summary>The app's start from the title to SceneMain, on the save folder Fresh set.</summary>
 	static void Boot()
 	{
-		typeof(MobileConfigData).GetField("m_Config", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new MobileConfigData.MobileConfig());
-		typeof(MobileConfigData).GetField("m_IsLoadedDefault", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		Program.BuildGameMain();
-		Button start = Program.BuildTitle();
-		EngineHost.Step(90);
-		start.onClick.Invoke();
-		for (int i = 0; i < 3600 && SceneManager.GetActiveScene().name != "SceneMain"; i++)
-		{
-			EngineHost.Step();
-		}
+		TestScene.BootToSceneMain();
 		Assert.Equal("SceneMain", SceneManager.GetActiveScene().name);
 		// The setting windows finish closing on the scene change.
 		EngineHost.Step(30);
@@ -42,21 +28,8 @@ public class ConfigTests
 	/// <summary>The app quit and started again on the same save folder.</summary>
 	static void Restart()
 	{
-		string save = Application.persistentDataPath;
-		EngineHost.Reset();
-		Application.persistentDataPath = save;
+		TestScene.Fresh(Application.persistentDataPath);
 		Boot();
-	}
-
-	static GameObject Child(Transform parent, string name, params Type[] components)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		foreach (Type t in components)
-		{
-			go.AddComponent(t);
-		}
-		return go;
 	}
 
 	/// <summary>
@@ -70,7 +43,7 @@ public class ConfigTests
 		Transform buttons = BuildMainMenu();
 		GameMain.Instance.SettingUIMgr.HelpWindow.transform.Find("Buttons/BackSnap").GetComponent<Button>().onClick.Invoke();
 		EngineHost.Step(30);
-		Click(buttons.Find("Config").GetComponent<Button>());
+		TestScene.Click(buttons.Find("Config").GetComponent<Button>());
 		ConfigUI config = GameObject.Find("Panels/Config").GetComponent<ConfigUI>();
 		Assert.True(config.gameObject.activeSelf);
 		Assert.False(MainMenuUI.Instance.gameObject.activeSelf);
@@ -86,55 +59,44 @@ public class ConfigTests
 	{
 		var panels = new GameObject("Panels");
 		panels.SetActive(false);
-		var license = Child(panels.transform, "License", typeof(LicenseUI)).GetComponent<LicenseUI>();
-		var view = Child(license.transform, "View", typeof(ScrollRect)).GetComponent<ScrollRect>();
-		view.content = Child(view.transform, "Content", typeof(RectTransform)).GetComponent<RectTransform>();
-		var templates = Child(license.transform, "Templates");
+		var license = TestScene.Child(panels.transform, "License", typeof(LicenseUI)).GetComponent<LicenseUI>();
+		var view = TestScene.Child(license.transform, "View", typeof(ScrollRect)).GetComponent<ScrollRect>();
+		view.content = TestScene.Child(view.transform, "Content", typeof(RectTransform)).GetComponent<RectTransform>();
+		var templates = TestScene.Child(license.transform, "Templates");
 		templates.SetActive(false);
 		TestScene.Set(license, "m_scrollView", view);
-		TestScene.Set(license, "m_textPrefab", Child(templates.transform, "Text", typeof(Text)));
-		TestScene.Set(license, "m_CloseButton", Child(license.transform, "Close", typeof(Image), typeof(Button)).GetComponent<Button>());
-		TestScene.Set(license, "m_BackButton", Child(license.transform, "Back", typeof(Image), typeof(Button)).GetComponent<Button>());
+		TestScene.Set(license, "m_textPrefab", TestScene.Child(templates.transform, "Text", typeof(Text)));
+		TestScene.Set(license, "m_CloseButton", TestScene.Child(license.transform, "Close", typeof(Image), typeof(Button)).GetComponent<Button>());
+		TestScene.Set(license, "m_BackButton", TestScene.Child(license.transform, "Back", typeof(Image), typeof(Button)).GetComponent<Button>());
 
-		var config = Child(panels.transform, "Config", typeof(ConfigUI)).GetComponent<ConfigUI>();
-		var top = Child(config.transform, "Top", typeof(GridLayoutGroup));
+		var config = TestScene.Child(panels.transform, "Config", typeof(ConfigUI)).GetComponent<ConfigUI>();
+		var top = TestScene.Child(config.transform, "Top", typeof(GridLayoutGroup));
 		foreach (string name in new[] { "Opinion", "FAQ", "License", "Contract", "Privacy" })
 		{
-			Child(top.transform, name, typeof(Image), typeof(Button));
+			TestScene.Child(top.transform, name, typeof(Image), typeof(Button));
 		}
-		var bottom = Child(config.transform, "Bottom", typeof(GridLayoutGroup));
+		var bottom = TestScene.Child(config.transform, "Bottom", typeof(GridLayoutGroup));
 		foreach (string name in new[] { "Config", "LipSync", "Flick", "Camera", "Help" })
 		{
-			Child(bottom.transform, name, typeof(Image), typeof(Button));
+			TestScene.Child(bottom.transform, name, typeof(Image), typeof(Button));
 		}
 		TestScene.Set(config, "m_TopGroup", top.GetComponent<GridLayoutGroup>());
 		TestScene.Set(config, "m_BottomGroup", bottom.GetComponent<GridLayoutGroup>());
 		TestScene.Set(config, "m_license", license);
-		TestScene.Set(config, "m_BackButton", Child(config.transform, "Back", typeof(Image), typeof(Button)).GetComponent<Button>());
+		TestScene.Set(config, "m_BackButton", TestScene.Child(config.transform, "Back", typeof(Image), typeof(Button)).GetComponent<Button>());
 
 		var root = new GameObject("MainMenu");
 		root.SetActive(false);
 		root.AddComponent<uGUIWindow>();
 		var menu = root.AddComponent<MainMenuUI>();
-		var buttons = Child(root.transform, "Buttons");
-		foreach (string name in new[] { "End", "Config", "Live", "Edit" })
-		{
-			Child(buttons.transform, name, typeof(Image), typeof(Button));
-		}
-		TestScene.Set(menu, "m_Buttons", buttons.transform);
-		TestScene.Set(menu, "m_EditWindow", Child(panels.transform, "Edit", typeof(OtherPanel)).GetComponent<OtherPanel>());
-		TestScene.Set(menu, "m_LiveWindow", Child(panels.transform, "Live", typeof(OtherPanel)).GetComponent<OtherPanel>());
+		Transform buttons = TestScene.MenuButtons(menu);
+		TestScene.Set(menu, "m_EditWindow", TestScene.Child(panels.transform, "Edit", typeof(OtherPanel)).GetComponent<OtherPanel>());
+		TestScene.Set(menu, "m_LiveWindow", TestScene.Child(panels.transform, "Live", typeof(OtherPanel)).GetComponent<OtherPanel>());
 		TestScene.Set(menu, "m_ConfigWindow", config);
 		panels.SetActive(true);
 		root.SetActive(true);
 		EngineHost.Step(60);
-		return buttons.transform;
-	}
-
-	static void Click(Button button, int frames = 30)
-	{
-		button.onClick.Invoke();
-		EngineHost.Step(frames);
+		return buttons;
 	}
 
 	static Button MenuButton(ConfigUI config, string name)
@@ -154,19 +116,19 @@ public class ConfigTests
 		ConfigUI config = StartToConfig();
 		SettingUIMgr ui = GameMain.Instance.SettingUIMgr;
 
-		Click(MenuButton(config, "Camera"));
+		TestScene.Click(MenuButton(config, "Camera"));
 		Assert.True(ui.CameraConfig.gameObject.activeSelf);
 		Assert.False(config.gameObject.activeSelf);
 		((GenericUICreater.ItemSelectButton)Item(ui.CameraConfig, "ジャイロカメラ(背景)")).buttonLeft.onClick.Invoke();
-		Click(ui.CameraConfig.BackButton);
+		TestScene.Click(ui.CameraConfig.BackButton);
 		Assert.False(ui.CameraConfig.gameObject.activeSelf);
 		Assert.True(config.gameObject.activeSelf);
 
-		Click(MenuButton(config, "LipSync"));
+		TestScene.Click(MenuButton(config, "LipSync"));
 		Assert.NotEqual(0f, GameMain.Instance.LipSyncMgr.Variable.MicSensitivity);
 		((GenericUICreater.ItemSlider)Item(ui.LipsyncConfig, "音量の反映度")).slider.value = 0f;
 		Assert.Equal(0f, GameMain.Instance.LipSyncMgr.Variable.MicSensitivity);
-		Click(ui.LipsyncConfig.MyWindow.BackButton);
+		TestScene.Click(ui.LipsyncConfig.MyWindow.BackButton);
 		Assert.True(config.gameObject.activeSelf);
 
 		Restart();
@@ -181,7 +143,7 @@ public class ConfigTests
 	{
 		ConfigUI config = StartToConfig();
 
-		Click(MenuButton(config, "License"));
+		TestScene.Click(MenuButton(config, "License"));
 		LicenseUI license = GameObject.Find("Panels/License").GetComponent<LicenseUI>();
 		Assert.True(license.gameObject.activeSelf);
 		Transform content = license.transform.Find("View/Content");
@@ -189,7 +151,7 @@ public class ConfigTests
 		Assert.NotEmpty(texts);
 		Assert.Equal(texts.Select(t => t.text), content.GetComponentsInChildren<Text>(true).Select(t => t.text));
 
-		Click(license.transform.Find("Back").GetComponent<Button>());
+		TestScene.Click(license.transform.Find("Back").GetComponent<Button>());
 		Assert.False(license.gameObject.activeSelf);
 		Assert.True(config.gameObject.activeSelf);
 	}
@@ -200,11 +162,11 @@ public class ConfigTests
 		ConfigUI config = StartToConfig();
 		HelpWindow help = GameMain.Instance.SettingUIMgr.HelpWindow;
 
-		Click(MenuButton(config, "Help"));
+		TestScene.Click(MenuButton(config, "Help"));
 		Assert.True(help.gameObject.activeSelf);
 		Button category = help.transform.Find("Menu/View/Content").GetComponentsInChildren<Button>()
 			.First(b => b.GetComponentInChildren<Text>().text == "遊び方");
-		Click(category);
+		TestScene.Click(category);
 		Transform snap = help.transform.Find("Snap");
 		Assert.True(snap.gameObject.activeSelf);
 		Image[] pages = snap.Find("View/Content").GetComponentsInChildren<Image>();
@@ -221,10 +183,10 @@ public class ConfigTests
 		Assert.Equal(new[] { 1f, 2f }, marks.Select(m => m.rectTransform.localScale.x));
 
 		// Back goes to the category menu; Close leaves the help for the main menu.
-		Click(help.transform.Find("Buttons/BackSnap").GetComponent<Button>());
+		TestScene.Click(help.transform.Find("Buttons/BackSnap").GetComponent<Button>());
 		Assert.False(snap.gameObject.activeSelf);
 		Assert.True(help.transform.Find("Menu").gameObject.activeSelf);
-		Click(help.CloseButton);
+		TestScene.Click(help.CloseButton);
 		Assert.False(help.gameObject.activeSelf);
 		Assert.True(MainMenuUI.Instance.MyWindow.gameObject.activeSelf);
 	}
@@ -238,7 +200,7 @@ public class ConfigTests
 		HelpWindow help = GameMain.Instance.SettingUIMgr.HelpWindow;
 		Assert.True(help.gameObject.activeSelf);
 		Assert.Equal(2, help.transform.Find("Snap/View/Content").GetComponentsInChildren<Image>().Length);
-		Click(help.transform.Find("Buttons/BackSnap").GetComponent<Button>());
+		TestScene.Click(help.transform.Find("Buttons/BackSnap").GetComponent<Button>());
 		Assert.False(help.gameObject.activeSelf);
 
 		Restart();
@@ -253,14 +215,14 @@ public class ConfigTests
 		ConfigUI config = StartToConfig();
 		GenericConfigUI generic = GameMain.Instance.SettingUIMgr.GengericConfig;
 
-		Click(MenuButton(config, "Config"));
+		TestScene.Click(MenuButton(config, "Config"));
 		Assert.True(generic.gameObject.activeSelf);
 		((GenericUICreater.ItemSlider)Item(generic, "音量")).slider.value = 0.2f;
 		Assert.Equal(0.2f, GameMain.Instance.SoundMgr.GetVolumeBGM(), 4);
 		// The buttons run from the highest anti-aliasing to none.
 		((GenericUICreater.TripleSelectButton)Item(generic, "アンチエイリアス")).buttonList[0].onClick.Invoke();
 		Assert.Equal(4, QualitySettings.antiAliasing);
-		Click(generic.BackButton);
+		TestScene.Click(generic.BackButton);
 		Assert.True(config.gameObject.activeSelf);
 
 		// A new run of the app starts on the engine's default.

@@ -19,25 +19,25 @@ public class EditSceneTests
 	static SceneEdit SetUp()
 	{
 		TestScene.Fresh();
-		StartGameMain();
+		TestScene.StartGameMain();
 
 		var root = new GameObject("SceneEdit");
 		root.SetActive(false);
 		var scene = Add<SceneEdit>(root);
 		Add<SceneEditTextureLoader>(root);
 		Wire(Add<SceneEditUIAutoFade>(root));
-		var blocker = Child(root.transform, "AwakeBlocker");
+		var blocker = TestScene.Child(root.transform, "AwakeBlocker");
 		blocker.SetActive(false);
 		TestScene.Set(scene, "m_awakeBlocker", blocker);
 		// References whose prefab layout the code relies on: named children, a parent, a component.
-		var lengthSlider = Child(root.transform, "CustomPartsLengthSlider");
-		Add<Text>(Child(lengthSlider.transform, "FitText"));
-		Add<Slider>(Child(lengthSlider.transform, "Slider"));
+		var lengthSlider = TestScene.Child(root.transform, "CustomPartsLengthSlider");
+		Add<Text>(TestScene.Child(lengthSlider.transform, "FitText"));
+		Add<Slider>(TestScene.Child(lengthSlider.transform, "Slider"));
 		TestScene.Set(Field<SceneEditPartsCustomWindow>(scene, "m_partsCustomWindow", true), "m_lengthSliderPrefab", Add<SCENE_EDIT.CUSTOM_PARTS.CustomPartsLengthSlider>(lengthSlider));
 		var menuItemWindow = Field<SceneEditMenuItemWindow>(scene, "m_menuItemWindow", true);
-		TestScene.Set(menuItemWindow, "m_subPropCountLabel", Add<Text>(Child(Child(menuItemWindow.transform, "PropCount").transform, "Label")));
+		TestScene.Set(menuItemWindow, "m_subPropCountLabel", Add<Text>(TestScene.Child(TestScene.Child(menuItemWindow.transform, "PropCount").transform, "Label")));
 		var presets = Field<ColorPresetMgr>(Field<SceneEditColorPaletteWindow>(scene, "m_colorPaletteWindow", true), "m_colorPreset");
-		var presetButton = Add<SceneEditColorPresetButton>(Child(presets.transform, "PresetButton"));
+		var presetButton = Add<SceneEditColorPresetButton>(TestScene.Child(presets.transform, "PresetButton"));
 		Wire(presetButton);
 		TestScene.Set(presets, "_prefabPresetButton", presetButton.gameObject);
 		Wire(scene);
@@ -47,23 +47,6 @@ public class EditSceneTests
 		root.SetActive(true);
 		EngineHost.Step(120);
 		return scene;
-	}
-
-	/// <summary>The game's base objects, as the first scene holds them, with managers and character ready.</summary>
-	static void StartGameMain()
-	{
-		Program.BuildGameMain();
-		EngineHost.Step();
-		GameMain.Instance.InitMgr();
-		GameMain.Instance.InitMgr2();
-		EngineHost.Step(60);
-	}
-
-	static GameObject Child(Transform parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		return go;
 	}
 
 	/// <summary>Adds a component after those it requires, as the editor does.</summary>
@@ -113,11 +96,11 @@ public class EditSceneTests
 				}
 				else if (ft == typeof(GameObject))
 				{
-					f.SetValue(c, Child(c.transform, f.Name));
+					f.SetValue(c, TestScene.Child(c.transform, f.Name));
 				}
 				else if (ft == typeof(Transform) || ft == typeof(RectTransform))
 				{
-					var go = Child(c.transform, f.Name);
+					var go = TestScene.Child(c.transform, f.Name);
 					f.SetValue(c, ft == typeof(RectTransform) ? (object)Add<RectTransform>(go) : go.transform);
 				}
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Camera))
@@ -125,10 +108,10 @@ public class EditSceneTests
 					Component own = c.GetComponent(ft);
 					if (own == null || own == c)
 					{
-						own = Add(Child(c.transform, f.Name), ft);
+						own = Add(TestScene.Child(c.transform, f.Name), ft);
 						if (own is ScrollRect)
 						{
-							((ScrollRect)own).content = Add<RectTransform>(Child(own.transform, "Content"));
+							((ScrollRect)own).content = Add<RectTransform>(TestScene.Child(own.transform, "Content"));
 						}
 						if (ft.Assembly == typeof(SceneEdit).Assembly)
 						{
@@ -148,23 +131,17 @@ public class EditSceneTests
 		if (create && (UnityEngine.Object)f.GetValue(o) == null)
 		{
 			var owner = (Component)o;
-			var comp = Add(Child(owner.transform, name), f.FieldType);
+			var comp = Add(TestScene.Child(owner.transform, name), f.FieldType);
 			f.SetValue(o, comp);
 			Wire(comp);
 		}
 		return (T)f.GetValue(o);
 	}
 
-	static void Click(Button button, int frames = 30)
-	{
-		button.onClick.Invoke();
-		EngineHost.Step(frames);
-	}
-
 	static void Click(Component owner, string buttonField, int frames = 30)
 	{
 		object b = Field<object>(owner, buttonField);
-		Click(b is Button ? (Button)b : b is ButtonMgr ? ((ButtonMgr)b).Button : ((ButtonSelectSystem)b).Button, frames);
+		TestScene.Click(b is Button ? (Button)b : b is ButtonMgr ? ((ButtonMgr)b).Button : ((ButtonSelectSystem)b).Button, frames);
 	}
 
 	/// <summary>The active buttons a window built in its scroll content, in list order.</summary>
@@ -206,14 +183,14 @@ public class EditSceneTests
 		Maid maid = scene.EditMaid;
 
 		OpenCategory(scene, "m_buttonDressParts");
-		Click(CategoryButton(scene, CategoryType.DRESS_PARTS, MPN.wear).Button);
-		Click(ItemButton(scene, "wear_edit_b.menu").Button, 60);
+		TestScene.Click(CategoryButton(scene, CategoryType.DRESS_PARTS, MPN.wear).Button);
+		TestScene.Click(ItemButton(scene, "wear_edit_b.menu").Button, 60);
 		Assert.Equal("wear_edit_b.menu", maid.GetProp(MPN.wear).strFileName);
 
 		Click(scene.EditMenuUI, "m_buttonBodyParts");
-		Click(CategoryButton(scene, CategoryType.BODY_PARTS, MPN.acctatoo).Button);
-		Click(ItemButton(scene, "acctatoo_edit_a.menu").Button, 60);
-		Click(ItemButton(scene, "acctatoo_edit_b.menu").Button, 60);
+		TestScene.Click(CategoryButton(scene, CategoryType.BODY_PARTS, MPN.acctatoo).Button);
+		TestScene.Click(ItemButton(scene, "acctatoo_edit_a.menu").Button, 60);
+		TestScene.Click(ItemButton(scene, "acctatoo_edit_b.menu").Button, 60);
 		Assert.Equal("acctatoo_edit_a.menu", maid.GetSubProp(MPN.acctatoo, 0).strFileName);
 		Assert.Equal("acctatoo_edit_b.menu", maid.GetSubProp(MPN.acctatoo, 1).strFileName);
 	}
@@ -225,10 +202,10 @@ public class EditSceneTests
 		scene.SubPropMax = 2;
 
 		OpenCategory(scene, "m_buttonBodyParts");
-		Click(CategoryButton(scene, CategoryType.BODY_PARTS, MPN.acctatoo).Button);
+		TestScene.Click(CategoryButton(scene, CategoryType.BODY_PARTS, MPN.acctatoo).Button);
 		foreach (string file in new[] { "acctatoo_edit_a.menu", "acctatoo_edit_b.menu", "acctatoo_edit_c.menu" })
 		{
-			Click(ItemButton(scene, file).Button, 60);
+			TestScene.Click(ItemButton(scene, file).Button, 60);
 		}
 
 		Assert.Equal("acctatoo_edit_a.menu", scene.EditMaid.GetSubProp(MPN.acctatoo, 0).strFileName);
@@ -266,7 +243,7 @@ public class EditSceneTests
 
 		var presets = Field<ColorPresetMgr>(palette, "m_colorPreset");
 		Click(palette, "m_buttonPreset");
-		Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
+		TestScene.Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
 		string file = Path.Combine(SceneEdit.SaveFilePath, "ColorPreset.csv");
 		Assert.StartsWith("1,120,", File.ReadAllLines(file)[0]);
 
@@ -274,12 +251,12 @@ public class EditSceneTests
 		Field<Slider>(palette, "m_hueSlider").value = 30;
 		Click(palette, "m_buttonPreset");
 		Click(presets, "_buttonLoad");
-		Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
+		TestScene.Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
 		Assert.Equal(120, parts.GetPartsColor(MaidParts.PARTS_COLOR.EYE_BROW).m_nMainHue);
 
 		Click(presets, "_buttonDelete");
-		Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
-		Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
+		TestScene.Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
+		TestScene.Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
 		Assert.StartsWith("0,", File.ReadAllLines(file)[0]);
 	}
 
@@ -289,7 +266,7 @@ public class EditSceneTests
 		var scene = SetUp();
 
 		OpenCategory(scene, "m_buttonBodyFigure");
-		Click(Listed<SceneEditCategoryButton>(scene.CategoryWindow, "m_scrollView")[0].Button);
+		TestScene.Click(Listed<SceneEditCategoryButton>(scene.CategoryWindow, "m_scrollView")[0].Button);
 		SceneEditBodyFigureSlider slider = scene.BodyFigureWindow.GetComponentsInChildren<SceneEditBodyFigureSlider>(false)
 			.First(s => s.Label.text == EditCategoryBodyFigureData.DataList[0].MpnDic[MPN.sintyou]);
 		slider.Slider.value = 70;
@@ -301,7 +278,7 @@ public class EditSceneTests
 	static SceneEditCharacterPresetButton[] OpenPresets(SceneEdit scene, SceneEditCharacterPresetWindow.PresetMode mode)
 	{
 		var data = EditCategoryCharaPresetData.DataList.Where(d => EditCategoryCharaPresetData.EnabledList.Contains(d.Id)).ToList();
-		Click(Listed<SceneEditCategoryButton>(scene.CategoryWindow, "m_scrollView")[data.FindIndex(d => d.Mode == mode)].Button);
+		TestScene.Click(Listed<SceneEditCategoryButton>(scene.CategoryWindow, "m_scrollView")[data.FindIndex(d => d.Mode == mode)].Button);
 		return Listed<SceneEditCharacterPresetButton>(scene.CharacterPresetWindow, "m_scrollView");
 	}
 
@@ -317,22 +294,22 @@ public class EditSceneTests
 		OpenCategory(scene, "m_buttonPreset");
 
 		maid.SetProp(MPN.sintyou, 20);
-		Click(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.SAVE_MODE_ALL).Last().Button, 60);
+		TestScene.Click(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.SAVE_MODE_ALL).Last().Button, 60);
 		Assert.Equal(stock.Count + 1, mgr.PresetListLoad().Count);
 
 		maid.SetProp(MPN.sintyou, 40);
 		var saved = mine(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.SAVE_MODE_ALL));
-		Click(saved.Button);
-		Click(saved.Button, 60);
+		TestScene.Click(saved.Button);
+		TestScene.Click(saved.Button, 60);
 		Assert.Equal(stock.Count + 1, mgr.PresetListLoad().Count);
 
 		maid.SetProp(MPN.sintyou, 90);
-		Click(mine(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.LOAD_MODE_ALL)).Button, 120);
+		TestScene.Click(mine(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.LOAD_MODE_ALL)).Button, 120);
 		Assert.Equal(40, maid.GetProp(MPN.sintyou).value);
 
 		var doomed = mine(OpenPresets(scene, SceneEditCharacterPresetWindow.PresetMode.DELETE_MODE));
-		Click(doomed.Button);
-		Click(doomed.Button, 60);
+		TestScene.Click(doomed.Button);
+		TestScene.Click(doomed.Button, 60);
 		Assert.Equal(stock, mgr.PresetListLoad().Select(p => p.strFileName).ToList());
 	}
 
@@ -349,7 +326,7 @@ public class EditSceneTests
 		EngineHost.Step(60);
 
 		OpenCategory(scene, "m_buttonPartsCustom");
-		Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.hairf).Button);
+		TestScene.Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.hairf).Button);
 		var length = window.GetComponentsInChildren<SCENE_EDIT.CUSTOM_PARTS.CustomPartsLengthSlider>(false).First();
 		length.Slider.value = 30;
 		var hair = maid.body0.GetHairLengthListFromMPN(MPN.hairf).Values.First();
@@ -357,7 +334,7 @@ public class EditSceneTests
 
 		Click(window, "m_buttonOK");
 		OpenCategory(scene, "m_buttonPartsCustom");
-		Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.acchead).Button);
+		TestScene.Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.acchead).Button);
 		var point = maid.body0.GetAttachPointListFromMPN(MPN.acchead)[0];
 		Field<XYZPositionHandle>(window, "m_positionHandle").OnHandleMove(new Vector3(0.1f, 1.5f, 0.2f));
 		Vector3 pos; Quaternion rot; Vector3 scale;
@@ -366,7 +343,7 @@ public class EditSceneTests
 
 		Click(window, "m_buttonOK");
 		OpenCategory(scene, "m_buttonPartsCustom");
-		Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.acctatoo).Button);
+		TestScene.Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.acctatoo).Button);
 		Field<Slider>(window, "m_sliderColor").value = 0.25f;
 		Assert.Equal(0.25f, maid.GetSubProp(MPN.acctatoo, 0).fTexMulAlpha, 3);
 	}
@@ -381,7 +358,7 @@ public class EditSceneTests
 		OpenCategory(scene, "m_buttonRandom");
 		var listed = Listed<SceneEditCategoryButton>(scene.RandomWindow, "m_scrollView");
 		Click(scene.RandomWindow, "m_buttonAllDisable");
-		Click(listed[EditRandomData.DataList.FindIndex(d => d.Mpn == MPN.hairf)].Button);
+		TestScene.Click(listed[EditRandomData.DataList.FindIndex(d => d.Mpn == MPN.hairf)].Button);
 		Click(scene.RandomWindow, "m_buttonExecute", 60);
 
 		var hairs = EditMenuItemData.ItemMenuDic[MPN.hairf].Where(i => !i.IsDelete).Select(i => i.MenuFileName);
@@ -398,7 +375,7 @@ public class EditSceneTests
 		var scene = SetUp();
 
 		Click(scene.MainMenuUI, "m_buttonPose");
-		Click(Listed<SceneEditPoseButton>(scene.PoseWindow, "m_scrollView")[1].Button, 60);
+		TestScene.Click(Listed<SceneEditPoseButton>(scene.PoseWindow, "m_scrollView")[1].Button, 60);
 
 		EditPoseData pose = EditPoseData.DataList.Where(d => EditPoseData.EnabledList.Contains(d.ID)).ElementAt(1);
 		Assert.True(scene.EditMaid.body0.GetAnimation().IsPlaying(pose.MotionFileName.ToLower()));
@@ -410,7 +387,7 @@ public class EditSceneTests
 		var scene = SetUp();
 
 		Click(scene.MainMenuUI, "m_buttonBg");
-		Click(Listed<SceneEditCategoryButton>(scene.BgWindow, "m_scrollView")[1].Button, 60);
+		TestScene.Click(Listed<SceneEditCategoryButton>(scene.BgWindow, "m_scrollView")[1].Button, 60);
 
 		Assert.Equal(EditBgData.DataList[1].Name, GameMain.Instance.BgMgr.GetBGName());
 	}
@@ -481,8 +458,8 @@ public class EditSceneTests
 
 		Click(scene.MainMenuUI, "m_buttonExitAndSave");
 		var dialog = UnityEngine.Object.FindObjectOfType<uGUISystemDialog>();
-		Click(Field<Button>(dialog, "m_ButtonYes"));
-		Click(Field<Button>(dialog, "m_ButtonYes"), 120);
+		TestScene.Click(Field<Button>(dialog, "m_ButtonYes"));
+		TestScene.Click(Field<Button>(dialog, "m_ButtonYes"), 120);
 
 		Assert.Equal("SceneMain", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		var file = mgr.GetMaidDataByGuid(SceneEdit.GUID);
@@ -501,8 +478,8 @@ public class EditSceneTests
 
 		Click(scene.MainMenuUI, "m_buttonExitAndSave");
 		var dialog = UnityEngine.Object.FindObjectOfType<uGUISystemDialog>();
-		Click(Field<Button>(dialog, "m_ButtonNo"));
-		Click(Field<Button>(dialog, "m_ButtonYes"), 120);
+		TestScene.Click(Field<Button>(dialog, "m_ButtonNo"));
+		TestScene.Click(Field<Button>(dialog, "m_ButtonYes"), 120);
 
 		Assert.Equal("SceneMain", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		var file = GameMain.Instance.CharacterMgr.GetMaidDataByGuid(SceneEdit.GUID);

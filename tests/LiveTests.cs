@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -19,14 +18,7 @@ public class LiveTests
 	static void StartLive(Action settings = null)
 	{
 		TestScene.Fresh();
-		// The settings are read again from the fresh save folder.
-		typeof(MobileConfigData).GetField("m_Config", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new MobileConfigData.MobileConfig());
-		typeof(MobileConfigData).GetField("m_IsLoadedDefault", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		Program.BuildGameMain();
-		EngineHost.Step();
-		GameMain.Instance.InitMgr();
-		GameMain.Instance.InitMgr2();
-		EngineHost.Step(60);
+		TestScene.StartGameMain();
 		if (settings != null)
 		{
 			settings();

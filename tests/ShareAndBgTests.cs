@@ -19,24 +19,9 @@ public class ShareAndBgTests
 	static void StartToSceneMain()
 	{
 		TestScene.Fresh();
-		Program.BuildGameMain();
-		EngineHost.Step();
-		GameMain.Instance.InitMgr();
-		GameMain.Instance.InitMgr2();
-		EngineHost.Step(60);
+		TestScene.StartGameMain();
 		SceneManager.LoadScene("SceneMain");
 		EngineHost.Step(60);
-	}
-
-	static GameObject Child(Transform parent, string name, params Type[] components)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		foreach (Type t in components)
-		{
-			go.AddComponent(t);
-		}
-		return go;
 	}
 
 	/// <summary>
@@ -51,24 +36,13 @@ public class ShareAndBgTests
 		root.AddComponent<CanvasGroup>();
 		root.AddComponent<uGUIWindow>();
 		var menu = root.AddComponent<MainMenuUI>();
-		var buttons = Child(root.transform, "Buttons");
-		foreach (string name in new[] { "End", "Config", "Live", "Edit" })
-		{
-			Child(buttons.transform, name, typeof(Image), typeof(Button));
-		}
-		TestScene.Set(menu, "m_Buttons", buttons.transform);
-		TestScene.Set(menu, "m_EditWindow", Child(panels, "Edit", typeof(CanvasGroup), typeof(OtherPanel)).GetComponent<OtherPanel>());
-		TestScene.Set(menu, "m_ConfigWindow", Child(panels, "Config", typeof(CanvasGroup), typeof(OtherPanel)).GetComponent<OtherPanel>());
-		TestScene.Set(menu, "m_LiveWindow", Child(panels, "Live", typeof(CanvasGroup), typeof(LiveSettingUI)).GetComponent<LiveSettingUI>());
+		Transform buttons = TestScene.MenuButtons(menu);
+		TestScene.Set(menu, "m_EditWindow", TestScene.Child(panels, "Edit", typeof(CanvasGroup), typeof(OtherPanel)).GetComponent<OtherPanel>());
+		TestScene.Set(menu, "m_ConfigWindow", TestScene.Child(panels, "Config", typeof(CanvasGroup), typeof(OtherPanel)).GetComponent<OtherPanel>());
+		TestScene.Set(menu, "m_LiveWindow", TestScene.Child(panels, "Live", typeof(CanvasGroup), typeof(LiveSettingUI)).GetComponent<LiveSettingUI>());
 		root.SetActive(true);
 		EngineHost.Step(60);
-		return buttons.transform.Find("Live").GetComponent<Button>();
-	}
-
-	static void Click(Button button, int frames = 30)
-	{
-		button.onClick.Invoke();
-		EngineHost.Step(frames);
+		return buttons.Find("Live").GetComponent<Button>();
 	}
 
 	/// <summary>What the live scene holds: its manager with the settings menu button; runs its start.</summary>
@@ -77,7 +51,7 @@ public class ShareAndBgTests
 		var scene = new GameObject("SceneLive");
 		scene.SetActive(false);
 		var sceneLive = scene.AddComponent<SceneLive>();
-		TestScene.Set(sceneLive, "m_MenuButton", Child(scene.transform, "Menu", typeof(Image), typeof(Button)).GetComponent<Button>());
+		TestScene.Set(sceneLive, "m_MenuButton", TestScene.Child(scene.transform, "Menu", typeof(Image), typeof(Button)).GetComponent<Button>());
 		scene.SetActive(true);
 		EngineHost.Step(120);
 		return sceneLive;
@@ -97,14 +71,14 @@ public class ShareAndBgTests
 		SettingUIMgr ui = GameMain.Instance.SettingUIMgr;
 		LiveMgr.LiveData data = GameMain.Instance.LiveMgr.liveData;
 
-		Click(live);
+		TestScene.Click(live);
 		Assert.True(ui.MaidSelectWindow.gameObject.activeSelf);
-		Click(ui.MaidSelectWindow.NextButton);
+		TestScene.Click(ui.MaidSelectWindow.NextButton);
 		Assert.True(ui.BgSelectWindow.gameObject.activeSelf);
-		Click(BgListItem("Room"));
-		Click(ui.BgSelectWindow.NextButton);
-		Click(ui.LipsyncConfig.MyWindow.NextButton);
-		Click(ui.ShortcutSet.NextButton, 60);
+		TestScene.Click(BgListItem("Room"));
+		TestScene.Click(ui.BgSelectWindow.NextButton);
+		TestScene.Click(ui.LipsyncConfig.MyWindow.NextButton);
+		TestScene.Click(ui.ShortcutSet.NextButton, 60);
 		Assert.Equal("SceneLive", SceneManager.GetActiveScene().name);
 
 		// The scene starts on the live data's background and character.
@@ -131,15 +105,15 @@ public class ShareAndBgTests
 		}
 		SettingUIMgr ui = GameMain.Instance.SettingUIMgr;
 
-		Click(BuildMainMenu());
-		Click(ui.MaidSelectWindow.NextButton);
-		Click(ui.BgSelectWindow.NextButton);
+		TestScene.Click(BuildMainMenu());
+		TestScene.Click(ui.MaidSelectWindow.NextButton);
+		TestScene.Click(ui.BgSelectWindow.NextButton);
 
 		Assert.True(ui.BgSelectWindow.gameObject.activeSelf);
 		Assert.False(ui.LipsyncConfig.MyWindow.gameObject.activeSelf);
 		Transform dialog = GameObject.Find("Canvas System Dialog(Clone)/Dialog").transform;
 		Assert.Equal("マイクとカメラへのアクセスが許可されてません。\nアプリを終了します。", dialog.Find("Message").GetComponent<Text>().text);
-		Click(dialog.Find("Yes").GetComponent<Button>());
+		TestScene.Click(dialog.Find("Yes").GetComponent<Button>());
 		Assert.True(EngineHost.QuitRequested);
 	}
 
@@ -153,16 +127,16 @@ public class ShareAndBgTests
 		SettingUIMgr ui = GameMain.Instance.SettingUIMgr;
 		BgMgr bg = GameMain.Instance.BgMgr;
 
-		Click(TestScene.FindField(typeof(SceneLive), "m_MenuButton").GetValue(scene) as Button);
-		Click(ui.LiveConfig.transform.Find("Middle/ChangeBg").GetComponent<Button>());
+		TestScene.Click(TestScene.FindField(typeof(SceneLive), "m_MenuButton").GetValue(scene) as Button);
+		TestScene.Click(ui.LiveConfig.transform.Find("Middle/ChangeBg").GetComponent<Button>());
 		Assert.True(ui.BgSelectWindow.gameObject.activeSelf);
-		Click(BgListItem("Room"));
+		TestScene.Click(BgListItem("Room"));
 		Assert.Equal("Room", bg.GetBGName());
 		Assert.NotNull(bg.BgObject);
-		Click(BgListItem("bg_room.png"));
+		TestScene.Click(BgListItem("bg_room.png"));
 		Assert.Null(bg.BgObject);
 		Assert.True(bg.Bg2DThumb.enabled);
-		Click(ui.BgSelectWindow.BackButton);
+		TestScene.Click(ui.BgSelectWindow.BackButton);
 
 		GameMain.Instance.LiveMgr.liveData.BgName = string.Empty;
 		GameMain.Instance.LiveMgr.Load();
@@ -183,10 +157,10 @@ public class ShareAndBgTests
 		Console.SetOut(log);
 		try
 		{
-			Click(SNSButton("Share"));
+			TestScene.Click(SNSButton("Share"));
 			// With the UI included, the screen is captured into the temp folder first.
 			GameMain.Instance.SNSShare.GetComponentInChildren<Toggle>().isOn = true;
-			Click(SNSButton("Dialog/SNS/Twitter"), 60);
+			TestScene.Click(SNSButton("Dialog/SNS/Twitter"), 60);
 		}
 		finally
 		{
@@ -210,7 +184,7 @@ public class ShareAndBgTests
 		NativeGallery.UserAnswer = NativeGallery.Permission.Denied;
 		try
 		{
-			Click(SNSButton("Share"));
+			TestScene.Click(SNSButton("Share"));
 		}
 		finally
 		{

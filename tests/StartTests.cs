@@ -20,10 +20,7 @@ public class StartTests
 		Assert.Null(GameMain.Instance.CharacterMgr);
 
 		start.onClick.Invoke();
-		for (int i = 0; i < 3600 && SceneManager.GetActiveScene().name != "SceneMain"; i++)
-		{
-			EngineHost.Step();
-		}
+		TestScene.StepUntilScene("SceneMain", 3600);
 
 		Assert.Equal("SceneMain", SceneManager.GetActiveScene().name);
 		Assert.NotNull(GameMain.Instance.LipSyncMgr);

@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -12,14 +14,52 @@ using Xunit;
 /// </summary>
 public static class TestScene
 {
-	/// <summary>A fresh engine and an empty save folder, which it returns.</summary>
-	public static string Fresh()
+	/// <summary>
+	/// A fresh engine on a save folder, which it returns: the given one (the app started again),
+	/// else a new empty one.
+	/// </summary>
+	public static string Fresh(string save = null)
 	{
 		EngineHost.Reset();
-		string save = Path.Combine(Path.GetTempPath(), "Tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(save);
+		if (save == null)
+		{
+			save = Path.Combine(Path.GetTempPath(), "Tests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(save);
+		}
 		Application.persistentDataPath = save;
+		// The program caches its settings in statics; they are read anew from the save folder.
+		typeof(MobileConfigData).GetField("m_Config", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new MobileConfigData.MobileConfig());
+		typeof(MobileConfigData).GetField("m_IsLoadedDefault", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		return save;
+	}
+
+	/// <summary>The app's start: the title's Start pressed and run on until SceneMain is loaded.</summary>
+	public static void BootToSceneMain()
+	{
+		Program.BuildGameMain();
+		Button start = Program.BuildTitle();
+		EngineHost.Step(90);
+		start.onClick.Invoke();
+		StepUntilScene("SceneMain", 3600);
+	}
+
+	/// <summary>The game's base objects, as the first scene holds them, with managers and character ready.</summary>
+	public static void StartGameMain()
+	{
+		Program.BuildGameMain();
+		EngineHost.Step();
+		GameMain.Instance.InitMgr();
+		GameMain.Instance.InitMgr2();
+		EngineHost.Step(60);
+	}
+
+	/// <summary>Runs frames, at most the given number, until the scene has changed to the given one.</summary>
+	public static void StepUntilScene(string name, int most = 600)
+	{
+		for (int i = 0; i < most && SceneManager.GetActiveScene().name != name; i++)
+		{
+			EngineHost.Step();
+		}
 	}
 
 	/// <summary>
@@ -76,5 +116,37 @@ public static class TestScene
 	public static void Set(object o, string name, object value)
 	{
 		FindField(o.GetType(), name).SetValue(o, value);
+	}
+
+	/// <summary>
+	/// The main menu's four buttons, on a child Buttons of the menu as MainMenuUI holds them;
+	/// returns that child.
+	/// </summary>
+	public static Transform MenuButtons(MainMenuUI menu)
+	{
+		var buttons = Child(menu.transform, "Buttons");
+		foreach (string name in new[] { "End", "Config", "Live", "Edit" })
+		{
+			Child(buttons.transform, name, typeof(Image), typeof(Button));
+		}
+		Set(menu, "m_Buttons", buttons.transform);
+		return buttons.transform;
+	}
+
+	public static GameObject Child(Transform parent, string name, params Type[] components)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent, false);
+		foreach (Type t in components)
+		{
+			go.AddComponent(t);
+		}
+		return go;
+	}
+
+	public static void Click(Button button, int frames = 30)
+	{
+		button.onClick.Invoke();
+		EngineHost.Step(frames);
 	}
 }
