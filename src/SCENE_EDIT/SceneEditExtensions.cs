@@ -7,6 +7,8 @@ using UnityEngine.Events;
 using System;
 #if UNITY_2019_1_OR_NEWER
 using UnityEngine.U2D;
+#else
+using NInjection;
 #endif
 using UnityEngine.EventSystems;
 using System.Xml.Serialization;
