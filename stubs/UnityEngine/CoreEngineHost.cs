@@ -23,7 +23,7 @@ namespace UnityEngine
 			}
 		}
 
-		// One frame: time, scene loads, FixedUpdate, Start, Update, coroutines, LateUpdate,
+		// One frame: time, scene loads, FixedUpdate, Start, Update, coroutines, LateUpdate, OnGUI,
 		// end-of-frame coroutines, then the destroys of the frame.
 		public static void Step()
 		{
@@ -66,6 +66,14 @@ namespace UnityEngine
 					mb.Message("LateUpdate");
 				}
 			}
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				if (mb.m_Live && mb.m_Started)
+				{
+					mb.Message("OnGUI");
+				}
+			}
+			GUI.EndFrame();
 			foreach (Coroutine c in s_Coroutines.ToArray())
 			{
 				if (c.IsReady(true))
