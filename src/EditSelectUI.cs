@@ -93,20 +93,20 @@ public class EditSelectUI : MenuUI
         }
         else if (_selectState == SelectState.ReName)
         {
-            // The Yes callback copies the file's status onto the maid, applies the new names and
-            // saves over the same file name. If this is not the live character, it then reloads
-            // the list and puts the live character's preset back behind a fade.
+            // The Yes callback copies the file's status onto the maid, applies the new names,
+            // saves over the same file name and reloads the list. If this is not the live
+            // character, it then puts the live character's preset back behind a fade.
             UnityEngine.Events.UnityAction<string, string> OnReanameOK = (f_firstName,f_lastName) =>
             {
                 maid.Status = data.status;
                 maid.Status.m_firstName = f_firstName;
                 maid.Status.m_lastName = f_lastName;
                 GameMain.Instance.CharacterMgr.MaidFileSave(Path.GetFileNameWithoutExtension(data.fileName), maid);
+                _maidView.LoadMaidSaveData();
                 if (GameMain.Instance.LiveMgr.liveData.MaidData.guid != data.guid)
                 {
                     GameMain.Instance.MainCamera.FadeOut(0.2f, true, () =>
                     {
-                        _maidView.LoadMaidSaveData();
                         GameMain.Instance.CharacterMgr.PresetSet(maid, GameMain.Instance.LiveMgr.liveData.MaidData.preset);
                         KhUtility.WaitBusyFromAction(()=>
                         {
@@ -174,6 +174,11 @@ public class EditSelectUI : MenuUI
         GameMain.Instance.CharacterMgr.MaidFileDelete(data);
         _yesNoDialog.Close();
         _maidView.LoadMaidSaveData();
+        // With the live character deleted, the first one left becomes live, as at start.
+        if (!GameMain.Instance.LiveMgr.liveData.MaidDataExist && _maidView.MaidDataList.Count > 0)
+        {
+            GameMain.Instance.LiveMgr.SetMaidData(_maidView.MaidDataList[0].guid);
+        }
     }
 
     /// <summary>

@@ -216,4 +216,29 @@ public class CharacterListTests
 		Assert.Equal(3, view.MaidDataList.Count);
 		Assert.Contains(view.MaidViewList, v => v.NameLabel.text == "Sato Mio");
 	}
+
+	[Fact]
+	public void ReNameAfterDeletingTheLiveCharacterSavesAndRefreshesTheList()
+	{
+		TestScene.Fresh();
+		TestScene.BootToSceneMain();
+		EditSelectUI edit = BuildMainMenu();
+		MaidView view = View(edit);
+		// The start made the first character live.
+		Assert.Equal(view.MaidDataList[0].guid, GameMain.Instance.LiveMgr.liveData.DataGUID);
+		TestScene.Click(Find(edit, "Delete"));
+		TestScene.Click(view.MaidViewList[0].MyButton);
+		TestScene.Click(Find(edit, "YesNo/Yes"));
+		CharacterMgr.MaidFileData data = view.MaidDataList[0];
+
+		TestScene.Click(Find(edit, "ReName"));
+		TestScene.Click(view.MaidViewList[0].MyButton, 60);
+		NewCreateDialog dialog = edit.GetComponentInChildren<NewCreateDialog>();
+		dialog.LastNameField.text = "Sato";
+		dialog.FirstNameField.text = "Mio";
+		TestScene.Click(Find(dialog, "Yes"), 60);
+
+		Assert.Equal("Mio", GameMain.Instance.CharacterMgr.MaidFileLoadPre(data.fileName).status.m_firstName);
+		Assert.Contains(view.MaidViewList, v => v.NameLabel.text == "Sato Mio");
+	}
 }
