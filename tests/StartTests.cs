@@ -147,4 +147,38 @@ public class StartTests
 		checker.ConfirmPathListTempFile();
 		Assert.Equal(22UL, FilePathListSerializer.Read(Path.Combine(save, "path_list.json")).dataList[1].crc);
 	}
+
+	[Fact]
+	public void AFileFetchedByTheTitlesDataRepairIsReadAfterARestart()
+	{
+		string save = TestScene.Fresh();
+		string server = Path.Combine(Path.GetTempPath(), "Server-" + Path.GetFileName(save));
+		Directory.CreateDirectory(Path.Combine(server, "csv"));
+		// The shipped backdrop list, repaired to its white backdrop alone.
+		string repaired = "ID,名前,アイコン,種類\n100,bg_white.png,icon_bg_white.png,2D\n";
+		File.WriteAllText(Path.Combine(server, "csv", "live_bg_list.csv"), repaired);
+		FilePathListSerializer list = new FilePathListSerializer();
+		list.dataList = new List<FilePathListSerializer.Data>();
+		list.dataList.Add(new FilePathListSerializer.Data("csv/live_bg_list.csv", 1, 1UL, repaired.Length));
+		list.Write(Path.Combine(server, "path_list.json"));
+		Program.BuildGameMain();
+		Transform title = Program.BuildTitle().transform.parent;
+		EngineHost.Step(90);
+		TestScene.Set(title.Find("Downloader").GetComponent<AssetDownloaderChecker>(), "m_strServerUrl", server);
+
+		title.Find("DataRepair").GetComponent<Button>().onClick.Invoke();
+		Button yes = GameObject.Find("Canvas System Dialog(Clone)/Dialog/Yes").GetComponent<Button>();
+		// Yes to the check, Yes to the download, OK to the end.
+		for (int i = 0; i < 3; i++)
+		{
+			TestScene.Click(yes);
+		}
+		TestScene.Fresh(save);
+		TestScene.StartGameMain();
+
+		using (AFileBase file = GameUty.FileSystem.FileOpen("live_bg_list.csv"))
+		{
+			Assert.Equal(repaired, System.Text.Encoding.UTF8.GetString(file.ReadAll()));
+		}
+	}
 }
