@@ -49,7 +49,9 @@ public static class Program
 		GameObject thumCamera = Add(camera, "ThumCamera", typeof(Camera), typeof(ThumShot));
 		GameObject light = Add(main, "Light", typeof(Light), typeof(LightMain));
 		Add(main, "LoadIcon", typeof(GUITexture), typeof(LoadIcon)).GetComponent<LoadIcon>().FrameTextures = new Texture2D[] { new Texture2D(32, 32) };
-		Add(Add(main, "SoundMgr", typeof(SoundMgr)), "BGM", typeof(AudioSource)).GetComponent<AudioSource>().outputAudioMixerGroup = new UnityEngine.Audio.AudioMixerGroup();
+		AudioSource bgm = Add(Add(main, "SoundMgr", typeof(SoundMgr)), "BGM", typeof(AudioSource)).GetComponent<AudioSource>();
+		bgm.outputAudioMixerGroup = new UnityEngine.Audio.AudioMixerGroup();
+		bgm.loop = true;
 		foreach (string part in new string[] { "SettingUI", "SystemDialog", "SNSShare" })
 		{
 			UnityEngine.Object.Instantiate(Resources.Load<GameObject>("SceneFirst/" + part), main.transform);
