@@ -2167,10 +2167,6 @@ public class Maid : MonoBehaviour {
     {
         return (body0.GetAnimation());
     }
-    public void SetAnimationEnabled(bool f_bEnable)
-    {
-        body0.GetAnimation().enabled = f_bEnable;
-    }
 
 	void Start()
 	{
