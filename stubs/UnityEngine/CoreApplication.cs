@@ -252,7 +252,8 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		private static System.Random s_Random = new System.Random(0);
+		// Seeded from the clock on each run, as the engine does; a fixed sequence needs InitState.
+		private static System.Random s_Random = new System.Random(Environment.TickCount);
 
 		public static void InitState(int seed)
 		{

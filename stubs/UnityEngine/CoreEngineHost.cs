@@ -128,7 +128,7 @@ namespace UnityEngine
 			Resources.Reset();
 			Application.Reset();
 			Screen.Reset();
-			Random.InitState(0);
+			Random.InitState(Environment.TickCount);
 			SceneManagement.SceneManager.Reset();
 			// Other engine types clear their own statics in an internal static ResetStatics().
 			foreach (Type t in typeof(EngineHost).Assembly.GetTypes())
