@@ -33,7 +33,12 @@ public class EditSceneTests
 		var lengthSlider = TestScene.Child(root.transform, "CustomPartsLengthSlider");
 		Add<Text>(TestScene.Child(lengthSlider.transform, "FitText"));
 		Add<Slider>(TestScene.Child(lengthSlider.transform, "Slider"));
-		TestScene.Set(Field<SceneEditPartsCustomWindow>(scene, "m_partsCustomWindow", true), "m_lengthSliderPrefab", Add<SCENE_EDIT.CUSTOM_PARTS.CustomPartsLengthSlider>(lengthSlider));
+		var partsCustom = Field<SceneEditPartsCustomWindow>(scene, "m_partsCustomWindow", true);
+		TestScene.Set(partsCustom, "m_lengthSliderPrefab", Add<SCENE_EDIT.CUSTOM_PARTS.CustomPartsLengthSlider>(lengthSlider));
+		// The rotation handle's gizmo sits on the handle itself.
+		var rotation = Field<XYZRotationHandle>(partsCustom, "m_rotationHandle");
+		UnityEngine.Object.Destroy(rotation._myRender.gameObject);
+		rotation._myRender = rotation.gameObject.AddComponent<GizmoRender>();
 		var menuItemWindow = Field<SceneEditMenuItemWindow>(scene, "m_menuItemWindow", true);
 		TestScene.Set(menuItemWindow, "m_subPropCountLabel", Add<Text>(TestScene.Child(TestScene.Child(menuItemWindow.transform, "PropCount").transform, "Label")));
 		var presets = Field<ColorPresetMgr>(Field<SceneEditColorPaletteWindow>(scene, "m_colorPaletteWindow", true), "m_colorPreset");
@@ -346,6 +351,43 @@ public class EditSceneTests
 		TestScene.Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.acctatoo).Button);
 		Field<Slider>(window, "m_sliderColor").value = 0.25f;
 		Assert.Equal(0.25f, maid.GetSubProp(MPN.acctatoo, 0).fTexMulAlpha, 3);
+	}
+
+	[Fact]
+	public void DraggingTheRotationRingTurnsTheAttachPointAndLocksTheCamera()
+	{
+		var scene = SetUp();
+		Maid maid = scene.EditMaid;
+		var window = scene.PartsCustomWindow;
+		maid.SetProp(MPN.acchead, "_i_acchead001.menu", 0);
+		maid.AllProcProp();
+		EngineHost.Step(60);
+		OpenCategory(scene, "m_buttonPartsCustom");
+		TestScene.Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.acchead).Button, 60);
+		Assert.False(maid.IsAnimationEnabled());
+		Click(window, "m_buttonHandleChange");
+		var point = maid.body0.GetAttachPointListFromMPN(MPN.acchead)[0];
+		Vector3 pos; Quaternion rot; Vector3 scale;
+		maid.body0.GetAttachPointWorld(point.Key, point.Value, out pos, out rot, out scale);
+
+		// A quarter turn along the ring about the handle's z axis, from one diagonal to the next.
+		Transform handle = Field<XYZRotationHandle>(window, "m_rotationHandle").transform;
+		float radius = handle.GetComponent<GizmoRender>().m_fRingRadius;
+		Quaternion turned = Quaternion.AngleAxis(90f, handle.forward) * rot;
+		Vector2 from = Camera.main.WorldToScreenPoint(handle.position + (handle.right + handle.up).normalized * radius);
+		Vector2 to = Camera.main.WorldToScreenPoint(handle.position + (handle.up - handle.right).normalized * radius);
+		var uoc = GameMain.Instance.MainCamera.UOCamera;
+		Input.SetTouches(new Touch { phase = TouchPhase.Began, position = from });
+		EngineHost.Step();
+		Assert.False(uoc.enabled);
+		Input.SetTouches(new Touch { phase = TouchPhase.Moved, position = to });
+		EngineHost.Step();
+		Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = to });
+		EngineHost.Step();
+
+		Assert.True(uoc.enabled);
+		maid.body0.GetAttachPointWorld(point.Key, point.Value, out pos, out rot, out scale);
+		Assert.True(Mathf.Abs(Quaternion.Dot(turned, rot)) > 0.9999f);
 	}
 
 	[Fact]

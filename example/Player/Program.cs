@@ -45,6 +45,7 @@ public static class Program
 		Add(Add(Add(main, "BG"), "Canvas2DBG", typeof(Canvas)), "BG-Texture", typeof(RawImage));
 		GameObject camera = Add(main, "Camera");
 		GameObject mainCamera = Add(camera, "MainCamera", typeof(Camera), typeof(UltimateOrbitCamera), typeof(FadeInAndFadeOutOnGUI), typeof(CameraMain));
+		mainCamera.tag = "MainCamera";
 		mainCamera.GetComponent<CameraMain>().m_FadeTargetCamera = mainCamera.GetComponent<FadeInAndFadeOutOnGUI>();
 		GameObject thumCamera = Add(camera, "ThumCamera", typeof(Camera), typeof(ThumShot));
 		GameObject light = Add(main, "Light", typeof(Light), typeof(LightMain));

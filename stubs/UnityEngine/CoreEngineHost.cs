@@ -24,7 +24,7 @@ namespace UnityEngine
 		}
 
 		// One frame: time, scene loads, FixedUpdate, Start, Update, coroutines, LateUpdate,
-		// end-of-frame coroutines, then the destroys of the frame.
+		// OnRenderObject (nothing is drawn), end-of-frame coroutines, then the destroys of the frame.
 		public static void Step()
 		{
 			Time.Advance();
@@ -64,6 +64,13 @@ namespace UnityEngine
 				if (mb.m_Live && mb.m_Started)
 				{
 					mb.Message("LateUpdate");
+				}
+			}
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				if (mb.m_Live && mb.m_Started)
+				{
+					mb.Message("OnRenderObject");
 				}
 			}
 			foreach (Coroutine c in s_Coroutines.ToArray())
