@@ -391,6 +391,41 @@ public class EditSceneTests
 	}
 
 	[Fact]
+	public void HairPaletteColoursTheHairAndHairPresetsKeepTheOutline()
+	{
+		var scene = SetUp();
+		var palette = scene.ColorPaletteWindow;
+		MaidParts parts = scene.EditMaid.Parts;
+		OpenCategory(scene, "m_buttonBodyParts");
+		TestScene.Click(CategoryButton(scene, CategoryType.BODY_PARTS, MPN.hairf).Button);
+		TestScene.Click(ItemButton(scene, "hairf_edit_a.menu").Button, 60);
+		TestScene.Click(Listed<SceneEditMenuItemContentButton>(scene.MenuItemWindow, "m_subScrollView")[1].Button, 60);
+		Assert.Equal("hairf_edit_a_brown.menu", scene.EditMaid.GetProp(MPN.hairf).strFileName);
+
+		Material hair = scene.EditMaid.body0.GetSlot("hairF").obj.GetComponent<Renderer>().sharedMaterial;
+		Func<Color32> shade = () => ((Texture2D)hair.GetTexture("_InfinityColor")).GetPixels32()[200];
+		Color32 before = shade();
+		Field<Slider>(palette, "m_hueSlider").value = 120;
+		Assert.NotEqual(before, shade());
+
+		// Saved from the outline's palette, a hair preset holds the hair and its outline.
+		var presets = Field<ColorPresetMgr>(palette, "m_colorPreset");
+		Click(palette, "m_buttonOutlineColor");
+		Field<Slider>(palette, "m_hueSlider").value = 60;
+		Click(palette, "m_buttonPreset");
+		TestScene.Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
+		Click(palette, "m_buttonMainColor");
+		Field<Slider>(palette, "m_hueSlider").value = 30;
+		Click(palette, "m_buttonOutlineColor");
+		Field<Slider>(palette, "m_hueSlider").value = 30;
+		Click(palette, "m_buttonPreset");
+		Click(presets, "_buttonLoad");
+		TestScene.Click(Listed<SceneEditColorPresetButton>(presets, "_scrollRectPreset")[0].Button);
+		Assert.Equal(120, parts.GetPartsColor(MaidParts.PARTS_COLOR.HAIR).m_nMainHue);
+		Assert.Equal(60, parts.GetPartsColor(MaidParts.PARTS_COLOR.HAIR_OUTLINE).m_nMainHue);
+	}
+
+	[Fact]
 	public void RandomChangesOnlyTheChosenParts()
 	{
 		var scene = SetUp();
