@@ -23,20 +23,14 @@ namespace UnityEngine
 			}
 		}
 
-		// One frame: time, scene loads, FixedUpdate, Start, Update, coroutines, LateUpdate, OnGUI,
-		// end-of-frame coroutines, then the destroys of the frame.
+		// One frame: time, scene loads, FixedUpdate, Start, Update, coroutines, LateUpdate,
+		// OnRenderObject (nothing is drawn), OnGUI, end-of-frame coroutines, then the destroys of the frame.
 		public static void Step()
 		{
 			Time.Advance();
 			SceneManagement.SceneManager.ProcessPending();
 
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-			{
-				if (mb.m_Live && mb.m_Started)
-				{
-					mb.Message("FixedUpdate");
-				}
-			}
+			SendToStarted("FixedUpdate");
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
 				if (mb.m_Live && !mb.m_Started)
@@ -45,13 +39,7 @@ namespace UnityEngine
 					mb.Message("Start");
 				}
 			}
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-			{
-				if (mb.m_Live && mb.m_Started)
-				{
-					mb.Message("Update");
-				}
-			}
+			SendToStarted("Update");
 			foreach (Coroutine c in s_Coroutines.ToArray())
 			{
 				if (c.IsReady(false))
@@ -59,20 +47,9 @@ namespace UnityEngine
 					c.Advance();
 				}
 			}
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-			{
-				if (mb.m_Live && mb.m_Started)
-				{
-					mb.Message("LateUpdate");
-				}
-			}
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-			{
-				if (mb.m_Live && mb.m_Started)
-				{
-					mb.Message("OnGUI");
-				}
-			}
+			SendToStarted("LateUpdate");
+			SendToStarted("OnRenderObject");
+			SendToStarted("OnGUI");
 			GUI.EndFrame();
 			foreach (Coroutine c in s_Coroutines.ToArray())
 			{
@@ -83,6 +60,18 @@ namespace UnityEngine
 			}
 			RunDestroys();
 			Input.EndFrame();
+		}
+
+		// Sends the message to each started behaviour that is enabled on an active object.
+		private static void SendToStarted(string methodName)
+		{
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+			{
+				if (mb.m_Live && mb.m_Started)
+				{
+					mb.Message(methodName);
+				}
+			}
 		}
 
 		internal static void QueueDestroy(Object obj)
@@ -136,7 +125,7 @@ namespace UnityEngine
 			Resources.Reset();
 			Application.Reset();
 			Screen.Reset();
-			Random.InitState(0);
+			Random.InitState(Environment.TickCount);
 			SceneManagement.SceneManager.Reset();
 			// Other engine types clear their own statics in an internal static ResetStatics().
 			foreach (Type t in typeof(EngineHost).Assembly.GetTypes())
