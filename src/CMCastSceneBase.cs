@@ -44,7 +44,7 @@ public class CMCastScenebase<T> : MelrolixSceneMgr<CMCastScenebase<T>> where T :
         maid.CrossFade("maid_stand01.anm", false, true, false, 0f, 1f);
         //試験的に通常表情
         maid.FaceAnime("通常",1f);
-        maid.EyeToCamera(Maid.EyeMoveType.目と顔を向ける,0f);
+        maid.EyeToCamera(MobileConfigData.config.isEyeToCam ? Maid.EyeMoveType.目と顔を向ける : Maid.EyeMoveType.無視する, 0f);
         base.LoadEnd();
     }
 }

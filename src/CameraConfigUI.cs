@@ -67,6 +67,10 @@ public class CameraConfigUI : GenericUICreater
 		itemSelectButton.onClickIsLeft = delegate(bool isLeft)
 		{
 			config.isEyeToCam = isLeft;
+			if ((bool)CMCastScenebase<SceneLive>.Instance)
+			{
+				GameMain.Instance.CharacterMgr.GetMaid(0).EyeToCamera(isLeft ? Maid.EyeMoveType.目と顔を向ける : Maid.EyeMoveType.無視する, 0.8f);
+			}
 		};
 		itemSelectButton.Set(config.isEyeToCam);
 		// Two gyro toggles (model and background) on this branch; the other branch gets one gyro

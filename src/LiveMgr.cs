@@ -204,6 +204,7 @@ public class LiveMgr: MonoBehaviour
 				() => {
 					// Stops the polling coroutines before leaving for the store.
 					nicoasAndroid.StopAllCoroutines ();
+					uGUISystemDialog.Close ();
 
 					Application.OpenURL("https://play.google.com/store/apps/details?id=jp.co.dwango.nicocas");
 				}

@@ -108,8 +108,7 @@ public class PhotoMotionDataShortcutSetter : MonoBehaviour
 		// コントローラ項目の表示を更新
 		if(nowSelectItem != null)
 		{
-			// Setting data updates the entry's label and stored name. Unlike the face setter,
-			// nothing is written to the settings file here.
+			// Setting data updates the entry's label and stored name; OK writes the settings file.
 			nowSelectItem.data = data;
 		}
 		ItemData item_data;
@@ -155,6 +154,9 @@ public class PhotoMotionDataShortcutSetter : MonoBehaviour
 			m_FadeWindowShortcutButtonsRight.Open(fadeSpeed);
 			m_FadeWindowShortcutButtonsLeft.Open(fadeSpeed);
 		});
+
+		// 作成したデータをセーブ
+		ControllerShortcutSettingData.config.Write();
 	}
 
 

@@ -81,6 +81,8 @@ public class SceneLive : CMCastScenebase<SceneLive>
 
 		//カメラ位置セット
 		SetCamera();
+		// The camera follows the device while the gyro camera is on (GyroCamMove checks the setting).
+		gameObject.AddComponent<GyroCamMove>().Init(GameMain.Instance.MainCamera.GetRealHeadTransform());
 
 		// Tap-to-reset is enabled only when the camera is driven by touch alone.
 		GameMain.Instance.MainCamera.TapCamResetOn = !MobileConfigData.config.useSensor && !MobileConfigData.config.charaTracking;	

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -104,10 +105,45 @@ public class ConfigTests
 		return config.GetComponentsInChildren<Button>(true).First(b => b.name == name);
 	}
 
-	static GenericUICreater.Item Item(GenericUICreater window, string label)
+	/// <summary>
+	/// The motion shortcuts as the config screen holds them and starts them (ConfigUIMgr): the
+	/// shortcut ring, and the setter with its two rings, its motion list and its OK.
+	/// </summary>
+	static PhotoMotionDataShortcutSetter BuildMotionShortcut()
 	{
-		var items = (System.Collections.IDictionary)TestScene.FindField(typeof(GenericUICreater), "m_ItemDic").GetValue(window);
-		return (GenericUICreater.Item)items[label];
+		var root = new GameObject("MotionShortcut");
+		root.SetActive(false);
+		var shortcut = TestScene.Child(root.transform, "Shortcut", typeof(PhotoMotionDataShortcut), typeof(CircleListSelectUI)).GetComponent<PhotoMotionDataShortcut>();
+		TestScene.Set(shortcut, "m_CircleList", shortcut.GetComponent<CircleListSelectUI>());
+		TestScene.Set(shortcut.GetComponent<CircleListSelectUI>(), "m_CircleCommandUI", Listing(shortcut.transform, "Ring", typeof(Button), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
+		var setter = TestScene.Child(root.transform, "Setter", typeof(PhotoMotionDataShortcutSetter)).GetComponent<PhotoMotionDataShortcutSetter>();
+		TestScene.Set(setter, "m_ButtonListShortcutRight", Listing(setter.transform, "Right", typeof(Button), typeof(uGUIWindow), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
+		TestScene.Set(setter, "m_ButtonListShortcutLeft", Listing(setter.transform, "Left", typeof(Button), typeof(uGUIWindow), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
+		uGUIListViewer list = Listing(setter.transform, "List", typeof(uGUITabButton), typeof(uGUIListViewerWindow));
+		list.parentItemArea.gameObject.AddComponent<uGUITabPanel>();
+		TestScene.Set(setter, "m_WindowListMotionData", list.GetComponent<uGUIListViewerWindow>());
+		TestScene.Set(setter, "m_ButtonMotionListOK", TestScene.Child(setter.transform, "OK", typeof(Image), typeof(Button)).GetComponent<Button>());
+		root.SetActive(true);
+		shortcut.Init(true);
+		shortcut.CreateItemList(4);
+		setter.Init(null, shortcut);
+		EngineHost.Step();
+		return setter;
+	}
+
+	/// <summary>
+	/// An object with the given components, the last holding a list viewer that lays out in a child
+	/// Area, under a title, items made from a template button with a label.
+	/// </summary>
+	static uGUIListViewer Listing(Transform parent, string name, Type button, params Type[] components)
+	{
+		var viewer = TestScene.Child(parent, name, components).AddComponent<uGUIListViewer>();
+		TestScene.Child(viewer.transform, "Title", typeof(Text));
+		viewer.parentItemArea = TestScene.Child(viewer.transform, "Area").transform;
+		viewer.tempItem = TestScene.Child(viewer.parentItemArea, "Item", typeof(Image), button);
+		TestScene.Child(viewer.tempItem.transform, "Label", typeof(Text));
+		TestScene.Set(viewer.GetComponent(components[components.Length - 1]), "m_ListViewer", viewer);
+		return viewer;
 	}
 
 	[Fact]
@@ -119,14 +155,14 @@ public class ConfigTests
 		TestScene.Click(MenuButton(config, "Camera"));
 		Assert.True(ui.CameraConfig.gameObject.activeSelf);
 		Assert.False(config.gameObject.activeSelf);
-		((GenericUICreater.ItemSelectButton)Item(ui.CameraConfig, "ジャイロカメラ(背景)")).buttonLeft.onClick.Invoke();
+		((GenericUICreater.ItemSelectButton)TestScene.Item(ui.CameraConfig, "ジャイロカメラ(背景)")).buttonLeft.onClick.Invoke();
 		TestScene.Click(ui.CameraConfig.BackButton);
 		Assert.False(ui.CameraConfig.gameObject.activeSelf);
 		Assert.True(config.gameObject.activeSelf);
 
 		TestScene.Click(MenuButton(config, "LipSync"));
 		Assert.NotEqual(0f, GameMain.Instance.LipSyncMgr.Variable.MicSensitivity);
-		((GenericUICreater.ItemSlider)Item(ui.LipsyncConfig, "音量の反映度")).slider.value = 0f;
+		((GenericUICreater.ItemSlider)TestScene.Item(ui.LipsyncConfig, "音量の反映度")).slider.value = 0f;
 		Assert.Equal(0f, GameMain.Instance.LipSyncMgr.Variable.MicSensitivity);
 		TestScene.Click(ui.LipsyncConfig.MyWindow.BackButton);
 		Assert.True(config.gameObject.activeSelf);
@@ -134,7 +170,7 @@ public class ConfigTests
 		Restart();
 		// Outside the live scene the camera settings change only the config.
 		Assert.True(MobileConfigData.config.useSensor);
-		Assert.Equal(0f, ((GenericUICreater.ItemSlider)Item(GameMain.Instance.SettingUIMgr.LipsyncConfig, "音量の反映度")).value);
+		Assert.Equal(0f, ((GenericUICreater.ItemSlider)TestScene.Item(GameMain.Instance.SettingUIMgr.LipsyncConfig, "音量の反映度")).value);
 		Assert.Equal(0f, GameMain.Instance.LipSyncMgr.Variable.MicSensitivity);
 	}
 
@@ -217,10 +253,10 @@ public class ConfigTests
 
 		TestScene.Click(MenuButton(config, "Config"));
 		Assert.True(generic.gameObject.activeSelf);
-		((GenericUICreater.ItemSlider)Item(generic, "音量")).slider.value = 0.2f;
+		((GenericUICreater.ItemSlider)TestScene.Item(generic, "音量")).slider.value = 0.2f;
 		Assert.Equal(0.2f, GameMain.Instance.SoundMgr.GetVolumeBGM(), 4);
 		// The buttons run from the highest anti-aliasing to none.
-		((GenericUICreater.TripleSelectButton)Item(generic, "アンチエイリアス")).buttonList[0].onClick.Invoke();
+		((GenericUICreater.TripleSelectButton)TestScene.Item(generic, "アンチエイリアス")).buttonList[0].onClick.Invoke();
 		Assert.Equal(4, QualitySettings.antiAliasing);
 		TestScene.Click(generic.BackButton);
 		Assert.True(config.gameObject.activeSelf);
@@ -230,5 +266,20 @@ public class ConfigTests
 		Restart();
 		Assert.Equal(0.2f, GameMain.Instance.SoundMgr.GetVolumeBGM(), 4);
 		Assert.Equal(4, QualitySettings.antiAliasing);
+	}
+
+	[Fact]
+	public void MotionShortcutEditIsReadBackAfterARestart()
+	{
+		TestScene.Fresh();
+		TestScene.StartGameMain();
+		PhotoMotionDataShortcutSetter setter = BuildMotionShortcut();
+		TestScene.Click(setter.transform.Find("Left/Area").GetComponentsInChildren<Button>()[0]);
+		setter.transform.Find("List/Area").GetComponentsInChildren<uGUITabButton>().First(b => b.GetComponentInChildren<Text>().text == "腰に手を当て立つ").onClick.Invoke();
+		TestScene.Click(setter.transform.Find("OK").GetComponent<Button>());
+
+		TestScene.Fresh(Application.persistentDataPath);
+		TestScene.StartGameMain();
+		Assert.Equal("腰に手を当て立つ", BuildMotionShortcut().transform.Find("Left/Area").GetComponentInChildren<Text>().text);
 	}
 }

@@ -7,7 +7,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The live scene's jobs: lip sync from the microphone and the face shortcuts.
+/// The live scene's jobs: lip sync from the microphone, the face shortcuts, the camera settings and
+/// the streaming switch.
 /// </summary>
 public class LiveTests
 {
@@ -40,8 +41,18 @@ public class LiveTests
 
 	static GenericUICreater.Item LipSyncItem(string label)
 	{
-		var items = (System.Collections.IDictionary)TestScene.FindField(typeof(LipSyncConfigUI), "m_ItemDic").GetValue(GameMain.Instance.SettingUIMgr.LipsyncConfig);
-		return (GenericUICreater.Item)items[label];
+		return TestScene.Item(GameMain.Instance.SettingUIMgr.LipsyncConfig, label);
+	}
+
+	static GenericUICreater.ItemSelectButton CameraRow(string label)
+	{
+		return (GenericUICreater.ItemSelectButton)TestScene.Item(GameMain.Instance.SettingUIMgr.CameraConfig, label);
+	}
+
+	/// <summary>The streaming switch of the live scene's menu (LiveConfigUI).</summary>
+	static Transform LiveSwitch()
+	{
+		return GameMain.Instance.SettingUIMgr.LiveConfig.transform.Find("Under/LiveSwitch");
 	}
 
 	static float Mouth(Maid maid)
@@ -152,5 +163,63 @@ public class LiveTests
 		CharacterMorph morph = maid.body0.Face.morph;
 		Assert.Equal(1f, morph.BlendValuesFinal[morph.hash["mouthsmile"]], 3);
 		Assert.Equal(1f, morph.BlendValuesFinal[morph.hash["eyesmile"]], 3);
+	}
+
+	[Fact]
+	public void CameraLookOffKeepsTheEyesOffTheCameraUntilTurnedOnLive()
+	{
+		StartLive(() => CameraRow("カメラ目線").buttonRight.onClick.Invoke());
+		TBody body = GameMain.Instance.CharacterMgr.GetMaid(0).body0;
+		Assert.False(body.boEyeToCam);
+
+		CameraRow("カメラ目線").buttonLeft.onClick.Invoke();
+		Assert.True(body.boEyeToCam);
+	}
+
+	[Fact]
+	public void GyroTurnSetByTheHostTurnsTheLiveCamera()
+	{
+		StartLive(() => CameraRow("ジャイロカメラ(背景)").buttonLeft.onClick.Invoke());
+		Transform cam = GameMain.Instance.MainCamera.transform;
+		Vector3 before = cam.forward;
+
+		// The device turned to the side, as its gyro reports it.
+		Input.gyro.attitude = Quaternion.Euler(0f, 40f, 0f);
+		Input.gyro.rotationRateUnbiased = new Vector3(0f, 0.5f, 0f);
+		EngineHost.Step();
+		Assert.True(Vector3.Angle(before, cam.forward) > 10f, "turned " + Vector3.Angle(before, cam.forward));
+	}
+
+	[Fact]
+	public void StreamingSwitchShowsTheStartAndEndIcons()
+	{
+		StartLive();
+		NicocasBridge.NicoasAndroidBridge.AppInstalled = true;
+		try
+		{
+			// The app answers a second after the switch is pressed, then again every second.
+			TestScene.Click(LiveSwitch().GetComponent<Button>(), 90);
+			Assert.Equal("icon_system_haishinstart", LiveSwitch().GetComponent<Image>().sprite.name);
+			NicocasBridge.NicoasAndroidBridge.Broadcasting = true;
+			EngineHost.Step(90);
+			Assert.Equal("icon_system_haishinend", LiveSwitch().GetComponent<Image>().sprite.name);
+		}
+		finally
+		{
+			NicocasBridge.NicoasAndroidBridge.AppInstalled = false;
+			NicocasBridge.NicoasAndroidBridge.Broadcasting = false;
+		}
+	}
+
+	[Fact]
+	public void StreamingAppInstallPromptClosesOnOK()
+	{
+		StartLive();
+		// Without the streaming app, the switch brings up its install prompt.
+		TestScene.Click(LiveSwitch().GetComponent<Button>(), 90);
+		Assert.True(uGUISystemDialog.IsOpen);
+
+		TestScene.Click(GameObject.Find("Canvas System Dialog(Clone)/Dialog/Yes").GetComponent<Button>());
+		Assert.False(uGUISystemDialog.IsOpen);
 	}
 }

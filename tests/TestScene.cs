@@ -21,6 +21,9 @@ public static class TestScene
 	public static string Fresh(string save = null)
 	{
 		EngineHost.Reset();
+		// The program runs on one thread in the culture GameMain sets, and its static name tables
+		// are sorted in it; each test's thread starts in it too.
+		System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ja-JP");
 		if (save == null)
 		{
 			save = Path.Combine(Path.GetTempPath(), "Tests-" + Guid.NewGuid().ToString("N"));
@@ -28,8 +31,12 @@ public static class TestScene
 		}
 		Application.persistentDataPath = save;
 		// The program caches its settings in statics; they are read anew from the save folder.
-		typeof(MobileConfigData).GetField("m_Config", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new MobileConfigData.MobileConfig());
-		typeof(MobileConfigData).GetField("m_IsLoadedDefault", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		foreach (Type t in new[] { typeof(MobileConfigData), typeof(ControllerShortcutSettingData) })
+		{
+			FieldInfo config = t.GetField("m_Config", BindingFlags.Static | BindingFlags.NonPublic);
+			config.SetValue(null, Activator.CreateInstance(config.FieldType));
+			t.GetField("m_IsLoadedDefault", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		}
 		return save;
 	}
 
@@ -131,6 +138,13 @@ public static class TestScene
 		}
 		Set(menu, "m_Buttons", buttons.transform);
 		return buttons.transform;
+	}
+
+	/// <summary>The row of a settings window with the given label.</summary>
+	public static GenericUICreater.Item Item(GenericUICreater window, string label)
+	{
+		var items = (System.Collections.IDictionary)FindField(typeof(GenericUICreater), "m_ItemDic").GetValue(window);
+		return (GenericUICreater.Item)items[label];
 	}
 
 	public static GameObject Child(Transform parent, string name, params Type[] components)
