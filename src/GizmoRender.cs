@@ -79,12 +79,12 @@ public class GizmoRender : MonoBehaviour
 	// went down this frame.
 	private static bool Pointer(out Vector3 pos, out bool down)
 	{
-		if (Input.touchCount > 0)
+		TouchUty.TouchInfo phase = TouchUty.GetTouch();
+		if (phase != TouchUty.TouchInfo.None)
 		{
-			Touch touch = Input.GetTouch(0);
-			pos = touch.position;
-			down = touch.phase == TouchPhase.Began;
-			return touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled;
+			pos = TouchUty.GetTouchPosition();
+			down = phase == TouchUty.TouchInfo.Began;
+			return phase != TouchUty.TouchInfo.Ended && phase != TouchUty.TouchInfo.Canceled;
 		}
 		pos = Input.mousePosition;
 		down = Input.GetMouseButtonDown(0);
