@@ -37,6 +37,12 @@ public static class TestScene
 			config.SetValue(null, Activator.CreateInstance(config.FieldType));
 			t.GetField("m_IsLoadedDefault", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		}
+		// The backdrop list is built once a run from the data; a new run reads it again.
+		foreach (string name in new[] { "m_BgList", "m_InitData" })
+		{
+			typeof(LiveBgData).GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		}
+		typeof(LiveBgData).GetProperty("curBg").SetValue(null, null);
 		return save;
 	}
 
