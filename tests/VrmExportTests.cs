@@ -15,6 +15,8 @@ public class VrmExportTests
 		string save = TestScene.Fresh();
 		Maid maid = TestScene.ActiveMaid(TestScene.StartCharacterMgr(), 0);
 		string path = Path.Combine(save, "maid.vrm");
+		// A swaying ribbon on the head: a spring bone with the exporter's own non-default settings.
+		new GameObject("Ribbon_yure_soft_A").transform.SetParent(ExportManager.FindGameObject(maid.body0.m_Bones, "Bip01 Head").transform, false);
 
 		ExportManager export = ExportManager.Execute(maid, path);
 		for (int i = 0; i < 3000 && export != null; i++)
@@ -36,5 +38,24 @@ public class VrmExportTests
 		Assert.Equal(17, vrm["blendShapeMaster"]["blendShapeGroups"].Count());
 		Assert.Contains("Bip01 Head", json["nodes"].Select(x => (string)x["name"]));
 		Assert.NotEmpty(json["meshes"]);
+		JToken ribbon = vrm["secondaryAnimation"]["boneGroups"].Single(x => (string)x["comment"] == "汎用");
+		Assert.Equal(0.32f, (float)ribbon["stiffiness"]);
+		Assert.Equal(0.6f, (float)ribbon["dragForce"]);
+	}
+
+	[Fact]
+	public void VrmExportToAFolderThatIsMissingEndsAndCleansUp()
+	{
+		string save = TestScene.Fresh();
+		Maid maid = TestScene.ActiveMaid(TestScene.StartCharacterMgr(), 0);
+
+		ExportManager export = ExportManager.Execute(maid, Path.Combine(save, "missing", "maid.vrm"));
+		for (int i = 0; i < 3000 && export != null; i++)
+		{
+			EngineHost.Step();
+		}
+		Assert.True(export == null);
+		Assert.Null(GameObject.Find("VRM Work Data"));
+		Assert.False(File.Exists(Path.Combine(save, "missing", "maid.vrm")));
 	}
 }

@@ -22,6 +22,11 @@ namespace VRMExporterCOM3D2
             var headObject = root.GetComponentInChildren<TBodySlotIDHolder>().slotIdDictionary[TBody.SlotID.head];
             var accHaObject = root.GetComponentInChildren<TBodySlotIDHolder>().slotIdDictionary[TBody.SlotID.accHa];
             var smrFace = headObject != null ? headObject.GetComponentInChildren<SkinnedMeshRenderer>(true) : null;
+            // With no face mesh to bake into there are no expressions, and the face is left as it is.
+            if (smrFace == null)
+            {
+                yield break;
+            }
             var maidFaceSkinnedMesh = maidBody.Face.obj.GetComponentInChildren<SkinnedMeshRenderer>(true);
             var faceMorph = maidBody.Face.morph;
 

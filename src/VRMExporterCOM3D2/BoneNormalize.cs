@@ -86,6 +86,9 @@ namespace VRMExporterCOM3D2
                 {
                     var dstBone = dstRoot.gameObject.AddComponent<VRMSpringBone>();
                     dstBone.m_comment = src.m_comment;
+                    dstBone.m_stiffnessForce = src.m_stiffnessForce;
+                    dstBone.m_dragForce = src.m_dragForce;
+                    dstBone.m_hitRadius = src.m_hitRadius;
                     // The map indexer throws for a bone missing from the map, unlike the look-at
                     // targets below, which are checked and logged.
                     dstBone.RootBones = src.RootBones.Select(x => map[x]).ToList();

@@ -183,8 +183,17 @@ namespace VRMExporterCOM3D2
         {
             // Runs off the main thread, so this must touch only the gltf data and the file path,
             // never Unity objects.
-            var bytes = gltf.ToGlbBytes();
-            File.WriteAllBytes(writePath, bytes);
+            // A failed write is logged, as the engine logs a thread's uncaught exception, and the
+            // export still finishes so its objects are destroyed.
+            try
+            {
+                var bytes = gltf.ToGlbBytes();
+                File.WriteAllBytes(writePath, bytes);
+            }
+            catch (System.Exception e)
+            {
+                Debug.LogException(e);
+            }
             threadFinished = true;
         }
 
