@@ -153,7 +153,7 @@ public class SceneTest : MonoBehaviour
                 man.GetComponentInChildren<Animation>().enabled = false;
                 man.EyeToCamera(Maid.EyeMoveType.目だけ向ける, 0);
 
-                Transform tfCenter = GameObject.Find("FaceTracker").transform.Find("ARObjects").Find("Neck");
+                Transform tfCenter = m_goFaceTracker.transform.Find("ARObjects").Find("Neck");
 
                 m_trMaidNeck = man.body0.trsNeck;
                 // The neck's local rotation is reset before the dummy copies its world rotation,
@@ -219,7 +219,6 @@ public class SceneTest : MonoBehaviour
                 intent.Dispose();
 
 
-                activity.Dispose();
                 cls_UnityPlayer.Dispose();
 
 
@@ -228,8 +227,9 @@ public class SceneTest : MonoBehaviour
                 intent2.Call<AndroidJavaObject>("setAction", "jp.co.dwango.nicocas.service.NicocasMessageService");
                 intent2.Call<AndroidJavaObject>("setPackage", "jp.co.dwango.nicocas");
                 // Bind flag 1 is Context.BIND_AUTO_CREATE.
-                AndroidJavaObject serviceConnection = new AndroidJavaObject("android.content.ServiceConnection", activity, new MyServiceConnection());
+                AndroidJavaProxy serviceConnection = new MyServiceConnection();
                 activity.Call("bindService", intent2, serviceConnection, 1);
+                activity.Dispose();
 
             }
             catch (Exception e)

@@ -7,7 +7,7 @@ using Xunit;
 public class DebugSceneTests
 {
 	[Fact]
-	public void ExportVrmWritesTheFileAndBgHidesThenShowsTheStage()
+	public void ExportVrmWritesTheFileAttachNeckFollowsTheTrackerAndBgHidesThenShowsTheStage()
 	{
 		string save = TestScene.Fresh();
 		TestScene.StartGameMain();
@@ -19,6 +19,10 @@ public class DebugSceneTests
 		scene.SetActive(false);
 		SceneTest sceneTest = scene.AddComponent<SceneTest>();
 		sceneTest.m_goFaceTracker = new GameObject("FaceTracker");
+		GameObject trackedNeck = new GameObject("Neck");
+		GameObject arObjects = new GameObject("ARObjects");
+		arObjects.transform.SetParent(sceneTest.m_goFaceTracker.transform, false);
+		trackedNeck.transform.SetParent(arObjects.transform, false);
 		sceneTest.m_goFaceTracker.SetActive(false);
 		scene.SetActive(true);
 		EngineHost.Step(120);
@@ -31,6 +35,12 @@ public class DebugSceneTests
 			EngineHost.Step();
 		}
 		Assert.True(File.Exists(Path.Combine(save, "_out.vrm")));
+
+		// The neck follows the tracker's Neck, which is found while the tracker is switched off.
+		GUI.Press("Attach Neck");
+		EngineHost.Step();
+		Assert.Equal(1, trackedNeck.transform.childCount);
+		Assert.Equal("DummyNeck", trackedNeck.transform.GetChild(0).name);
 
 		GUI.Press("BG");
 		EngineHost.Step();
