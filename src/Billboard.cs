@@ -55,28 +55,28 @@ public class Billboard : MonoBehaviour
 		Vector3 _diff = m_targetCamera.position;
 		if (m_eLockLocal != LOCK.NON)
 		{
-			// The camera is taken into local space and one axis is pinned to the object's own
-			// coordinate, so it does not turn about that axis.
+			// The camera is taken into the object's own space and one axis is pinned to the object's
+			// origin there, so it does not turn about that axis.
 			Vector3 _vel = this.transform.InverseTransformPoint (_diff);
 			if (m_eLockLocal == LOCK.LOCK_X)
 			{
-				_vel.x = this.transform.localPosition.x;
+				_vel.x = 0f;
 			}
 			else
 			if (m_eLockLocal == LOCK.LOCK_Y)
 			{
-				_vel.y = this.transform.localPosition.y;
+				_vel.y = 0f;
 			}
 			else
 			if (m_eLockLocal == LOCK.LOCK_Z)
 			{
-				_vel.z = this.transform.localPosition.z;
+				_vel.z = 0f;
 			}
 
 			// 正規化
-			Vector3 _diff_rest = (_vel - this.transform.localPosition).normalized;
-			// The rotation is multiplied onto the current one rather than replacing it, so it adds
-			// up every frame.
+			Vector3 _diff_rest = _vel.normalized;
+			// The direction is in the object's own space, so the turn is multiplied onto the current
+			// rotation; once facing the camera it is none.
 			this.transform.localRotation *= Quaternion.LookRotation (_diff_rest);
 		}
 		else

@@ -57,6 +57,8 @@ public class GizmoRenderTarget : GizmoRender {
         if (target_trans != null && backup != transform.rotation) {
             if(this.rotate_limit_ != null){
                  bool applied;
+                // The dragged rotation is put on the bone first, so the limit checks the new one.
+                target_trans.rotation = transform.rotation;
                 backup = rotate_limit_.GetLimitedLocalRotation(target_trans.localRotation, out applied);
                 if(applied){
                     target_trans.localRotation = backup;

@@ -17,12 +17,12 @@ public class LineRendererSimpleFlat : MonoBehaviour
 	{
 		Mesh msh = new Mesh();
 
-		// For f_nCount 4 this makes 10 vertices and 8 triangle indices. Start must have run first,
+		// For f_nCount 4 this makes 10 vertices and 8 triangles (24 indices). Start must have run first,
 		// or m_filter is still null.
 		m_vVert = new Vector3[f_nCount*2+2];		
 		msh.vertices = m_vVert;
 		msh.uv = new Vector2[m_vVert.Length];
-		msh.triangles = new int[f_nCount*2];
+		msh.triangles = new int[f_nCount*2*3];
 
 		msh.RecalculateNormals();
 		msh.RecalculateBounds();

@@ -61,11 +61,12 @@ public class UIWFTabPanel : MonoBehaviour
 		Transform t = this.transform;
 		for (int i = 0; i < t.childCount; i++)
 		{
-		    // This tests the panel, not the child, so inactive children are included.
-		    if (!this.gameObject.activeSelf)
+		    // Inactive children are left out; the search takes inactive objects, so a panel not yet
+		    // shown still lists its tabs.
+		    if (!t.GetChild(i).gameObject.activeSelf)
 		        continue;
 			
-			UIWFTabButton button = t.GetChild(i).GetComponentInChildren<UIWFTabButton>();
+			UIWFTabButton button = t.GetChild(i).GetComponentInChildren<UIWFTabButton>(true);
 			if (button != null)
 			{
 				button_list_.Add(button);

@@ -10,6 +10,7 @@ public class uGUIWindow : MonoBehaviour {
 
     private ObjectCacheDic m_CachedObjectDic;
     protected CanvasGroup m_MyCanvas;
+    private Coroutine m_CloseCoroutine;
 
     public Action OnOpen { get; set; }
 
@@ -41,6 +42,10 @@ public class uGUIWindow : MonoBehaviour {
                 callback();
             }
         };
+        // A fade-out still running would hide the window at its end, so it is stopped.
+        if(m_CloseCoroutine != null) {
+            StopCoroutine(m_CloseCoroutine);
+        }
         // The false argument selects the fade direction opposite to the one used by Close.
         StartCoroutine(EvretecUtility.FadeCoroutine(MyCanvas, false, time, f));
     }
@@ -64,7 +69,7 @@ public class uGUIWindow : MonoBehaviour {
                 callback();
             }
         };
-        StartCoroutine(EvretecUtility.FadeCoroutine(MyCanvas, true, time, f));
+        m_CloseCoroutine = StartCoroutine(EvretecUtility.FadeCoroutine(MyCanvas, true, time, f));
     }
     /// <summary>
     /// Same as Close, but OnClose is not raised and no callback is taken.
@@ -77,7 +82,7 @@ public class uGUIWindow : MonoBehaviour {
         Action f = () => {
             this.gameObject.SetActive(false);
         };
-        StartCoroutine(EvretecUtility.FadeCoroutine(MyCanvas, true, time, f));
+        m_CloseCoroutine = StartCoroutine(EvretecUtility.FadeCoroutine(MyCanvas, true, time, f));
     }
 
     public T AddCache<T>(string name, T Obj) where T : UnityEngine.Object {

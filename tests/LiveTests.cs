@@ -141,6 +141,8 @@ public class LiveTests
 		set.transform.Find("FaceList/Area").GetComponentsInChildren<uGUITabButton>(true)
 			.First(b => b.GetComponentInChildren<Text>(true).text == "にっこり").onClick.Invoke();
 		set.Close(false, 0f);
+		// The flick help that the shortcut settings show on their first open is closed too.
+		GameMain.Instance.SettingUIMgr.HelpWindow.Close(false, 0f);
 		EngineHost.Step();
 
 		// A touch held in the flick area for longer than the flick start time, then flicked right out of it.

@@ -62,9 +62,10 @@ namespace rentara
 
 		public void StartActionCoroutine()
 		{
-			// Any running pass is stopped first, so only one coroutine pass exists at a time.
+			// Any running pass is stopped first, so only one coroutine pass exists at a time. An
+			// empty list is not started: its pass would end before the handle is stored.
 			StopActionCoroutine();
-			m_coroutine = CoroutineHandler.StartCoroutine(CoActionExecute());
+			m_coroutine = m_actionList.Count > 0 ? CoroutineHandler.StartCoroutine(CoActionExecute()) : null;
 		}
 
 		public void StopActionCoroutine()

@@ -42,8 +42,8 @@ namespace UnityEngine.UI
         // Another Custom Setter (but .Equals() will be boxed!)
         public static bool SetClass<T>(ref T s, T val)
         {
-            // SetClass throws a NullReferenceException when the current value s is null.
-            if (!s.Equals(val))
+            // A current value of null is compared without calling Equals on it.
+            if (s == null ? val != null : !s.Equals(val))
             {
                 s = val;
 
