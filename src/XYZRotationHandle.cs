@@ -65,12 +65,12 @@ _myRender.OnEndDrag.AddListener(SceneEdit.Instance.UIAutoFade.StartAutoView);
 private void LateUpdate()
 {
 Vector3 euler = transform.rotation.eulerAngles;
-// Compared componentwise against memory; while memory stays at zero, any non-zero rotation fires
-// every frame.
+// Compared componentwise against memory, which then takes the new angles, so only a change fires.
 if (memory.x != euler.x || memory.y != euler.y || memory.z != euler.z)
 {
 if (null != OnHandleMove)
 OnHandleMove(transform.rotation);
+memory = euler;
 }
 // Looked up every frame with GetComponent; OnDragEnd is called every frame, not only at the end of
 // a drag.

@@ -88,6 +88,8 @@ public class uGUITabPanel : MonoBehaviour
         uGUITabButton.current = button;
         button.onClick.Invoke();
         uGUITabButton.current = oldSel;
+        // A click that raised no update leaves the flag set; it is for this call only.
+        m_ColorOnly = false;
     }
 
     public void Select(int index, bool color_only = false)

@@ -360,8 +360,12 @@ namespace rentara
 			OnOpen?.Invoke();
 
 
-			// フェード開始
-			m_fadeCoroutine = CoroutineHandler.StartCoroutine(FadeIn(f_fadeTimeSec, f_onComplete));
+			// フェード開始 (a fade of no time ends at once, so its handle is kept only while it runs)
+			Coroutine t_fadeCoroutine = CoroutineHandler.StartCoroutine(FadeIn(f_fadeTimeSec, f_onComplete));
+			if (State == PanelState.OpenFade)
+			{
+				m_fadeCoroutine = t_fadeCoroutine;
+			}
 		}
 
 		/// <summary>閉じる</summary>
@@ -397,8 +401,12 @@ namespace rentara
 			CloseFinalize();
 
 
-			// フェード開始
-			m_fadeCoroutine = CoroutineHandler.StartCoroutine(FadeOut(f_fadeTimeSec, f_onComplete));
+			// フェード開始 (a fade of no time ends at once, so its handle is kept only while it runs)
+			Coroutine t_fadeCoroutine = CoroutineHandler.StartCoroutine(FadeOut(f_fadeTimeSec, f_onComplete));
+			if (State == PanelState.CloseFade)
+			{
+				m_fadeCoroutine = t_fadeCoroutine;
+			}
 		}
 
 		/// <summary>徐々に表示する</summary>

@@ -129,8 +129,8 @@ namespace rentara
 			// スタックとディクショナリへ設定したデータを積む
 			m_selectObjects.Push(f_object);
 			m_objectDic.Add(f_object, new SelectAction(
-				() => { f_onSelect.Invoke(true); },
-				() => { f_onSelect.Invoke(false); }
+				() => { f_onSelect?.Invoke(true); },
+				() => { f_onSelect?.Invoke(false); }
 			));
 			f_onSelect?.Invoke(true);
 			return true;
