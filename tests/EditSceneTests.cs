@@ -219,6 +219,31 @@ public class EditSceneTests
 	}
 
 	[Fact]
+	public void WornMixedCaseVariantsAreFoundAndColoursCarryOver()
+	{
+		var scene = SetUp();
+		Maid maid = scene.EditMaid;
+		maid.SetProp(MPN.wear, "wear_edit_b_Red.menu", 0);
+		maid.SetProp(MPN.eye, "eye_edit_a_Blue.menu", 0);
+		maid.AllProcProp();
+		EngineHost.Step(60);
+
+		// The worn variant's parent is selected and its variant list shown.
+		OpenCategory(scene, "m_buttonDressParts");
+		TestScene.Click(CategoryButton(scene, CategoryType.DRESS_PARTS, MPN.wear).Button);
+		Assert.True(ItemButton(scene, "wear_edit_b.menu").IsSelected);
+		Assert.Single(Listed<SceneEditMenuItemContentButton>(scene.MenuItemWindow, "m_subScrollView"));
+
+		// So is the worn colour's folder; another folder keeps the colour.
+		Click(scene.EditMenuUI, "m_buttonBodyParts");
+		TestScene.Click(CategoryButton(scene, CategoryType.BODY_PARTS, MPN.folder_eye).Button);
+		Assert.True(ItemButton(scene, "folder_eye_edit_a.menu").IsSelected);
+		Assert.Equal(2, Listed<SceneEditMenuItemContentButton>(scene.MenuItemWindow, "m_subScrollView").Length);
+		TestScene.Click(ItemButton(scene, "folder_eye_edit_b.menu").Button, 60);
+		Assert.Equal("eye_edit_b_Blue.menu", maid.GetProp(MPN.eye).strFileName);
+	}
+
+	[Fact]
 	public void PartsCustomButtonsOpenOnlyForWhatIsWorn()
 	{
 		var scene = SetUp();
@@ -278,6 +303,14 @@ public class EditSceneTests
 		EngineHost.Step(30);
 
 		Assert.Equal(70, scene.EditMaid.GetProp(MPN.sintyou).value);
+
+		// The bust slider's negative end, -30, stands for the small-bust prop at 100.
+		scene.EditMaid.SetProp(MPN.MuneL, 0);
+		scene.EditMaid.SetProp(MPN.MuneS, 50);
+		TestScene.Click(Listed<SceneEditCategoryButton>(scene.CategoryWindow, "m_scrollView")[1].Button);
+		slider = scene.BodyFigureWindow.GetComponentsInChildren<SceneEditBodyFigureSlider>(false)
+			.First(s => s.Label.text == EditCategoryBodyFigureData.DataList[1].MpnDic[MPN.MuneL]);
+		Assert.Equal(-15f, slider.Slider.value);
 	}
 
 	static SceneEditCharacterPresetButton[] OpenPresets(SceneEdit scene, SceneEditCharacterPresetWindow.PresetMode mode)
@@ -351,6 +384,26 @@ public class EditSceneTests
 		TestScene.Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.acctatoo).Button);
 		Field<Slider>(window, "m_sliderColor").value = 0.25f;
 		Assert.Equal(0.25f, maid.GetSubProp(MPN.acctatoo, 0).fTexMulAlpha, 3);
+	}
+
+	[Fact]
+	public void PartsCustomDropsThePreviousPartsEditPoints()
+	{
+		var scene = SetUp();
+		var window = scene.PartsCustomWindow;
+		scene.EditMaid.SetProp(MPN.acchead, "_i_acchead001.menu", 0);
+		scene.EditMaid.AllProcProp();
+		EngineHost.Step(60);
+		OpenCategory(scene, "m_buttonPartsCustom");
+		TestScene.Click(CategoryButton(scene, CategoryType.CUSTOM_PARTS, MPN.acchead).Button);
+		var grid = Field<GridLayoutGroup>(window, "m_gridEditPoint");
+		Assert.Single(grid.GetComponentsInChildren<SceneEditPartsCustomEditPointContentButton>(false));
+
+		// A part with no tattoo worn has no overlay to edit, so no edit point is left to click.
+		Click(window, "m_buttonOK");
+		window.Open(MPN.acctatoo);
+		EngineHost.Step(30);
+		Assert.Empty(grid.GetComponentsInChildren<SceneEditPartsCustomEditPointContentButton>(false));
 	}
 
 	[Fact]

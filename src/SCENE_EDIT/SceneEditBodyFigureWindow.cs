@@ -127,8 +127,8 @@ namespace SCENE_EDIT {
             slider.Slider.minValue = -30;
             slider.Slider.maxValue = MuneL.max;
             // One bust slider drives two props: positive values are MuneL, negative values stand
-            // for MuneS, so the start position is MuneL minus MuneS.
-            slider.Slider.value = MuneL.value - MuneS.value;
+            // for MuneS scaled back to 0 to -30, so the start position is MuneL minus 30% of MuneS.
+            slider.Slider.value = MuneL.value - MuneS.value * 30 / 100f;
             slider.Slider.onValueChanged.SetListener (
               (v) => {
                 // Split the slider value back into the two props, e.g. v = 40 gives MuneL 40 and

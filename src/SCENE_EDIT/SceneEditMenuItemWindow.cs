@@ -424,7 +424,7 @@ namespace SCENE_EDIT
 
         foreach (EditMenuItemData childMenu in item.ChildlenMenuList)
         {
-          string[] mpnNameSplit = childMenu.MenuFileName.Split('_');
+          string[] mpnNameSplit = childMenu.MenuFileName.ToLower().Split('_');
           string mpnssubMenuName = mpnNameSplit[mpnNameSplit.Length - 1];
 
           if (subMenuName.Equals(mpnssubMenuName))
@@ -649,7 +649,7 @@ namespace SCENE_EDIT
           case MPN.folder_skin:
             mpnName = SceneEdit.Instance.EditMaid.GetProp(item.MpnColorSet).strFileName.ToLower();
             // An item counts as worn when its own file or a child's file matches the colour-set
-            // prop. The child check is case-sensitive while mpnName is lowered.
+            // prop, compared in lower case.
             if (item.MenuFileName.ToLower().Equals(mpnName))
             {
               this.m_itemNameLabel.text = item.ItemName;
@@ -660,7 +660,7 @@ namespace SCENE_EDIT
             {
               foreach (EditMenuItemData childItem in item.ChildlenMenuList)
               {
-                if (childItem.MenuFileName.Equals(mpnName))
+                if (childItem.MenuFileName.ToLower().Equals(mpnName))
                 {
                   this._selectHolderMainButton.Select(mgr, (b) => { mgr.IsSelected = b; });
                   this.ShowOrHideSubItemWindow(item, mgr.gameObject);
@@ -689,7 +689,7 @@ namespace SCENE_EDIT
             {
               foreach (EditMenuItemData childItem in item.ChildlenMenuList)
               {
-                if (childItem.MenuFileName.Equals(mpnName))
+                if (childItem.MenuFileName.ToLower().Equals(mpnName))
                 {
                   this._selectHolderMainButton.Select(mgr, (b) => { mgr.IsSelected = b; });
                   this.ShowOrHideSubItemWindow(item, mgr.gameObject);

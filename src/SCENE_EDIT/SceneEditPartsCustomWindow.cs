@@ -202,9 +202,10 @@ namespace SCENE_EDIT
                 Close(0.25f);
             });
 
-            // Keeps only the hidden prefab, so the sliders of a previous part never stay alongside
-            // the new ones.
+            // Keeps only the hidden prefabs, so the sliders and edit points of a previous part never
+            // stay alongside the new ones.
             m_gridLengthSliders.transform.DestroyFindAllChild((element) => element != m_lengthSliderPrefab.transform);
+            m_gridEditPoint.transform.DestroyFindAllChild((element) => element != m_editPointButtonPrefab.transform);
         }
 
         /// <summary>
@@ -293,7 +294,7 @@ namespace SCENE_EDIT
                     m_buttonPositionScale.gameObject.SetActive(false);
                     m_buttonHandleChange.gameObject.SetActive(false);
                     // Opacity mode hides all three mode buttons. If no sub prop exists, the grid
-                    // is left as it was and nothing is bound.
+                    // stays empty and nothing is bound.
                     SetSubPropEditPoint(mpn);
                     break;
                 default:
