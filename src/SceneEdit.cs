@@ -200,8 +200,12 @@ public class SceneEdit : MonoBehaviour
 
 	void OnDestroy()
 	{
-		EditMaid.MayuDrawPriority = false;
-		EditMaid.OpenMouthLookTooth(false);
+		// The maid is set by SetUp, which may not have got that far.
+		if (EditMaid != null)
+		{
+			EditMaid.MayuDrawPriority = false;
+			EditMaid.OpenMouthLookTooth(false);
+		}
 
 		if(m_physicsRaycaster != null)
 		{

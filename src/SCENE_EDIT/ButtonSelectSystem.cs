@@ -116,6 +116,11 @@ namespace SCENE_EDIT {
       }
     }
 
+    // The pulse runs on the shared handler, so it is stopped with the button.
+    private void OnDestroy () {
+      this.StopFrameAnim ();
+    }
+
     // フレームアニメ用コルーチン.
     private System.Collections.IEnumerator FrameAnim () {
       if (this._graphic == null) {

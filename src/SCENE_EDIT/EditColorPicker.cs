@@ -28,9 +28,8 @@ namespace SCENE_EDIT
 
             set
             {
-                // The inverse scale, clamped into the rect; it does not undo the +1 in the getter,
-                // so setting 128 and reading back gives 129.
-                var buf = (float)(value) / byte.MaxValue;
+                // The inverse scale, less the getter's +1, clamped into the rect.
+                var buf = (float)(value - 1) / byte.MaxValue;
                 var x = Mathf.Clamp(buf * _rectTransform.rect.width, 0, _rectTransform.rect.width);
                 _cursor.localPosition = new Vector2(x, _cursor.localPosition.y);
             }
@@ -51,7 +50,7 @@ namespace SCENE_EDIT
 
             set
             {
-                var buf = (float)(value) / (byte.MaxValue * 2);
+                var buf = (float)(value - 1) / (byte.MaxValue * 2);
                 var y = Mathf.Clamp(buf * _rectTransform.rect.height, 0, _rectTransform.rect.height);
                 _cursor.localPosition = new Vector2(_cursor.localPosition.x, y);
             }

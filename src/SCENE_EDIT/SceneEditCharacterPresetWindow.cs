@@ -270,7 +270,7 @@ namespace SCENE_EDIT
             else
             {
                 // Starts selected, so a tap on a stored preset moves the selection away from it.
-                f_button.IsSelected = true;
+                m_selectHolderButton.Select(f_button, b => f_button.IsSelected = b);
                 f_button.Thumb.texture = null;
                 f_button.Label.text = "新規\n保存";
                 f_button.PresetTypePanel.gameObject.SetActive(false);

@@ -100,16 +100,15 @@ namespace SCENE_EDIT
 		private void OnClickEyeToCam()
 		{
 			SceneEdit.Instance.IsUseEyeToCam = !SceneEdit.Instance.IsUseEyeToCam;
-			// The click marks state by color, white on and gray off, whereas opening marks it by
-			// alpha.
-			this.m_buttonEyeToCam.SetNormalColor(SceneEdit.Instance.IsUseEyeToCam ? Color.white : Color.gray);
+			// The click marks state by alpha, as opening does: full on and half off.
+			this.m_buttonEyeToCam.SetNormalColorAlpha(SceneEdit.Instance.IsUseEyeToCam ? 1f : 0.5f);
 		}
 		#endregion
 		#region OnClickAutoCam()
 		private void OnClickAutoCam()
 		{
 			SceneEdit.Instance.IsUseAutoCam = !SceneEdit.Instance.IsUseAutoCam;
-			this.m_buttonAutoCam.SetNormalColor(SceneEdit.Instance.IsUseAutoCam ? Color.white : Color.gray);
+			this.m_buttonAutoCam.SetNormalColorAlpha(SceneEdit.Instance.IsUseAutoCam ? 1f : 0.5f);
 		}
 		#endregion
 		#region OnClickConfig()

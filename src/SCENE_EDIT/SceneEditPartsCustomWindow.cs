@@ -808,6 +808,7 @@ namespace SCENE_EDIT
                         // MulTexProc runs after each alpha change so the texture shows the new
                         // value.
                         SceneEdit.Instance.EditMaid.body0.MulTexProc();
+                        m_sliderColor.value = defaultAlpha;
                     });
                 };
 

@@ -122,6 +122,7 @@ scrollContent.DestroyFindAllChild((child) => child != this.m_categoryButtonPrefa
 this.m_scrollView.PositionResetH0V0();
 // 設定ウィンドウを開く
 this.m_settingWindow.Open();
+m_isViewMode = false;
 // 同期
 Interactable = true;
 // カテゴリリストビュー生成コルーチンをスタートする
