@@ -46,6 +46,8 @@ public class AssetUty
         // Expects the bundle's main asset to be a TextAsset. Its bytes are decoded as UTF-8.
         TextAsset l_text = l_assetBundle.mainAsset as TextAsset;
         String l_str   = NUty.ConvByteToString( NUty.ENCO.UTF8 ,l_text.bytes );
+        // The text is copied out, so the bundle is released here; a held bundle cannot be loaded again.
+        l_assetBundle.Unload( true );
         return l_str;
     }
 

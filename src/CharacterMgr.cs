@@ -130,6 +130,11 @@ public class CharacterMgr : MonoBehaviour
         public Vector3 vecHaremShinChoLess;
         public Vector3 vecHaremMuneLGreater;
         public Vector3 vecHaremMuneLLess;
+
+        public CharaPer Clone()
+        {
+            return (CharaPer)MemberwiseClone();
+        }
     }
 
     public class PenisPer
@@ -140,6 +145,11 @@ public class CharacterMgr : MonoBehaviour
         public Vector3 vecPenisDouPerLess;
         public Vector3 vecPenisShinchoGreater;
         public Vector3 vecPenisShinchoLess;
+
+        public PenisPer Clone()
+        {
+            return (PenisPer)MemberwiseClone();
+        }
     }
 
     /// <summary>
@@ -936,6 +946,8 @@ public class CharacterMgr : MonoBehaviour
     public void GetOffsetMaid(Maid f_maidMy, int f_nCSTSplitNum, out Vector3 f_vecOutCharOffset, out Vector3 f_vecOutAllOfs, CharaPer f_cIn)
     {
         // 100000 を掛けて計算します
+        // (on a copy, so the caller's values are the same on the next call)
+        f_cIn = f_cIn.Clone();
         f_cIn.vecOffsDouParGreater *= 100000f;
         f_cIn.vecOffsDouParLess *= 100000f;
         f_cIn.vecOffsShinChoGreater *= 100000f;
@@ -1058,6 +1070,8 @@ public class CharacterMgr : MonoBehaviour
             out Vector3 f_vecOutPenis, out Vector3 f_vecOutCharOffset, CharaPer f_cIn, PenisPer f_cPenisPer)
     {
         // 同上
+        f_cIn = f_cIn.Clone();
+        f_cPenisPer = f_cPenisPer.Clone();
         f_cIn.vecOffsDouParGreater *= 100000f;
         f_cIn.vecOffsDouParLess *= 100000f;
         f_cIn.vecOffsShinChoGreater *= 100000f;

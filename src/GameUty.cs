@@ -208,7 +208,8 @@ public class GameUty
             int index = 0;
             foreach( string filter in searchFilterList ) {
                 if( localName.IndexOf( filter ) == 0 ) {
-                    index = filter.Length;
+                    // The split is searched for past the underscore that follows the filter.
+                    index = Math.Min( filter.Length + 1, localName.Length );
                     break;
                 }
             }

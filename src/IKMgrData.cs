@@ -208,13 +208,12 @@ public class IKMgrData
         }
         else if (data.Tgt_AttachName != string.Empty)
         {
-            // goSlot comes from the caller, but the attach point is then read from
-            // TgtMaid.body0.goSlot, so both lists must share slot numbering. Tgt_AttachSlot
-            // defaults to -1 and has to be set before an attach name is given, or the indexing
-            // fails.
-            if (goSlot[data.Tgt_AttachSlot].morph == null) { return; }
+            // The attach point is read from TgtMaid.body0.goSlot. Tgt_AttachSlot defaults to -1
+            // and has to be set before an attach name is given, or the indexing fails.
             if (data.TgtMaid != null && data.TgtMaid.body0 != null)
             {
+                // The target has no item in that slot: nothing to follow this frame.
+                if (data.TgtMaid.body0.goSlot[data.Tgt_AttachSlot].morph == null) { return; }
                 //ターゲットのアタッチポイントの値を参照
                 Quaternion handRotation; Vector3 handPosition, handScale;
                 data.TgtMaid.body0.goSlot[data.Tgt_AttachSlot].morph.GetAttachPoint(data.Tgt_AttachName, out handPosition, out handRotation, out handScale, false);

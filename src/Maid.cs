@@ -2042,9 +2042,9 @@ public class Maid : MonoBehaviour {
         string[] fileFullPathArray = Directory.GetFiles(strThumCardPath, "*", SearchOption.TopDirectoryOnly);
         for (int ii = 0; ii < fileFullPathArray.Length; ii++)
         {
-            // Only files whose full path starts with the folder plus a backslash are considered.
+            // Only files whose full path starts with the folder plus the separator are considered.
             // Of these, only names starting with "_tmp_thum_" and containing ".png" are deleted.
-            string searchWord = strThumCardPath + @"\";
+            string searchWord = strThumCardPath + Path.DirectorySeparatorChar;
             int idx = fileFullPathArray[ii].IndexOf(searchWord);
             if (idx != 0)
             {
@@ -2132,7 +2132,14 @@ public class Maid : MonoBehaviour {
         {
             return;
         }
-        File.Move(oldcard, strThumCardPath + "/guid.png");
+        // As in FixThumCard, an existing guid.png is deleted first because File.Move does not
+        // overwrite.
+        string thumcard = strThumCardPath + "/guid.png";
+        if (File.Exists(thumcard))
+        {
+            File.Delete(thumcard);
+        }
+        File.Move(oldcard, thumcard);
     }
 
     public void ProcSSParam()

@@ -293,4 +293,69 @@ public class CharacterTests
 		EngineHost.Step();
 		Assert.False(maid.body0.StrIKDataPair["右手"].IsIkExec);
 	}
+
+	[Fact]
+	public void AHandAimedAtAnEmptySlotOfAnotherMaidWaitsForAnItem()
+	{
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
+		Maid other = TestScene.ActiveMaid(mgr, 1);
+		maid.SetProp(MPN.acchead, "_i_acchead001.menu", 0);
+		maid.AllProcProp();
+		Assert.Null(ItemIn(other, TBody.SlotID.accHead));
+
+		maid.IKTargetToAttachPoint("右手", other, "accHead", "頭", Vector3.zero);
+		IKMgrData hand = maid.body0.StrIKDataPair["右手"];
+		Assert.Null(Record.Exception(() => hand.IKExec(maid.body0.goSlot)));
+	}
+
+	[Fact]
+	public void BodyOffsetsComeOutTheSameWhenSetAgainWithTheSameTables()
+	{
+		TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
+		Maid man = TestScene.ActiveMaid(mgr, 1);
+		maid.SetProp(MPN.DouPer, 80);
+		CharacterMgr.CharaPer per = new CharacterMgr.CharaPer();
+		per.vecOffsDouParGreater = new Vector3(0f, 0.1f, 0f);
+		per.vecHaremDouPerGreater = new Vector3(0f, 0.2f, 0f);
+		CharacterMgr.PenisPer penis = new CharacterMgr.PenisPer();
+		penis.vecPenisCommonBase = new Vector3(0f, 0f, 0.1f);
+
+		// As on each position update: the same tables, the same result.
+		for (int i = 0; i < 2; i++)
+		{
+			Assert.Equal(0.06f, mgr.SetMaidOffsetPos(maid, 100, per).y, 4);
+			Assert.Equal(0.03f, maid.GetPos().y, 4);
+			mgr.SetManOffsetPos(man, maid, 100, false, per, penis);
+			Assert.Equal(0.1f, man.body0.vecChinkoOffset.z, 4);
+			Assert.Equal(0.03f, man.GetPos().y, 4);
+		}
+	}
+
+	[Fact]
+	public void AnOldThumbCardReplacesGuidPngOnLoadAndAnUnsavedShotIsDropped()
+	{
+		string save = TestScene.Fresh();
+		CharacterMgr mgr = TestScene.StartCharacterMgr();
+		Maid maid = TestScene.ActiveMaid(mgr, 0);
+		string thumb = Path.Combine(save, "Thumb");
+		Directory.CreateDirectory(thumb);
+		File.WriteAllText(Path.Combine(thumb, "guid20200101000000000.png"), "old card");
+		File.WriteAllText(Path.Combine(thumb, "guid.png"), "other card");
+		TestScene.Set(maid, "m_strThumCardTime", "20200101000000000");
+		MemoryStream ms = new MemoryStream();
+		maid.SerializeMisc(new BinaryWriter(ms));
+
+		Assert.True(maid.DeserializeMisc(new BinaryReader(new MemoryStream(ms.ToArray()))));
+		Assert.Equal("old card", File.ReadAllText(Path.Combine(thumb, "guid.png")));
+		Assert.False(File.Exists(Path.Combine(thumb, "guid20200101000000000.png")));
+
+		// Loading a save clears a shot that was never saved.
+		File.WriteAllText(Path.Combine(thumb, "_tmp_thum_guid.png"), "shot");
+		Maid.DeletedTmpThumCards();
+		Assert.False(File.Exists(Path.Combine(thumb, "_tmp_thum_guid.png")));
+	}
 }

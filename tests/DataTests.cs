@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using UnityEngine;
@@ -88,5 +89,30 @@ public class DataTests
 			Assert.False(file.IsValid());
 			Assert.False(csv.Open(file));
 		}
+	}
+
+	[Fact]
+	public void GameDataFoldersPastAFilterGroupByTheirNextPart()
+	{
+		Setup();
+		string root = Path.Combine(Application.persistentDataPath, "GameData");
+		foreach (string name in new[] { "script_cbl_live_001", "script_cbl_live_002", "bg_room" })
+		{
+			Directory.CreateDirectory(Path.Combine(root, name));
+		}
+		Dictionary<string, HashSet<string>> list = GameUty.GetGameDataResourceList(root);
+		Assert.Equal(2, list.Count);
+		Assert.True(list["script_cbl_live"].SetEquals(new[] { "001", "002" }));
+		Assert.True(list["bg"].SetEquals(new[] { "room" }));
+	}
+
+	[Fact]
+	public void BundledTextReadsAgainFromTheSameFile()
+	{
+		Setup();
+		AssetUty assets = new AssetUty(GameUty.FileSystem);
+		string text = assets.LoadAssetBundleToString("live_bg_list.csv");
+		Assert.Contains(",", text);
+		Assert.Equal(text, assets.LoadAssetBundleToString("live_bg_list.csv"));
 	}
 }
