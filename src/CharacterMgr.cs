@@ -1403,8 +1403,10 @@ public class CharacterMgr : MonoBehaviour
     /// </summary>
     public MaidFileData MaidFileLoadPre(string fileName)
     {
-        FileStream fs;
-        fs = new FileStream(fileName, FileMode.Open);
+        // The file is read whole and closed at once, so a save that fails to read leaves no handle
+        // open.
+        MemoryStream fs;
+        fs = new MemoryStream(File.ReadAllBytes(fileName));
         BinaryReader r = new BinaryReader(fs);
         string buf;
         buf = r.ReadString();
@@ -1653,7 +1655,7 @@ public class CharacterMgr : MonoBehaviour
     public Preset PresetLoad(string f_strFileName)
     {
         FileStream fs;
-        fs = new FileStream(f_strFileName, FileMode.Open);
+        fs = new FileStream(f_strFileName, FileMode.Open, FileAccess.Read);
 
         byte[] b = new byte[fs.Length];
         fs.Read(b, 0, (int)fs.Length);

@@ -111,7 +111,7 @@ public class FileHackGlobalGameManagers
                         break;
                     }
                 }
-                if (0 < asyn_key_offset)
+                if (asyn_key_offset == head.Length)
                 {
                     return i + offset;
                 }

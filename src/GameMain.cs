@@ -454,7 +454,7 @@ public class GameMain : MonoSingleton<GameMain>
 		if (File.Exists(filename))
 		{
 			//ファイル読み込みプロセスの開始
-			using(FileStream fs = new FileStream(filename, FileMode.Open))
+			using(FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
 			{
 				if(fs == null){
 					return null;

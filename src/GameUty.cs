@@ -262,7 +262,7 @@ public class GameUty
 
         List<string> pathList = new List<string>();
 
-        using (FileStream file = new FileStream(filePath, FileMode.Open))
+        using (FileStream file = new FileStream(filePath, FileMode.Open, FileAccess.Read))
         {
             using (BinaryReader reader = new BinaryReader(file))
             {

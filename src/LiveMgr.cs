@@ -272,7 +272,7 @@ public class LiveMgr: MonoBehaviour
 		}
 		try{
 		// Binaryファイルの読み込み.
-		using (FileStream fs = new FileStream (SaveDataPath, FileMode.Open))
+		using (FileStream fs = new FileStream (SaveDataPath, FileMode.Open, FileAccess.Read))
 		{
 			using (BinaryReader br = new BinaryReader (fs)) {
 				int ver = br.ReadInt32 ();

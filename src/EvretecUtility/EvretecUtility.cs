@@ -712,7 +712,7 @@ using UnityEngine.UI;
                     Debug.LogFormat("{0}はありませんでした", file_path);
                     return;
                 }
-                using (FileStream fs = new FileStream(file_path, FileMode.Open, FileAccess.ReadWrite))
+                using (FileStream fs = new FileStream(file_path, FileMode.Open, FileAccess.Read))
                 {
                     using (BinaryReader br = new BinaryReader(fs))
                     {

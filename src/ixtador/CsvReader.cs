@@ -17,8 +17,8 @@ namespace ixtador
 
         public int max_cell_x
         {
-            // Widest row; Max throws if nothing has been loaded.
-            get { return m_CellDataList.Max(line => line.Count); }
+            // Widest row; 0 when nothing has been loaded.
+            get { return m_CellDataList.Count == 0 ? 0 : m_CellDataList.Max(line => line.Count); }
         }
 
         public int max_cell_y
