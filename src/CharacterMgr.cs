@@ -130,6 +130,11 @@ public class CharacterMgr : MonoBehaviour
         public Vector3 vecHaremShinChoLess;
         public Vector3 vecHaremMuneLGreater;
         public Vector3 vecHaremMuneLLess;
+
+        public CharaPer Clone()
+        {
+            return (CharaPer)MemberwiseClone();
+        }
     }
 
     public class PenisPer
@@ -140,6 +145,11 @@ public class CharacterMgr : MonoBehaviour
         public Vector3 vecPenisDouPerLess;
         public Vector3 vecPenisShinchoGreater;
         public Vector3 vecPenisShinchoLess;
+
+        public PenisPer Clone()
+        {
+            return (PenisPer)MemberwiseClone();
+        }
     }
 
     /// <summary>
@@ -936,6 +946,8 @@ public class CharacterMgr : MonoBehaviour
     public void GetOffsetMaid(Maid f_maidMy, int f_nCSTSplitNum, out Vector3 f_vecOutCharOffset, out Vector3 f_vecOutAllOfs, CharaPer f_cIn)
     {
         // 100000 を掛けて計算します
+        // (on a copy, so the caller's values are the same on the next call)
+        f_cIn = f_cIn.Clone();
         f_cIn.vecOffsDouParGreater *= 100000f;
         f_cIn.vecOffsDouParLess *= 100000f;
         f_cIn.vecOffsShinChoGreater *= 100000f;
@@ -1058,6 +1070,8 @@ public class CharacterMgr : MonoBehaviour
             out Vector3 f_vecOutPenis, out Vector3 f_vecOutCharOffset, CharaPer f_cIn, PenisPer f_cPenisPer)
     {
         // 同上
+        f_cIn = f_cIn.Clone();
+        f_cPenisPer = f_cPenisPer.Clone();
         f_cIn.vecOffsDouParGreater *= 100000f;
         f_cIn.vecOffsDouParLess *= 100000f;
         f_cIn.vecOffsShinChoGreater *= 100000f;
@@ -1389,8 +1403,10 @@ public class CharacterMgr : MonoBehaviour
     /// </summary>
     public MaidFileData MaidFileLoadPre(string fileName)
     {
-        FileStream fs;
-        fs = new FileStream(fileName, FileMode.Open);
+        // The file is read whole and closed at once, so a save that fails to read leaves no handle
+        // open.
+        MemoryStream fs;
+        fs = new MemoryStream(File.ReadAllBytes(fileName));
         BinaryReader r = new BinaryReader(fs);
         string buf;
         buf = r.ReadString();
@@ -1639,7 +1655,7 @@ public class CharacterMgr : MonoBehaviour
     public Preset PresetLoad(string f_strFileName)
     {
         FileStream fs;
-        fs = new FileStream(f_strFileName, FileMode.Open);
+        fs = new FileStream(f_strFileName, FileMode.Open, FileAccess.Read);
 
         byte[] b = new byte[fs.Length];
         fs.Read(b, 0, (int)fs.Length);

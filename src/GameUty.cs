@@ -208,7 +208,8 @@ public class GameUty
             int index = 0;
             foreach( string filter in searchFilterList ) {
                 if( localName.IndexOf( filter ) == 0 ) {
-                    index = filter.Length;
+                    // The split is searched for past the underscore that follows the filter.
+                    index = Math.Min( filter.Length + 1, localName.Length );
                     break;
                 }
             }
@@ -261,7 +262,7 @@ public class GameUty
 
         List<string> pathList = new List<string>();
 
-        using (FileStream file = new FileStream(filePath, FileMode.Open))
+        using (FileStream file = new FileStream(filePath, FileMode.Open, FileAccess.Read))
         {
             using (BinaryReader reader = new BinaryReader(file))
             {
