@@ -353,12 +353,11 @@ public class BgMgr : MonoBehaviour
 					string shaderName = br.ReadString();
 					Shader shader = Shader.Find(shaderName);
 
-					// A shader that cannot be found is skipped, so every later index in the file
-					// points one slot earlier than written.
+					// A shader that cannot be found keeps its slot as null, so the later indices in
+					// the file still point where written; its materials keep their own shader.
 					if (shader == null)
 					{
 						Debug.LogError("shader名[" + shaderName + "]からshaderを特定できませんでした");
-						continue;
 					}
 					shaderList.Add(shader);
 				}
@@ -399,7 +398,10 @@ public class BgMgr : MonoBehaviour
 						}
 
 						int shaderIndex = shaderIndexList[i];
-						material.shader = shaderList[shaderIndex];
+						if (shaderList[shaderIndex] != null)
+						{
+							material.shader = shaderList[shaderIndex];
+						}
 
 						// インデックスを加算
 						i++;

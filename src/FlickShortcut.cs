@@ -86,8 +86,8 @@ public class FlickShortcut : MonoBehaviour {
         }
 
         /// <summary>
-        /// Only Face and Motion get a data object; Stamp and Nothing give null, so callers must
-        /// check myData.
+        /// Face, Motion and Stamp get a data object; Nothing gives null, so callers must check
+        /// myData.
         /// </summary>
         public static ShortcutData GetCategoryData(Category category) {
             switch(category) {
@@ -95,6 +95,8 @@ public class FlickShortcut : MonoBehaviour {
                     return new FaceShortcut();
                 case Category.Motion:
                     return new MotionShortcut();
+                case Category.Stamp:
+                    return new StampShortcut();
             }
             return null;
         }

@@ -83,14 +83,19 @@ public static class MobileConfigData {
                 // If the read fails, this instance comes back with its field defaults.
                 return this;
             }
-            var json = JsonUtility.FromJson<MobileConfig>(text);
-            // Fewer than eight shortcuts means missing or outdated data. Defaults are written and
-            // the file is read again; that read then has eight entries, so the recursion stops
-            // after one level.
-            if (json.shortcutList.Count < 8) {
+            MobileConfig json = null;
+            try {
+                json = JsonUtility.FromJson<MobileConfig>(text);
+            } catch (Exception) {
+                Debug.LogError("MobileConfig.json の解析に失敗。");
+            }
+            // A file that does not parse, or has fewer than eight shortcuts, means broken, missing
+            // or outdated data. Defaults are written and the file is read again; that read then
+            // has eight entries, so the recursion stops after one level. If the defaults cannot be
+            // written, they are used as they are.
+            if (json == null || json.shortcutList.Count < 8) {
                 CreateDefaultData();
-                Write();
-                json = ReadAndSet();
+                json = Write() ? ReadAndSet() : this;
             }
             // Each shortcut restores its runtime state after parsing.
             for (int i = 0; i < json.shortcutList.Count; i++) {

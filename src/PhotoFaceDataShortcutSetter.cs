@@ -140,7 +140,7 @@ public class PhotoFaceDataShortcutSetter : MonoBehaviour
 		ApplyItemData(nowSelectItem, data, blendType);
 
 		ItemData item_data;
-		if (m_ItemPairDic != null && m_ItemPairDic.TryGetValue(nowSelectItem, out item_data))
+		if (nowSelectItem != null && m_ItemPairDic != null && m_ItemPairDic.TryGetValue(nowSelectItem, out item_data))
 		{
 			item_data.label.text = nowSelectItem.GetDataName();
 		}
@@ -262,17 +262,22 @@ public class PhotoFaceDataShortcutSetter : MonoBehaviour
 			{"ショック", TMorph.AddBlendType.Shock},
 		};
 		// Unlike ConvertBlendType, this uses the indexer, so every key in the table must have a
-		// toggle.
+		// toggle. No entry is chosen while the toggles are set, so their handler does not write
+		// the half-set toggles back into the entry.
+		var selectItem = nowSelectItem;
+		nowSelectItem = null;
 		foreach (var pair in blend_type_Dic)
 		{
 			m_AddFaceOptionDic[pair.Key].isOn = (itemData.blendType & pair.Value) == 0 ? false : true;
 		}
+		m_AddFaceOptionDic["口を開く"].isOn = itemData.isOpenMouth;
+		nowSelectItem = selectItem;
 	}
 
 	/// <summary>
 	/// The cheek and tear levels act as radio groups. Turning on 涙2 turns off 涙1 and 涙3. Each
-	/// toggle that is switched off raises this handler again, and that call changes nothing further
-	/// in the group.
+	/// toggle that is switched off raises this handler again, and that call changes nothing in the
+	/// group, since only a toggle turned on clears the others.
 	/// </summary>
 	private void OnClickCheckBoxAddOption(UnityEngine.UI.Toggle check_box)
 	{
@@ -282,7 +287,7 @@ public class PhotoFaceDataShortcutSetter : MonoBehaviour
 
 		foreach (var pair in m_AddFaceOptionDic)
 		{
-			if (pair.Value == check_box)
+			if (pair.Value == check_box && check_box.isOn)
 			{
 				for (int i = 0; i < sameGroup.Length; i++)
 				{

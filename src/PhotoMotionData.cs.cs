@@ -27,27 +27,24 @@ public class PhotoMotionData
 						photoMotionData.category = csvReader.GetCellAsString(columnAtLine++, i);
 						photoMotionData.name = csvReader.GetCellAsString(columnAtLine++, i);
 						photoMotionData.direct_file = csvReader.GetCellAsString(columnAtLine++, i);
-						if (!string.IsNullOrEmpty(photoMotionData.direct_file))
+						photoMotionData.is_loop = (csvReader.GetCellAsString(columnAtLine++, i) == "○");
+						photoMotionData.call_script_fil = csvReader.GetCellAsString(columnAtLine++, i);
+						photoMotionData.call_script_label = csvReader.GetCellAsString(columnAtLine++, i);
+						photoMotionData.is_mod = false;
+						string cellAsString = csvReader.GetCellAsString(columnAtLine++, i);
+						bool flag2 = csvReader.GetCellAsString(columnAtLine++, i) == "○";
+						photoMotionData.use_animekey_mune_l = (photoMotionData.use_animekey_mune_r = flag2);
+						photoMotionData.is_man_pose = (csvReader.GetCellAsString(columnAtLine++, i) == "○");
+						if (string.IsNullOrEmpty(cellAsString))
 						{
-							photoMotionData.is_loop = (csvReader.GetCellAsString(columnAtLine++, i) == "○");
-							photoMotionData.call_script_fil = csvReader.GetCellAsString(columnAtLine++, i);
-							photoMotionData.call_script_label = csvReader.GetCellAsString(columnAtLine++, i);
-							photoMotionData.is_mod = false;
-							string cellAsString = csvReader.GetCellAsString(columnAtLine++, i);
-							bool flag2 = csvReader.GetCellAsString(columnAtLine++, i) == "○";
-							photoMotionData.use_animekey_mune_l = (photoMotionData.use_animekey_mune_r = flag2);
-							photoMotionData.is_man_pose = (csvReader.GetCellAsString(columnAtLine++, i) == "○");
-							if (string.IsNullOrEmpty(cellAsString))
+							PhotoMotionData.motion_data_.Add(photoMotionData);
+							if (photoMotionData.call_script_fil == "h_edit_pose_001.ks" && photoMotionData.call_script_label == "*ポーズ001")
 							{
-								PhotoMotionData.motion_data_.Add(photoMotionData);
-								if (photoMotionData.call_script_fil == "h_edit_pose_001.ks" && photoMotionData.call_script_label == "*ポーズ001")
-								{
-									PhotoMotionData.init_data_ = photoMotionData;
-								}
-								else if (photoMotionData.is_man_pose && PhotoMotionData.init_data_for_man_ == null)
-								{
-									PhotoMotionData.init_data_for_man_ = photoMotionData;
-								}
+								PhotoMotionData.init_data_ = photoMotionData;
+							}
+							else if (photoMotionData.is_man_pose && PhotoMotionData.init_data_for_man_ == null)
+							{
+								PhotoMotionData.init_data_for_man_ = photoMotionData;
 							}
 						}
 					}
@@ -73,6 +70,12 @@ public class PhotoMotionData
 			}
 		};
 		List<string> list2 = new List<string>();
+		// The mod folder is the save folder's Mod, as Menu.ExportModScript writes it.
+		string modPath = AFileSystemBase.base_path + Misc.MOD_PATH;
+		if (Directory.Exists(modPath))
+		{
+			CheckModFile(modPath, list2);
+		}
 		CRC32 crc = new CRC32();
 		for (int i = 0; i < list2.Count; i++)
 		{

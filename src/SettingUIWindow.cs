@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -35,6 +36,12 @@ public class SettingUIWindow : uGUIWindow
 
 	protected Action<bool> m_OnCloseWindow;
 
+	// The wrapper made for each Action handler, so that RemoveOnClose(Action) finds what
+	// AddOnClose(Action) added.
+	private Dictionary<Action, Action<bool>> m_OnCloseActions = new Dictionary<Action, Action<bool>>();
+
+	private bool m_IsAwake;
+
 	public Button NextButton => m_NextButton;
 
 	public Button BackButton => m_BackButton;
@@ -43,6 +50,12 @@ public class SettingUIWindow : uGUIWindow
 
 	protected override void Awake()
 	{
+		// Init also calls Awake by hand, before or after the engine does; the set-up runs once.
+		if (m_IsAwake)
+		{
+			return;
+		}
+		m_IsAwake = true;
 		base.Awake();
 		// Children named "Next" and "Back" under m_ButtonGrid are optional; either may be null
 		// afterwards.
@@ -143,10 +156,12 @@ public class SettingUIWindow : uGUIWindow
 
 	public void AddOnClose(Action action)
 	{
-		AddOnClose(delegate(bool is_back)
+		Action<bool> wrapper = delegate(bool is_back)
 		{
 			action();
-		});
+		};
+		m_OnCloseActions[action] = wrapper;
+		AddOnClose(wrapper);
 	}
 
 	public void AddOnClose(Action<bool> action)
@@ -155,15 +170,16 @@ public class SettingUIWindow : uGUIWindow
 	}
 
 	/// <summary>
-	/// The wrapper is a new delegate, so it never equals the one AddOnClose(Action) registered; the
-	/// Action&lt;bool&gt; overload needs the same instance that was added.
+	/// Removes the wrapper that AddOnClose(Action) registered for an equal handler.
 	/// </summary>
 	public void RemoveOnClose(Action action)
 	{
-		RemoveOnClose(delegate(bool is_back)
+		Action<bool> wrapper;
+		if (m_OnCloseActions.TryGetValue(action, out wrapper))
 		{
-			action();
-		});
+			m_OnCloseActions.Remove(action);
+			RemoveOnClose(wrapper);
+		}
 	}
 
 	public void RemoveOnClose(Action<bool> action)

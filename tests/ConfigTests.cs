@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -123,6 +124,41 @@ public class ConfigTests
 		list.parentItemArea.gameObject.AddComponent<uGUITabPanel>();
 		TestScene.Set(setter, "m_WindowListMotionData", list.GetComponent<uGUIListViewerWindow>());
 		TestScene.Set(setter, "m_ButtonMotionListOK", TestScene.Child(setter.transform, "OK", typeof(Image), typeof(Button)).GetComponent<Button>());
+		root.SetActive(true);
+		shortcut.Init(true);
+		shortcut.CreateItemList(4);
+		setter.Init(null, shortcut);
+		EngineHost.Step();
+		return setter;
+	}
+
+	/// <summary>
+	/// The face shortcuts as the config screen holds them and starts them (ConfigUIMgr): the
+	/// shortcut ring, and the setter with its two rings, its face list, its option toggles and its
+	/// OK. Returns the setter; the shortcut is its sibling Shortcut.
+	/// </summary>
+	static PhotoFaceDataShortcutSetter BuildFaceShortcut()
+	{
+		var root = new GameObject("FaceShortcut");
+		root.SetActive(false);
+		var shortcut = TestScene.Child(root.transform, "Shortcut", typeof(PhotoFaceDataShortcut), typeof(CircleListSelectUI)).GetComponent<PhotoFaceDataShortcut>();
+		TestScene.Set(shortcut, "m_CircleList", shortcut.GetComponent<CircleListSelectUI>());
+		TestScene.Set(shortcut.GetComponent<CircleListSelectUI>(), "m_CircleCommandUI", Listing(shortcut.transform, "Ring", typeof(Button), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
+		var setter = TestScene.Child(root.transform, "Setter", typeof(PhotoFaceDataShortcutSetter)).GetComponent<PhotoFaceDataShortcutSetter>();
+		TestScene.Set(setter, "m_ButtonListShortcutRight", Listing(setter.transform, "Right", typeof(Button), typeof(uGUIWindow), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
+		TestScene.Set(setter, "m_ButtonListShortcutLeft", Listing(setter.transform, "Left", typeof(Button), typeof(uGUIWindow), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
+		uGUIListViewer list = Listing(setter.transform, "List", typeof(uGUITabButton), typeof(uGUIListViewerWindow));
+		list.parentItemArea.gameObject.AddComponent<uGUITabPanel>();
+		TestScene.Set(setter, "m_WindowListFaceData", list.GetComponent<uGUIListViewerWindow>());
+		var options = TestScene.Child(setter.transform, "Options");
+		var buttons = TestScene.Child(options.transform, "Buttons");
+		foreach (string label in new[] { "頬染め1", "頬染め2", "頬染め3", "涙1", "涙2", "涙3", "涙(玉)", "涎", "赤面", "ショック", "口を開く" })
+		{
+			var toggle = TestScene.Child(buttons.transform, label, typeof(Toggle));
+			TestScene.Child(toggle.transform, "Label", typeof(Text)).GetComponent<Text>().text = label;
+		}
+		TestScene.Set(setter, "m_ParentAddFaceOptions", options);
+		TestScene.Set(setter, "m_ButtonFaceListOK", TestScene.Child(setter.transform, "OK", typeof(Image), typeof(Button)).GetComponent<Button>());
 		root.SetActive(true);
 		shortcut.Init(true);
 		shortcut.CreateItemList(4);
@@ -281,5 +317,92 @@ public class ConfigTests
 		TestScene.Fresh(Application.persistentDataPath);
 		TestScene.StartGameMain();
 		Assert.Equal("腰に手を当て立つ", BuildMotionShortcut().transform.Find("Left/Area").GetComponentInChildren<Text>().text);
+	}
+
+	[Fact]
+	public void FaceShortcutTogglesKeepEachEntrysExtras()
+	{
+		TestScene.Fresh();
+		TestScene.StartGameMain();
+		PhotoFaceDataShortcutSetter setter = BuildFaceShortcut();
+		PhotoFaceDataShortcut shortcut = setter.transform.parent.Find("Shortcut").GetComponent<PhotoFaceDataShortcut>();
+		Button[] slots = setter.transform.Find("Left/Area").GetComponentsInChildren<Button>();
+		Func<string, Toggle> option = label => setter.transform.Find("Options/Buttons/" + label).GetComponent<Toggle>();
+
+		// The first entry gets a blush, a tear and an open mouth; a second tear level replaces the first.
+		TestScene.Click(slots[0]);
+		option("頬染め1").isOn = true;
+		option("涙1").isOn = true;
+		option("涙2").isOn = true;
+		Assert.False(option("涙1").isOn);
+		Assert.True(option("涙2").isOn);
+		option("口を開く").isOn = true;
+		Assert.Equal(CharacterMorph.AddBlendType.Cheek1 | CharacterMorph.AddBlendType.Tear2, shortcut.itemDataList[0].blendType);
+
+		// The second entry shows its own extras (none) and gets another blush.
+		TestScene.Click(slots[1]);
+		Assert.False(option("口を開く").isOn);
+		option("頬染め2").isOn = true;
+
+		// Going back to the first shows its extras again, and neither entry has changed.
+		TestScene.Click(slots[0]);
+		Assert.True(option("頬染め1").isOn && option("涙2").isOn && option("口を開く").isOn);
+		Assert.False(option("頬染め2").isOn);
+		Assert.Equal(CharacterMorph.AddBlendType.Cheek1 | CharacterMorph.AddBlendType.Tear2, shortcut.itemDataList[0].blendType);
+		Assert.True(shortcut.itemDataList[0].isOpenMouth);
+		Assert.Equal(CharacterMorph.AddBlendType.Cheek2, shortcut.itemDataList[1].blendType);
+		Assert.False(shortcut.itemDataList[1].isOpenMouth);
+	}
+
+	[Fact]
+	public void MotionListTakesScriptPosesAndModMotions()
+	{
+		string save = TestScene.Fresh();
+		// A repaired list whose first pose is named by its script and label only, and a motion in
+		// the mod folder.
+		File.WriteAllText(Path.Combine(save, "phot_motion_list.csv"),
+			"ID,カテゴリー,名前,モーション,ループ,スクリプト,ラベル,除外,胸アニメ,男\n10,立ち,素立ち,,○,h_edit_pose_001.ks,*ポーズ001,,,\n20,立ち,腰に手を当て立つ,maid_stand02.anm,○,,,,,\n");
+		Directory.CreateDirectory(Path.Combine(save, "Mod"));
+		File.WriteAllBytes(Path.Combine(save, "Mod", "wave.anm"), new byte[] { 1, 2, 3 });
+		GameUty.Init();
+
+		PhotoMotionData.Create();
+		Assert.Equal(new[] { "素立ち", "腰に手を当て立つ", "wave" }, PhotoMotionData.data.Select(d => d.name));
+		Assert.Same(PhotoMotionData.Get(10), PhotoMotionData.init_data);
+		Assert.Equal("Mod", PhotoMotionData.data[2].category);
+	}
+
+	[Fact]
+	public void BrokenConfigFileIsReplacedByTheDefaults()
+	{
+		string save = TestScene.Fresh();
+		// A write cut off part way.
+		File.WriteAllText(Path.Combine(save, "MobileConfig.json"), "{\n    \"m_nVersion\": 10001,\n    \"BgmVolume\": 2");
+		GameUty.Init();
+
+		Assert.Equal(8, MobileConfigData.config.shortcutList.Count);
+		Assert.Equal(50f, MobileConfigData.config.bgmVolume);
+		Assert.Equal(8, JsonUtility.FromJson<MobileConfigData.MobileConfig>(File.ReadAllText(Path.Combine(save, "MobileConfig.json"))).shortcutList.Count);
+	}
+
+	[Fact]
+	public void CloseHandlerRemovedAfterAddingRunsNoMore()
+	{
+		TestScene.Fresh();
+		TestScene.StartGameMain();
+		SettingUIWindow window = GameMain.Instance.SettingUIMgr.GengericConfig.MyWindow;
+		int closed = 0;
+		Action count = () => closed++;
+		window.AddOnClose(count);
+		window.Open(0f);
+		EngineHost.Step();
+		TestScene.Click(window.BackButton);
+		Assert.Equal(1, closed);
+
+		window.RemoveOnClose(count);
+		window.Open(0f);
+		EngineHost.Step();
+		TestScene.Click(window.BackButton);
+		Assert.Equal(1, closed);
 	}
 }

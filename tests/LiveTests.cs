@@ -222,4 +222,16 @@ public class LiveTests
 		TestScene.Click(GameObject.Find("Canvas System Dialog(Clone)/Dialog/Yes").GetComponent<Button>());
 		Assert.False(uGUISystemDialog.IsOpen);
 	}
+
+	[Fact]
+	public void ShortcutTurnedToAStampGetsTheFirstStamp()
+	{
+		TestScene.Fresh();
+		GameUty.Init();
+		FlickShortcut.Shortcut shortcut = FlickShortcut.Shortcut.CreateShortcut(FlickShortcut.Category.Nothing, -1);
+
+		shortcut.ChangeCategory(FlickShortcut.Category.Stamp);
+		Assert.Equal(LiveStampData.StampList[0].ID, shortcut.dataID);
+		Assert.Equal(LiveStampData.StampList[0].DisplayName, shortcut.myData.Name);
+	}
 }
