@@ -148,6 +148,11 @@ public class ConfigUI : MainMenu.MenuUI
         GameMain.Instance.SettingUIMgr.ShortcutSet.RemoveOnClose(Open);
         GameMain.Instance.SettingUIMgr.CameraConfig.MyWindow.RemoveOnClose(Open);
         GameMain.Instance.SettingUIMgr.HelpWindow.RemoveOnClose(Open);
+        // A panel destroyed with the scene it leaves has now cleaned up, and listens no more.
+        if (!this)
+        {
+            SceneManager.activeSceneChanged -= OnSceneChange;
+        }
     }
 
     void OnClickMenu(ConfigUI.ButtonMenu menu)

@@ -345,7 +345,7 @@ public class ControllerShortcutWindow : MonoBehaviour
 	void OnActiveSceneChanged(Scene beforeScene, Scene activeScene)
 	{
 		// Destroy is deferred, so a second scene change before teardown could reach this handler
-		// again; the flag set in OnDestroy stops it. The handler is never removed from
+		// again; the flag set in OnDestroy stops it. OnDestroy also removes the handler from
 		// activeSceneChanged.
 		if (m_IsDestroyed) { return; }
 
@@ -357,6 +357,7 @@ public class ControllerShortcutWindow : MonoBehaviour
 	void OnDestroy()
 	{
 		m_IsDestroyed = true;
+		SceneManager.activeSceneChanged -= OnActiveSceneChanged;
 	}
 
 	private const float WINDOW_FADE_SPEED = 0.25f;

@@ -275,7 +275,7 @@ public class LiveMgr: MonoBehaviour
 		using (FileStream fs = new FileStream (SaveDataPath, FileMode.Open))
 		{
 			using (BinaryReader br = new BinaryReader (fs)) {
-				int ver = br.ReadInt32 ();
+				float ver = br.ReadSingle ();
 
 				liveData.BgName = br.ReadString ();
 					// Version 1 files store a list index instead of a GUID. The index is clamped

@@ -33,8 +33,7 @@ public class LiveMotionData {
             m_ResetData.DisplayName = "通常立ち";
             m_ResetData.MotionFile = "maid_stand01.anm";
 			m_ResetData.NextMotion = string.Empty;		//次とループはリセット用なので切る。
-			// The reset pose loops in place.
-			m_ResetData.IsLoop = true;
+			m_ResetData.IsLoop = false;
         }
 
 		m_MotionList = new List<LiveMotionData>();

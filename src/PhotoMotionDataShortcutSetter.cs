@@ -112,7 +112,7 @@ public class PhotoMotionDataShortcutSetter : MonoBehaviour
 			nowSelectItem.data = data;
 		}
 		ItemData item_data;
-		if (m_ItemPairDic != null && m_ItemPairDic.TryGetValue(nowSelectItem, out item_data))
+		if (nowSelectItem != null && m_ItemPairDic != null && m_ItemPairDic.TryGetValue(nowSelectItem, out item_data))
 		{
 			item_data.label.text = nowSelectItem.GetDataName();
 		}
