@@ -107,23 +107,33 @@ public class ConfigTests
 	}
 
 	/// <summary>
-	/// The motion shortcuts as the config screen holds them and starts them (ConfigUIMgr): the
-	/// shortcut ring, and the setter with its two rings, its motion list and its OK.
+	/// What the config screen holds for a shortcut (ConfigUIMgr), not yet active: the shortcut of
+	/// the given type with its ring, and beside it the setter of the given type with its two rings,
+	/// its list (set in the given field) and its OK (set in the other given field).
 	/// </summary>
+	static GameObject BuildShortcutRings(Type shortcut, Type setter, string listField, string okField)
+	{
+		var root = new GameObject(shortcut.Name);
+		root.SetActive(false);
+		var ring = TestScene.Child(root.transform, "Shortcut", shortcut, typeof(CircleListSelectUI)).GetComponent<CircleListSelectUI>();
+		TestScene.Set(ring.GetComponent(shortcut), "m_CircleList", ring);
+		TestScene.Set(ring, "m_CircleCommandUI", Listing(ring.transform, "Ring", typeof(Button), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
+		var set = TestScene.Child(root.transform, "Setter", setter).GetComponent(setter);
+		TestScene.Set(set, "m_ButtonListShortcutRight", Listing(set.transform, "Right", typeof(Button), typeof(uGUIWindow), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
+		TestScene.Set(set, "m_ButtonListShortcutLeft", Listing(set.transform, "Left", typeof(Button), typeof(uGUIWindow), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
+		uGUIListViewer list = Listing(set.transform, "List", typeof(uGUITabButton), typeof(uGUIListViewerWindow));
+		list.parentItemArea.gameObject.AddComponent<uGUITabPanel>();
+		TestScene.Set(set, listField, list.GetComponent<uGUIListViewerWindow>());
+		TestScene.Set(set, okField, TestScene.Child(set.transform, "OK", typeof(Image), typeof(Button)).GetComponent<Button>());
+		return root;
+	}
+
+	/// <summary>The motion shortcuts, started as ConfigUIMgr starts them; returns the setter.</summary>
 	static PhotoMotionDataShortcutSetter BuildMotionShortcut()
 	{
-		var root = new GameObject("MotionShortcut");
-		root.SetActive(false);
-		var shortcut = TestScene.Child(root.transform, "Shortcut", typeof(PhotoMotionDataShortcut), typeof(CircleListSelectUI)).GetComponent<PhotoMotionDataShortcut>();
-		TestScene.Set(shortcut, "m_CircleList", shortcut.GetComponent<CircleListSelectUI>());
-		TestScene.Set(shortcut.GetComponent<CircleListSelectUI>(), "m_CircleCommandUI", Listing(shortcut.transform, "Ring", typeof(Button), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
-		var setter = TestScene.Child(root.transform, "Setter", typeof(PhotoMotionDataShortcutSetter)).GetComponent<PhotoMotionDataShortcutSetter>();
-		TestScene.Set(setter, "m_ButtonListShortcutRight", Listing(setter.transform, "Right", typeof(Button), typeof(uGUIWindow), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
-		TestScene.Set(setter, "m_ButtonListShortcutLeft", Listing(setter.transform, "Left", typeof(Button), typeof(uGUIWindow), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
-		uGUIListViewer list = Listing(setter.transform, "List", typeof(uGUITabButton), typeof(uGUIListViewerWindow));
-		list.parentItemArea.gameObject.AddComponent<uGUITabPanel>();
-		TestScene.Set(setter, "m_WindowListMotionData", list.GetComponent<uGUIListViewerWindow>());
-		TestScene.Set(setter, "m_ButtonMotionListOK", TestScene.Child(setter.transform, "OK", typeof(Image), typeof(Button)).GetComponent<Button>());
+		GameObject root = BuildShortcutRings(typeof(PhotoMotionDataShortcut), typeof(PhotoMotionDataShortcutSetter), "m_WindowListMotionData", "m_ButtonMotionListOK");
+		var shortcut = root.transform.Find("Shortcut").GetComponent<PhotoMotionDataShortcut>();
+		var setter = root.transform.Find("Setter").GetComponent<PhotoMotionDataShortcutSetter>();
 		root.SetActive(true);
 		shortcut.Init(true);
 		shortcut.CreateItemList(4);
@@ -133,23 +143,14 @@ public class ConfigTests
 	}
 
 	/// <summary>
-	/// The face shortcuts as the config screen holds them and starts them (ConfigUIMgr): the
-	/// shortcut ring, and the setter with its two rings, its face list, its option toggles and its
-	/// OK. Returns the setter; the shortcut is its sibling Shortcut.
+	/// The face shortcuts with the setter's option toggles, started as ConfigUIMgr starts them;
+	/// returns the setter (the shortcut is its sibling Shortcut).
 	/// </summary>
 	static PhotoFaceDataShortcutSetter BuildFaceShortcut()
 	{
-		var root = new GameObject("FaceShortcut");
-		root.SetActive(false);
-		var shortcut = TestScene.Child(root.transform, "Shortcut", typeof(PhotoFaceDataShortcut), typeof(CircleListSelectUI)).GetComponent<PhotoFaceDataShortcut>();
-		TestScene.Set(shortcut, "m_CircleList", shortcut.GetComponent<CircleListSelectUI>());
-		TestScene.Set(shortcut.GetComponent<CircleListSelectUI>(), "m_CircleCommandUI", Listing(shortcut.transform, "Ring", typeof(Button), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
-		var setter = TestScene.Child(root.transform, "Setter", typeof(PhotoFaceDataShortcutSetter)).GetComponent<PhotoFaceDataShortcutSetter>();
-		TestScene.Set(setter, "m_ButtonListShortcutRight", Listing(setter.transform, "Right", typeof(Button), typeof(uGUIWindow), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
-		TestScene.Set(setter, "m_ButtonListShortcutLeft", Listing(setter.transform, "Left", typeof(Button), typeof(uGUIWindow), typeof(CircleCommandUI)).GetComponent<CircleCommandUI>());
-		uGUIListViewer list = Listing(setter.transform, "List", typeof(uGUITabButton), typeof(uGUIListViewerWindow));
-		list.parentItemArea.gameObject.AddComponent<uGUITabPanel>();
-		TestScene.Set(setter, "m_WindowListFaceData", list.GetComponent<uGUIListViewerWindow>());
+		GameObject root = BuildShortcutRings(typeof(PhotoFaceDataShortcut), typeof(PhotoFaceDataShortcutSetter), "m_WindowListFaceData", "m_ButtonFaceListOK");
+		var shortcut = root.transform.Find("Shortcut").GetComponent<PhotoFaceDataShortcut>();
+		var setter = root.transform.Find("Setter").GetComponent<PhotoFaceDataShortcutSetter>();
 		var options = TestScene.Child(setter.transform, "Options");
 		var buttons = TestScene.Child(options.transform, "Buttons");
 		foreach (string label in new[] { "頬染め1", "頬染め2", "頬染め3", "涙1", "涙2", "涙3", "涙(玉)", "涎", "赤面", "ショック", "口を開く" })
@@ -158,7 +159,6 @@ public class ConfigTests
 			TestScene.Child(toggle.transform, "Label", typeof(Text)).GetComponent<Text>().text = label;
 		}
 		TestScene.Set(setter, "m_ParentAddFaceOptions", options);
-		TestScene.Set(setter, "m_ButtonFaceListOK", TestScene.Child(setter.transform, "OK", typeof(Image), typeof(Button)).GetComponent<Button>());
 		root.SetActive(true);
 		shortcut.Init(true);
 		shortcut.CreateItemList(4);
