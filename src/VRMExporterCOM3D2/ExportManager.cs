@@ -116,7 +116,7 @@ namespace VRMExporterCOM3D2
 
             progress_ += 0.05f;
             statusText = "LockAtHead設定を追加中";
-            yield return StartCoroutine(AddVRMLockAtHeadAndFirstPerso.Exec(root, vrmWork));
+            yield return StartCoroutine(AddVRMLookAtHeadAndFirstPerson.Exec(root, vrmWork));
             
             progress_ += 0.1f;
             statusText = "マテリアル変換中";

@@ -10,17 +10,17 @@ namespace VRMExporterCOM3D2
     /// Copies look-at settings from the work data onto root and sets first-person visibility for
     /// each slot's renderers.
     /// </summary>
-    public static class AddVRMLockAtHeadAndFirstPerso
+    public static class AddVRMLookAtHeadAndFirstPerson
     {
         public static IEnumerator Exec(GameObject root, GameObject vrmWorkData)
         {
-            AddVRMLockAtHead(root, vrmWorkData);
+            AddVRMLookAtHead(root, vrmWorkData);
             yield return null;
 
             AddVRMFirstPerson(root);
         }
 
-        private static void AddVRMLockAtHead(GameObject root, GameObject vrmWorkData)
+        private static void AddVRMLookAtHead(GameObject root, GameObject vrmWorkData)
         {
             if (root == null || vrmWorkData == null)
             {
