@@ -79,17 +79,17 @@ namespace VRMExporterCOM3D2
 
             listDestroy.Clear();
 
-            var EM = root.AddComponent<ExportManager>();
-            EM.StartExporCoroutine(maid, vrmWData, writePath);
-            return EM;
+            var exportManager = root.AddComponent<ExportManager>();
+            exportManager.StartExportCoroutine(maid, vrmWData, writePath);
+            return exportManager;
         }
 
-        private void StartExporCoroutine(Maid maid, GameObject vrmWork, string writePath)
+        private void StartExportCoroutine(Maid maid, GameObject vrmWork, string writePath)
         {
-            StartCoroutine(ExporCoroutine(maid, vrmWork, writePath));
+            StartCoroutine(ExportCoroutine(maid, vrmWork, writePath));
         }
 
-        IEnumerator ExporCoroutine(Maid maid, GameObject vrmWork, string writePath)
+        IEnumerator ExportCoroutine(Maid maid, GameObject vrmWork, string writePath)
         {
             statusText = "初期化中";
             DeleteThread();
@@ -230,7 +230,7 @@ namespace VRMExporterCOM3D2
         /// Depth-first search by exact name that returns the first match or null. A null name also
         /// gives null.
         /// </summary>
-        static public GameObject FindGameObject(GameObject findTargeOtbject, string objectName)
+        static public GameObject FindGameObject(GameObject findTargetObject, string objectName)
         {
             if (objectName == null)
             {
@@ -245,17 +245,17 @@ namespace VRMExporterCOM3D2
                 }
                 for (int nChild = 0; nChild < searchTransform.childCount; ++nChild)
                 {
-                    var finded = searchFunction(searchTransform.GetChild(nChild));
-                    if (finded != null)
+                    var found = searchFunction(searchTransform.GetChild(nChild));
+                    if (found != null)
                     {
-                        return finded;
+                        return found;
                     }
                 }
                 return null;
             };
 
-            var finded2 = searchFunction(findTargeOtbject.transform);
-            return finded2 != null ? finded2.gameObject : null;
+            var result = searchFunction(findTargetObject.transform);
+            return result != null ? result.gameObject : null;
         }
     }
 }
