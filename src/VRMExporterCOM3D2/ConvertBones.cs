@@ -51,8 +51,8 @@ namespace VRMExporterCOM3D2
                     ExportManager.RecursiveSearchNoBodyBone(trSMRoot, listBodyBone, ref listNoBodyBoneRoot);
                     foreach (Transform trNB in listNoBodyBoneRoot)
                     {
-                        var findPache = listBodyBone.Find(a => a.name == trNB.parent.name);
-                        if (findPache == null)
+                        var newParent = listBodyBone.Find(a => a.name == trNB.parent.name);
+                        if (newParent == null)
                         {
                             Debug.LogWarning("親がみつかりません。" + trNB.parent.name);
                             continue;
@@ -60,16 +60,16 @@ namespace VRMExporterCOM3D2
                         // The new parent is the body bone with the same name as the old parent.
                         // Without it, the extra bones would be destroyed along with trSMRoot
                         // below.
-                        trNB.parent = findPache;
+                        trNB.parent = newParent;
                     }
                     var meshrs = ctChild.GetComponentsInChildren<SkinnedMeshRenderer>(true);
                     foreach (var meshr in meshrs)
                     {
                         if (meshr.rootBone != null)
                         {
-                            var find1 = listBodyBone.Find(a => a.name == meshr.rootBone.name);
+                            var newRootBone = listBodyBone.Find(a => a.name == meshr.rootBone.name);
                             // If no body bone has that name, rootBone becomes null.
-                            meshr.rootBone = find1;
+                            meshr.rootBone = newRootBone;
                         }
 
                         var trSrcBones = meshr.bones;
@@ -127,24 +127,24 @@ namespace VRMExporterCOM3D2
             holder.ApplyData(root.transform.Find("Bip01"));
             yield return null;
 
-            var _transformDefinision = new Dictionary<string, string>();
+            var transformDefinition = new Dictionary<string, string>();
             var boneNameHolder = vrmWorkData.GetComponent<HumanBodyBoneNameHolder>();
-            foreach (HumanBodyBones hbChilds in System.Enum.GetValues(typeof(HumanBodyBones)))
+            foreach (HumanBodyBones humanBodyBone in System.Enum.GetValues(typeof(HumanBodyBones)))
             {
                 // LastBone is a count, not a bone, so the loop stops there.
-                if (hbChilds == HumanBodyBones.LastBone)
+                if (humanBodyBone == HumanBodyBones.LastBone)
                 {
                     break;
                 }
 
-                var childBoneName = boneNameHolder.GetBoneName(hbChilds);
+                var childBoneName = boneNameHolder.GetBoneName(humanBodyBone);
                 if (childBoneName == null)
                 {
                     continue;
                 }
-                // The last argument is false only for enum values 21 to 23, and true for every
+                // The last argument is false only for LeftEye, RightEye and Jaw, and true for every
                 // other bone.
-                Transform transform = CMT.SearchObjName(root.transform, childBoneName, !(21 <= (int)hbChilds && (int)hbChilds <= 23));
+                Transform transform = CMT.SearchObjName(root.transform, childBoneName, !(HumanBodyBones.LeftEye <= humanBodyBone && humanBodyBone <= HumanBodyBones.Jaw));
                 if (transform == null)
                 {
                     continue;
@@ -152,7 +152,7 @@ namespace VRMExporterCOM3D2
                 // The key is the enum name, for example "LeftUpperLeg". HumanTrait names have
                 // spaces, so they are stripped before the lookup below. Add throws if two enum
                 // values share a name.
-                _transformDefinision.Add(System.Enum.GetName(typeof(HumanBodyBones), hbChilds), transform.name);
+                transformDefinition.Add(System.Enum.GetName(typeof(HumanBodyBones), humanBodyBone), transform.name);
             }
 
             yield return null;
@@ -163,7 +163,7 @@ namespace VRMExporterCOM3D2
             {
                 var humanName = humanTraitBoneNames[i];
                 string boneName;
-                if (_transformDefinision.TryGetValue(humanName.Replace(" ", string.Empty), out boneName))
+                if (transformDefinition.TryGetValue(humanName.Replace(" ", string.Empty), out boneName))
                 {
                     var humanBone = new HumanBone
                     {
@@ -183,23 +183,23 @@ namespace VRMExporterCOM3D2
             yield return null;
 
             //SkeletonBoneをもらう
-            List<Transform> _skeletonBones = new List<Transform>();
+            List<Transform> skeletonTransforms = new List<Transform>();
 
             trBoneRoot = root.transform.Find("Bip01");
             // The skeleton list walks from root itself, not from Bip01, so it also includes root
             // and the mesh objects.
-            ExportManager.RecursiveSkeleton(root.transform, ref _skeletonBones);
+            ExportManager.RecursiveSkeleton(root.transform, ref skeletonTransforms);
 
 
-            var skeletonBones = new List<SkeletonBone>(_skeletonBones.Count);
-            for (int i = 0; i < _skeletonBones.Count; ++i)
+            var skeletonBones = new List<SkeletonBone>(skeletonTransforms.Count);
+            for (int i = 0; i < skeletonTransforms.Count; ++i)
             {
-                Transform go = _skeletonBones[i];
+                Transform bone = skeletonTransforms[i];
                 var sb = new SkeletonBone();
-                sb.name = go.name;
-                sb.position = go.localPosition;
-                sb.rotation = go.localRotation;
-                sb.scale = go.localScale;
+                sb.name = bone.name;
+                sb.position = bone.localPosition;
+                sb.rotation = bone.localRotation;
+                sb.scale = bone.localScale;
                 skeletonBones.Add(sb);
             }
 
@@ -222,12 +222,12 @@ namespace VRMExporterCOM3D2
             yield return null;
 
 
-            var _srcAvatar = AvatarBuilder.BuildHumanAvatar(root, humanDesc);
-            if (_srcAvatar != null)
+            var avatar = AvatarBuilder.BuildHumanAvatar(root, humanDesc);
+            if (avatar != null)
             {
                 // An avatar that is invalid or not human ends the coroutine here, so mesh renaming
                 // below is skipped as well.
-                if (!_srcAvatar.isValid || !_srcAvatar.isHuman)
+                if (!avatar.isValid || !avatar.isHuman)
                 {
                     Debug.LogWarning("setup error");
                     yield break;
@@ -237,7 +237,7 @@ namespace VRMExporterCOM3D2
                 {
                     animator = root.AddComponent<Animator>();
                 }
-                animator.avatar = _srcAvatar;
+                animator.avatar = avatar;
 
             }
             else
