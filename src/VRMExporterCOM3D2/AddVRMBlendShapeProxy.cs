@@ -79,7 +79,7 @@ namespace VRMExporterCOM3D2
                 //増減を反映していないとメッシュが不正になるためAddBlendShapeFrameの手前で増減適用後の値に差分を変換する!
 
                 //PArtsChangerモードで通常状態に戻すとACCの位置が極端におかしいところにあるので調整する
-                if (aryBlendValues[nB] == accHaPositionBlendName && maidBody.goSlot[20].morph != null)
+                if (aryBlendValues[nB] == accHaPositionBlendName && maidBody.goSlot[(int)TBody.SlotID.accHa].morph != null)
                 {
                     // The teeth attach point's world pose is put on the game's accHa transform for
                     // a moment. This yields a local pose to copy onto the export object, and the
@@ -126,9 +126,9 @@ namespace VRMExporterCOM3D2
             }
 
             faceMorph.EyeMabataki = faceOptionBackup["EyeMabataki"];
-            faceMorph.boLookTooth = faceOptionBackup["boLookTooth"] == 1f ? true : false;
-            faceMorph.boBallGAG = faceOptionBackup["boBallGAG"] == 1f ? true : false;
-            faceMorph.boNoseFook = faceOptionBackup["boNoseFook"] == 1f ? true : false;
+            faceMorph.boLookTooth = faceOptionBackup["boLookTooth"] == 1f;
+            faceMorph.boBallGAG = faceOptionBackup["boBallGAG"] == 1f;
+            faceMorph.boNoseFook = faceOptionBackup["boNoseFook"] == 1f;
             smrFace.sharedMesh = blendShapeMesh;
 
             //add VRMBlendShapeProxy

@@ -73,19 +73,19 @@ namespace VRMExporterCOM3D2 {
             var materialNameMap = new Dictionary<string, int>();
 
             Renderer[] renderers = root.GetComponentsInChildren<Renderer>(true);
-            foreach (Renderer mr2 in renderers) {
-                Material[] array = mr2.materials;
-                for (int nM = 0; nM < array.Length; nM++) {
-                    Material destMat = VRMMaterialConverter.Execute(array[nM]);
+            foreach (Renderer renderer in renderers) {
+                Material[] materials = renderer.materials;
+                for (int nM = 0; nM < materials.Length; nM++) {
+                    Material destMat = VRMMaterialConverter.Execute(materials[nM]);
                     // A null result leaves the original material in place.
                     if (destMat == null) {
                         continue;
                     }
-                    destMat.name = array[nM].name;
-                    array[nM] = destMat;
+                    destMat.name = materials[nM].name;
+                    materials[nM] = destMat;
                     // The whole array is assigned back, because changing an element of the
                     // returned copy does not update the renderer.
-                    mr2.materials = array;
+                    renderer.materials = materials;
                     yield return null;
                 }
             }
