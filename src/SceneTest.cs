@@ -80,14 +80,14 @@ public class SceneTest : MonoBehaviour
 
             if (m_headex != null)
             {
-                Maid man = GameMain.Instance.CharacterMgr.GetMaid(0);
+                Maid maid = GameMain.Instance.CharacterMgr.GetMaid(0);
                 if (m_headex.isMouthOpen)
                 {
                     // The face animation is started only when the mouth state changes, so it is
                     // not restarted every frame while the mouth stays open.
                     if (!m_bOpenMouth)
                     {
-                        man.FaceAnime("あーん", 1);
+                        maid.FaceAnime("あーん", 1);
                         m_bOpenMouth = true;
                     }
                 }
@@ -95,7 +95,7 @@ public class SceneTest : MonoBehaviour
                 {
                     if (m_bOpenMouth)
                     {
-                        man.FaceAnime("通常", 1);
+                        maid.FaceAnime("通常", 1);
                         m_bOpenMouth = false;
                     }
                 }
@@ -145,24 +145,24 @@ public class SceneTest : MonoBehaviour
 
         if (GUI.Button(new Rect(330, 10, 150, 100), "Attach Neck"))
         {
-            var man = GameMain.Instance.CharacterMgr.GetMaid(0);
-            if (man != null)
+            var maid = GameMain.Instance.CharacterMgr.GetMaid(0);
+            if (maid != null)
             {
                 // Animation is disabled so it does not overwrite the neck rotation that Update
                 // sets every frame.
-                man.GetComponentInChildren<Animation>().enabled = false;
-                man.EyeToCamera(Maid.EyeMoveType.目だけ向ける, 0);
+                maid.GetComponentInChildren<Animation>().enabled = false;
+                maid.EyeToCamera(Maid.EyeMoveType.目だけ向ける, 0);
 
-                Transform tfCenter = m_goFaceTracker.transform.Find("ARObjects").Find("Neck");
+                Transform trackedNeck = m_goFaceTracker.transform.Find("ARObjects").Find("Neck");
 
-                m_trMaidNeck = man.body0.trsNeck;
+                m_trMaidNeck = maid.body0.trsNeck;
                 // The neck's local rotation is reset before the dummy copies its world rotation,
                 // so the dummy starts from the rest pose.
                 m_trMaidNeck.localRotation = Quaternion.identity;
                 m_goDummyNeck = new GameObject("DummyNeck");
                 // The dummy is parented to the tracked Neck object while keeping its local
                 // transform, so it follows the tracked head from then on.
-                m_goDummyNeck.transform.SetParent(tfCenter, false);
+                m_goDummyNeck.transform.SetParent(trackedNeck, false);
                 m_goDummyNeck.transform.rotation = m_trMaidNeck.rotation;
                 m_qInitRot = m_goDummyNeck.transform.rotation;
             }
@@ -201,8 +201,8 @@ public class SceneTest : MonoBehaviour
             {
                 AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                 AndroidJavaObject activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-                AndroidJavaObject cij_current = activity.Call<AndroidJavaObject>("getComponentName");
-                string packageName = cij_current.Call<string>("getPackageName");
+                AndroidJavaObject componentName = activity.Call<AndroidJavaObject>("getComponentName");
+                string packageName = componentName.Call<string>("getPackageName");
 
                 string uriStr = "nicocas://screen_publish/" + packageName;
                 Debug.Log("すきーむ！ " + uriStr);
