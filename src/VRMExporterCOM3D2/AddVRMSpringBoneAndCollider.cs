@@ -41,7 +41,7 @@ namespace VRMExporterCOM3D2
 
             const float radius_thigh = 0.078f;
             const float radius_ude = 0.04f;
-            const float radius_haed = 0.07f;
+            const float radius_head = 0.07f;
             const float radius_neck = 0.035f;
             const float radius_waist = 0.10f;
             const float radius_mune = 0.08f;
@@ -131,7 +131,7 @@ namespace VRMExporterCOM3D2
                     new VRM.VRMSpringBoneColliderGroup.SphereCollider
                     {
                         Offset = new Vector3(-0.09f, -0.01f, 0f),
-                        Radius = radius_haed
+                        Radius = radius_head
                     }
                 };
                 colliderDic["上半身"].Add(collider);
@@ -297,17 +297,17 @@ namespace VRMExporterCOM3D2
 
                 // One spring bone component is added per physics root, all on the same "secondary"
                 // object.
-                VRM.VRMSpringBone vRMSpringBone = secondaryRoot.gameObject.AddComponent<VRM.VRMSpringBone>();
-                vRMSpringBone.RootBones = targetBoneList;
+                VRM.VRMSpringBone springBone = secondaryRoot.gameObject.AddComponent<VRM.VRMSpringBone>();
+                springBone.RootBones = targetBoneList;
                 // The first root bone's name decides the settings for the whole component, so
                 // mixed children under one parent share them.
                 if (targetBoneList[0].name.Contains("_skirt_"))
                 {
                     #region スカート系
-                    vRMSpringBone.m_comment = "スカート系";
-                    vRMSpringBone.m_stiffnessForce = 1f;
-                    vRMSpringBone.m_dragForce = 0.4f;
-                    vRMSpringBone.m_hitRadius = 0.025f;
+                    springBone.m_comment = "スカート系";
+                    springBone.m_stiffnessForce = 1f;
+                    springBone.m_dragForce = 0.4f;
+                    springBone.m_hitRadius = 0.025f;
                     colliderList.AddRange(colliderDic["腕"]);
                     colliderList.AddRange(colliderDic["足"]);
                     #endregion
@@ -315,9 +315,9 @@ namespace VRMExporterCOM3D2
                 else if(targetBoneList[0].name.Contains("_hair_"))
                 {
                     #region 髪系
-                    vRMSpringBone.m_comment = "髪系";
-                    vRMSpringBone.m_stiffnessForce = 0.5f;
-                    vRMSpringBone.m_dragForce = 0.4f;
+                    springBone.m_comment = "髪系";
+                    springBone.m_stiffnessForce = 0.5f;
+                    springBone.m_dragForce = 0.4f;
                     colliderList.AddRange(colliderDic["腕"]);
                     colliderList.AddRange(colliderDic["上半身"]);
                     #endregion
@@ -325,9 +325,9 @@ namespace VRMExporterCOM3D2
                 else
                 {
                     #region スカート系・髪系以外
-                    vRMSpringBone.m_comment = "汎用";
-                    vRMSpringBone.m_stiffnessForce = 0.32f;
-                    vRMSpringBone.m_dragForce = 0.6f;
+                    springBone.m_comment = "汎用";
+                    springBone.m_stiffnessForce = 0.32f;
+                    springBone.m_dragForce = 0.6f;
                     colliderList.AddRange(colliderDic["腕"]);
                     colliderList.AddRange(colliderDic["上半身"]);
                     #endregion
@@ -337,7 +337,7 @@ namespace VRMExporterCOM3D2
                 // default.
                 if (0 < colliderList.Count)
                 {
-                    vRMSpringBone.ColliderGroups = colliderList.ToArray();
+                    springBone.ColliderGroups = colliderList.ToArray();
                 }
             }
             #endregion

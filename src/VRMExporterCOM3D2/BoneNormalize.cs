@@ -47,8 +47,8 @@ namespace VRMExporterCOM3D2
                 VRMBlendShapeProxy src = go.GetComponent<VRMBlendShapeProxy>();
                 if (src != null)
                 {
-                    var m_blendShapeProxy = dst.AddComponent<VRMBlendShapeProxy>();
-                    m_blendShapeProxy.BlendShapeAvatar = src.BlendShapeAvatar;
+                    var blendShapeProxy = dst.AddComponent<VRMBlendShapeProxy>();
+                    blendShapeProxy.BlendShapeAvatar = src.BlendShapeAvatar;
                 }
             }
             #endregion
