@@ -110,34 +110,34 @@ namespace UnityEngine
 				float h = H * 6f;
 				int sector = (int)Math.Floor(h);
 				float t = h - sector;
-				float var1 = V * (1f - S);
-				float var2 = V * (1f - S * t);
-				float var3 = V * (1f - S * (1f - t));
+				float low = V * (1f - S);
+				float falling = V * (1f - S * t);
+				float rising = V * (1f - S * (1f - t));
 				switch (sector)
 				{
 				case -1:
-					retval.r = V; retval.g = var1; retval.b = var2;
+					retval.r = V; retval.g = low; retval.b = falling;
 					break;
 				case 0:
-					retval.r = V; retval.g = var3; retval.b = var1;
+					retval.r = V; retval.g = rising; retval.b = low;
 					break;
 				case 1:
-					retval.r = var2; retval.g = V; retval.b = var1;
+					retval.r = falling; retval.g = V; retval.b = low;
 					break;
 				case 2:
-					retval.r = var1; retval.g = V; retval.b = var3;
+					retval.r = low; retval.g = V; retval.b = rising;
 					break;
 				case 3:
-					retval.r = var1; retval.g = var2; retval.b = V;
+					retval.r = low; retval.g = falling; retval.b = V;
 					break;
 				case 4:
-					retval.r = var3; retval.g = var1; retval.b = V;
+					retval.r = rising; retval.g = low; retval.b = V;
 					break;
 				case 5:
-					retval.r = V; retval.g = var1; retval.b = var2;
+					retval.r = V; retval.g = low; retval.b = falling;
 					break;
 				case 6:
-					retval.r = V; retval.g = var3; retval.b = var1;
+					retval.r = V; retval.g = rising; retval.b = low;
 					break;
 				}
 				if (!hdr)
