@@ -19,10 +19,10 @@ public class GizmoRenderTarget : GizmoRender {
         }
         this.rotate_limit_ = null;
         if(this.target_trans != null){
-            this.rotate_limit_ = GetLimitComponet();
+            this.rotate_limit_ = GetLimitComponent();
         }
     }
-    private RotationLimit GetLimitComponet()
+    private RotationLimit GetLimitComponent()
     {
         if(target_trans == null){
             return null;
@@ -35,7 +35,7 @@ public class GizmoRenderTarget : GizmoRender {
             this.backup_trans_ = this.target_trans;
             this.rotate_limit_ = null;
             if(this.target_trans != null){
-                this.rotate_limit_ = GetLimitComponet();
+                this.rotate_limit_ = GetLimitComponent();
             }
         }
 

@@ -22,7 +22,7 @@ public class WFCheckBox : MonoBehaviour
     {
         if (Button != null)
         {
-            EventDelegate.Add(Button.onClick, OnClockEvent);
+            EventDelegate.Add(Button.onClick, OnClickEvent);
         }
         if (CheckMarkOffObject != null)
         {
@@ -34,7 +34,7 @@ public class WFCheckBox : MonoBehaviour
     /// The state is toggled before the listeners run, so every callback reads the new value through
     /// check.
     /// </summary>
-    protected virtual void OnClockEvent()
+    protected virtual void OnClickEvent()
     {
         check = !check;
         for (int buttonnum = 0; buttonnum < onClick.Count; ++buttonnum)

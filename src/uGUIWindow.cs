@@ -119,7 +119,7 @@ public class uGUIWindow : MonoBehaviour {
         return AddCache(name, GetChildObject<T>(path));
     }
 
-    public ObjectCacheDic cachbjectDic {
+    public ObjectCacheDic cachedObjectDic {
         get { return m_CachedObjectDic; }
     }
 
