@@ -52,42 +52,42 @@ public class Billboard : MonoBehaviour
 			return;
 		}
 
-		Vector3 _diff = m_targetCamera.position;
+		Vector3 _camPos = m_targetCamera.position;
 		if (m_eLockLocal != LOCK.NON)
 		{
 			// The camera is taken into the object's own space and one axis is pinned to the object's
 			// origin there, so it does not turn about that axis.
-			Vector3 _vel = this.transform.InverseTransformPoint (_diff);
+			Vector3 _localCamPos = this.transform.InverseTransformPoint (_camPos);
 			if (m_eLockLocal == LOCK.LOCK_X)
 			{
-				_vel.x = 0f;
+				_localCamPos.x = 0f;
 			}
 			else
 			if (m_eLockLocal == LOCK.LOCK_Y)
 			{
-				_vel.y = 0f;
+				_localCamPos.y = 0f;
 			}
 			else
 			if (m_eLockLocal == LOCK.LOCK_Z)
 			{
-				_vel.z = 0f;
+				_localCamPos.z = 0f;
 			}
 
 			// 正規化
-			Vector3 _diff_rest = _vel.normalized;
+			Vector3 _lookDir = _localCamPos.normalized;
 			// The direction is in the object's own space, so the turn is multiplied onto the current
 			// rotation; once facing the camera it is none.
-			this.transform.localRotation *= Quaternion.LookRotation (_diff_rest);
+			this.transform.localRotation *= Quaternion.LookRotation (_lookDir);
 		}
 		else
 		{
 			if (m_bUseUpVector)
 			{
-				this.transform.LookAt (_diff, m_vUpVector);
+				this.transform.LookAt (_camPos, m_vUpVector);
 			}
 			else
 			{
-				this.transform.LookAt (_diff);
+				this.transform.LookAt (_camPos);
 			}
 		}
 	}

@@ -603,9 +603,9 @@ public abstract class GenericUICreater : MonoBehaviour {
     /// </summary>
     public void CacheItemTemplate<T>(string path) where T : Item {
         var target = EvretecUtility.GetChildObject<Transform>(m_UIParent, path);
-        T tar = target.gameObject.AddComponent<T>();
+        T template = target.gameObject.AddComponent<T>();
         var type = typeof(T);
-        m_ItemTemplateList.Add(type, tar);
+        m_ItemTemplateList.Add(type, template);
         target.gameObject.SetActive(false);
     }
     /// <summary>
@@ -627,9 +627,9 @@ public abstract class GenericUICreater : MonoBehaviour {
         }
 
         var parent = this.m_UIParent;
-        var tar = Instantiate(item.gameObject);
-        tar.transform.SetParent(parent.transform, false);
-        T comp = tar.GetComponent<T>();
+        var clone = Instantiate(item.gameObject);
+        clone.transform.SetParent(parent.transform, false);
+        T comp = clone.GetComponent<T>();
         // Init runs on the clone and never on the template, so every row wires its own listeners.
         // The clone is shown first, as Init looks its buttons up among active children.
         comp.gameObject.SetActive(true);

@@ -41,9 +41,9 @@ static public class TouchUty
     {
         if (Input.touchCount > index)
         {
-            var pos = Input.GetTouch(index);
-            TouchPosition.x = pos.position.x;
-            TouchPosition.y = pos.position.y;
+            var touch = Input.GetTouch(index);
+            TouchPosition.x = touch.position.x;
+            TouchPosition.y = touch.position.y;
             return TouchPosition;
         }
         return Vector3.zero;

@@ -47,10 +47,10 @@ public class UIWFConditionList : MonoBehaviour
     public void SetTexts(string[] texts, int limitTextWidth = -1)
     {
         // Plain strings get white as their color.
-        KeyValuePair<string, Color>[] texts2 = new KeyValuePair<string, Color>[texts.Length];
+        KeyValuePair<string, Color>[] colored_texts = new KeyValuePair<string, Color>[texts.Length];
         for (int i = 0; i < texts.Length; ++i)
-            texts2[i] = new KeyValuePair<string, Color>(texts[i], Color.white);
-        SetTexts(texts2, limitTextWidth);
+            colored_texts[i] = new KeyValuePair<string, Color>(texts[i], Color.white);
+        SetTexts(colored_texts, limitTextWidth);
     }
 
     // 渡した配列に設定します

@@ -13,10 +13,10 @@ public class UIWFHitMasks : MonoBehaviour
         UIWidget my = this.GetComponent<UIWidget>();
         if (my != null)
         {
-            foreach (BoxCollider go in Masks)
+            foreach (BoxCollider mask in Masks)
             {
-                if (go == null) continue;
-                UIWidget hit_mask = go.gameObject.GetComponent<UIWidget>();
+                if (mask == null) continue;
+                UIWidget hit_mask = mask.gameObject.GetComponent<UIWidget>();
                 if (hit_mask != null)
                 {
                     hit_mask.depth = my.depth;

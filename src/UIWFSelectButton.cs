@@ -67,7 +67,7 @@ public class UIWFSelectButton : UIButton
 		}
     // Both currents are saved and restored, so onSelect handlers see this button and outer code
     // sees its own values again.
-    UIButton oldL = UIButton.current;
+    UIButton oldButton = UIButton.current;
 		UIWFSelectButton oldSel = current;
         current = this;
         UIButton.current = this;
@@ -75,7 +75,7 @@ public class UIWFSelectButton : UIButton
         EventDelegate.Execute(onSelect);
 		selected = false;
         current = oldSel;
-        UIButton.current = oldL;
+        UIButton.current = oldButton;
     }
 
 }

@@ -93,13 +93,13 @@ public class UIWFTabPanel : MonoBehaviour
 	    if (!this.enabled) return;
 		
 		UIWFTabButton oldSel = UIWFTabButton.current;
-		UIButton oldL = UIButton.current;
+		UIButton oldButton = UIButton.current;
 		UIWFTabButton.current = button;
 		UIButton.current = button;
 		// Runs the button's onClick list directly, without going through OnClick.
 		EventDelegate.Execute(button.onClick);
 		UIWFTabButton.current = oldSel;
-		UIButton.current = oldL;
+		UIButton.current = oldButton;
 	}
 
 	public void ResetSelect()

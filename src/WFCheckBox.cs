@@ -37,9 +37,9 @@ public class WFCheckBox : MonoBehaviour
     protected virtual void OnClickEvent()
     {
         check = !check;
-        for (int buttonnum = 0; buttonnum < onClick.Count; ++buttonnum)
+        for (int i = 0; i < onClick.Count; ++i)
         {
-            onClick[buttonnum](this);
+            onClick[i](this);
         }
     }
 

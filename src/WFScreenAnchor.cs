@@ -51,8 +51,8 @@ public class WFScreenAnchor : MonoBehaviour
         }
 		// The edge point goes through the UI camera and then into the parent's local space, so it
 		// can be assigned directly to localPosition.
-		var w = camera_.ScreenToWorldPoint(screen_pos);
-        var screen_local_pos = transform.parent.InverseTransformPoint(w);
+		var world_pos = camera_.ScreenToWorldPoint(screen_pos);
+        var screen_local_pos = transform.parent.InverseTransformPoint(world_pos);
         // Only the tracked axis follows the edge, and z is forced to 0.
         if (tracking == Tracking.Right || tracking == Tracking.Left)
         {

@@ -548,14 +548,14 @@ using UnityEngine.UI;
                 Debug.LogError(assert_str);
             }
 
-            var type = obj.GetComponent<T>();
-            if (type == null)
+            var component = obj.GetComponent<T>();
+            if (component == null)
             {
                 string assert_str = gameObject.name + "/" + path + "に、\n" + typeof(T) + "のコンポーネントがありませんでした";
                 NDebug.Assert(assert_str, false);
                 Debug.LogError(assert_str);
             }
-            return type;
+            return component;
         }
 
         /// <summary>

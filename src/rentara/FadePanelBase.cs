@@ -249,15 +249,15 @@ namespace rentara
 
 
 			// 未初期化パネルを取得
-			var t_uninitializedPanel = this.GetComponentsInChildrenWithoutSelf<FadePanelBase>(false)
+			var t_uninitializedPanels = this.GetComponentsInChildrenWithoutSelf<FadePanelBase>(false)
 				.Where(element => !element.m_alreadyPanelInitialize)
 				.ToArray();
 
 
 			// パネルの初期化
-			foreach (var m_uninitializedPanel in t_uninitializedPanel)
+			foreach (var t_panel in t_uninitializedPanels)
 			{
-				m_uninitializedPanel.PanelInitialize();
+				t_panel.PanelInitialize();
 			}
 
 			// The closed state calls SetActive(false), so a panel that starts closed deactivates

@@ -185,56 +185,56 @@ namespace rentara
 
 
 			// 設定する値を求める
-			float t_roundTripMountain = (1 / (float)(ContentCount - 1));
-			float t_roundMul = t_roundTripMountain * m_nowPage;
+			float t_pageStep = (1 / (float)(ContentCount - 1));
+			float t_pageValue = t_pageStep * m_nowPage;
 
 			// 近い値までスクロールしていた場合
 			float t_value = m_scrollRect.horizontalScrollbar.value;
-			if (Mathf.Approximately(t_roundMul, t_value))
+			if (Mathf.Approximately(t_pageValue, t_value))
 			{
 				return;
 			}
 
 
 			// ドラッグした差分の絶対値
-			var t_diffValueAbs = Mathf.Abs(t_value - t_roundMul);
+			var t_diffValueAbs = Mathf.Abs(t_value - t_pageValue);
 
 			// t_diffValueAbs が 1ページの 1/4 より大きい もしくは 移動ベクトルの強さが 99999 より大きい
-			if ((t_roundTripMountain / 4.0f < t_diffValueAbs) || (99999 < eventData.delta.magnitude))
+			if ((t_pageStep / 4.0f < t_diffValueAbs) || (99999 < eventData.delta.magnitude))
 			{
 				// 減少傾向
-				if (t_value < t_roundMul)
+				if (t_value < t_pageValue)
 				{
 					// SnapMarkUpdate clamps and then stores the page, so m_nowPage below already
 					// holds the new page.
 					SnapMarkUpdate(m_nowPage - 1);
-					m_scrollFade = CoroutineHandler.StartCoroutine(CoScrollFade(t_roundTripMountain * m_nowPage));
+					m_scrollFade = CoroutineHandler.StartCoroutine(CoScrollFade(t_pageStep * m_nowPage));
 				}
 				// 増加傾向
 				else
 				{
 					SnapMarkUpdate(m_nowPage + 1);
-					m_scrollFade = CoroutineHandler.StartCoroutine(CoScrollFade(t_roundTripMountain * m_nowPage));
+					m_scrollFade = CoroutineHandler.StartCoroutine(CoScrollFade(t_pageStep * m_nowPage));
 				}
 			}
 			// 上記以外
 			else
 			{
 				// Small drags snap back to the current page.
-				m_scrollFade = CoroutineHandler.StartCoroutine(CoScrollFade(t_roundTripMountain * m_nowPage));
+				m_scrollFade = CoroutineHandler.StartCoroutine(CoScrollFade(t_pageStep * m_nowPage));
 			}
 		}
 
 		/// <summary>スクロールをいい感じにフェードする</summary>
-		/// <param name="f_roundMul">この値までフェードしていく</param>
-		private IEnumerator CoScrollFade(float f_roundMul)
+		/// <param name="f_targetValue">この値までフェードしていく</param>
+		private IEnumerator CoScrollFade(float f_targetValue)
 		{
 			// Eases 20% of the remaining distance each frame; e.g. from 0 to 0.25 the first step
 			// moves 0.05, and the loop stops within 0.0005.
-			while (0.0005f <= Mathf.Abs(f_roundMul - m_scrollRect.horizontalScrollbar.value))
+			while (0.0005f <= Mathf.Abs(f_targetValue - m_scrollRect.horizontalScrollbar.value))
 			{
 				// 進捗
-				float t_transition = f_roundMul - m_scrollRect.horizontalScrollbar.value;
+				float t_transition = f_targetValue - m_scrollRect.horizontalScrollbar.value;
 
 				// 移動
 				m_scrollRect.horizontalScrollbar.value += t_transition * 0.2f;
@@ -242,7 +242,7 @@ namespace rentara
 				yield return null;
 			}
 
-			m_scrollRect.horizontalScrollbar.value = f_roundMul;
+			m_scrollRect.horizontalScrollbar.value = f_targetValue;
 
 			m_scrollFade = null;
 
