@@ -63,8 +63,7 @@ static public class TouchUty
     {
         if (Input.touchCount > index)
         {
-            var phase = Input.GetTouch(index).fingerId;
-            return phase;
+            return Input.GetTouch(index).fingerId;
         }
         return -1;
     }

@@ -36,7 +36,7 @@ public class UIWFConditionList : MonoBehaviour
             this.defaultFontSize = messageLabel.fontSize;
 
             // No番号の横幅
-            widthMargin = (int)(messageLabel.transform.localPosition.x - (int)UTY.GetChildObject(trans.gameObject, "No").GetComponent<UIWidget>().width / -2);
+            widthMargin = (int)(messageLabel.transform.localPosition.x - UTY.GetChildObject(trans.gameObject, "No").GetComponent<UIWidget>().width / -2);
 
             // Rows start hidden, and SetTexts shows only as many as it has texts for.
             trans.gameObject.SetActive(false);

@@ -39,7 +39,6 @@ public class WfScreenMoveChildren : WfScreenChildren
         // The stored label is cleared on finish so that a later open starts without one.
         if (!string.IsNullOrEmpty(next_label_))
         {
-            string label = next_label_;
             next_label_ = string.Empty;
         }
     }

@@ -663,7 +663,7 @@ using UnityEngine.UI;
         public static float EnableDigitVal(float val, int digit)
         {
             int num = Mathf.FloorToInt(val * Mathf.Pow(10f, digit));
-            val = (float)num / Mathf.Pow(10f, digit);
+            val = num / Mathf.Pow(10f, digit);
 
             return val;
         }
