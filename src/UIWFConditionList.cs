@@ -36,7 +36,7 @@ public class UIWFConditionList : MonoBehaviour
             this.defaultFontSize = messageLabel.fontSize;
 
             // No番号の横幅
-            widthMargin = (int)(messageLabel.transform.localPosition.x - (int)UTY.GetChildObject(trans.gameObject, "No").GetComponent<UIWidget>().width / -2);
+            widthMargin = (int)(messageLabel.transform.localPosition.x - UTY.GetChildObject(trans.gameObject, "No").GetComponent<UIWidget>().width / -2);
 
             // Rows start hidden, and SetTexts shows only as many as it has texts for.
             trans.gameObject.SetActive(false);
@@ -47,10 +47,10 @@ public class UIWFConditionList : MonoBehaviour
     public void SetTexts(string[] texts, int limitTextWidth = -1)
     {
         // Plain strings get white as their color.
-        KeyValuePair<string, Color>[] texts2 = new KeyValuePair<string, Color>[texts.Length];
+        KeyValuePair<string, Color>[] colored_texts = new KeyValuePair<string, Color>[texts.Length];
         for (int i = 0; i < texts.Length; ++i)
-            texts2[i] = new KeyValuePair<string, Color>(texts[i], Color.white);
-        SetTexts(texts2, limitTextWidth);
+            colored_texts[i] = new KeyValuePair<string, Color>(texts[i], Color.white);
+        SetTexts(colored_texts, limitTextWidth);
     }
 
     // 渡した配列に設定します

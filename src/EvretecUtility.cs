@@ -548,14 +548,14 @@ using UnityEngine.UI;
                 Debug.LogError(assert_str);
             }
 
-            var type = obj.GetComponent<T>();
-            if (type == null)
+            var component = obj.GetComponent<T>();
+            if (component == null)
             {
                 string assert_str = gameObject.name + "/" + path + "に、\n" + typeof(T) + "のコンポーネントがありませんでした";
                 NDebug.Assert(assert_str, false);
                 Debug.LogError(assert_str);
             }
-            return type;
+            return component;
         }
 
         /// <summary>
@@ -663,7 +663,7 @@ using UnityEngine.UI;
         public static float EnableDigitVal(float val, int digit)
         {
             int num = Mathf.FloorToInt(val * Mathf.Pow(10f, digit));
-            val = (float)num / Mathf.Pow(10f, digit);
+            val = num / Mathf.Pow(10f, digit);
 
             return val;
         }
