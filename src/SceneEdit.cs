@@ -5,11 +5,7 @@ using rentara;
 using UnityEngine.UI;
 using System.IO;
 using System;
-#if UNITY_2019_1_OR_NEWER
 using UnityEngine.U2D;
-#else
-using NInjection;
-#endif
 using UnityEngine.EventSystems;
 using SCENE_EDIT;
 using UnityEngine.Rendering;

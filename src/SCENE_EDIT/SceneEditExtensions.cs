@@ -5,11 +5,7 @@ using UnityEngine.UI;
 using SCENE_EDIT;
 using UnityEngine.Events;
 using System;
-#if UNITY_2019_1_OR_NEWER
 using UnityEngine.U2D;
-#else
-using NInjection;
-#endif
 using UnityEngine.EventSystems;
 using System.Xml.Serialization;
 using System.Collections.Generic;
