@@ -96,7 +96,7 @@ public class EditSelectUI : MenuUI
             // The Yes callback copies the file's status onto the maid, applies the new names,
             // saves over the same file name and reloads the list. If this is not the live
             // character, it then puts the live character's preset back behind a fade.
-            UnityEngine.Events.UnityAction<string, string> OnReanameOK = (f_firstName,f_lastName) =>
+            UnityEngine.Events.UnityAction<string, string> onRenameOK = (f_firstName,f_lastName) =>
             {
                 maid.Status = data.status;
                 maid.Status.m_firstName = f_firstName;
@@ -117,7 +117,7 @@ public class EditSelectUI : MenuUI
             };
             // The No callback saves nothing; it only puts back the live character's preset if
             // another character's preset was shown for the preview.
-            UnityEngine.Events.UnityAction<string, string> OnReanameOK_AilesMemory = (f_firstName, f_lastName) =>
+            UnityEngine.Events.UnityAction<string, string> onRenameCancel = (f_firstName, f_lastName) =>
             {
                 if (GameMain.Instance.LiveMgr.liveData.MaidData.guid != data.guid)
                 {
@@ -133,7 +133,7 @@ public class EditSelectUI : MenuUI
             };
             // The dialog callbacks run later with (first, last); the fields are filled after
             // CallDialog so the current names show for editing.
-            _newCreateDialog.CallDialog("新しい名前を入力してください", OnReanameOK, OnReanameOK_AilesMemory);
+            _newCreateDialog.CallDialog("新しい名前を入力してください", onRenameOK, onRenameCancel);
             _newCreateDialog.BlocksRaycasts = true;
             _newCreateDialog.FirstNameField.text = data.status.m_firstName;
             _newCreateDialog.LastNameField.text = data.status.m_lastName;

@@ -120,9 +120,9 @@ public class SceneTitle : MonoBehaviour
                 m_WindowDownloader.Open();
 
                 // ファイルリストをダウンロード
-                m_DownloadChecker.DownloadPathListFile((bool isSeccess) =>
+                m_DownloadChecker.DownloadPathListFile((bool isSuccess) =>
                 {
-                    if (isSeccess)
+                    if (isSuccess)
                     {
                         // ダウンロードしたファイルリストと既に存在しているファイルと比較して
                         // 更新が必要なファイルのリストを取得

@@ -46,7 +46,7 @@ namespace SCENE_EDIT
     [HeaderAttribute("Path : MainItemWindow/Random")]
     [SerializeField]
     private Button m_buttonRandom;
-    private const string ButtonRamdomFindPath = "MainItemWindow/Random";
+    private const string ButtonRandomFindPath = "MainItemWindow/Random";
 
     [HeaderAttribute("Path : SubItemWindow")]
     [SerializeField]
@@ -86,7 +86,7 @@ namespace SCENE_EDIT
     private ObjectSelectGroup _selectHolderMainButton = new ObjectSelectGroup(1);
     private ObjectSelectGroup _selectHolderSubButton = new ObjectSelectGroup(1);
     private SubPropData _delSubProp = null;
-    private ActionHolder _mainview = new ActionHolder();
+    private ActionHolder _mainView = new ActionHolder();
     private ActionHolder _subView = new ActionHolder();
 
     private string _eyeColor = string.Empty;
@@ -165,7 +165,7 @@ namespace SCENE_EDIT
       this._selectHolderSubButton.Reset();
       this._delSubProp = null;
       this._selectSubProp.Clear();
-      this._mainview.ResetAction();
+      this._mainView.ResetAction();
       this._subView.ResetAction();
 
       // Every child but the template button is destroyed, because the template lives inside the
@@ -193,7 +193,7 @@ namespace SCENE_EDIT
       this._selectHolderSubButton.Reset();
       this._delSubProp = null;
       this._selectSubProp.Clear();
-      this._mainview.ResetAction();
+      this._mainView.ResetAction();
       this._subView.ResetAction();
 
       this.m_mainScrollView.content.DestroyFindAllChild((child) =>
@@ -301,9 +301,9 @@ namespace SCENE_EDIT
       // packed without gaps. Removing B from A,B,C puts A in slot 0 and C in slot 1.
       for (int i = 0; i < this._selectSubProp.Count; i++)
       {
-        var subPorpData = this._selectSubProp[i];
+        var subPropData = this._selectSubProp[i];
 
-        SceneEdit.Instance.EditMaid.SetSubProp(subPorpData.Item.Mpn, i, subPorpData.Item.MenuFileName);
+        SceneEdit.Instance.EditMaid.SetSubProp(subPropData.Item.Mpn, i, subPropData.Item.MenuFileName);
       }
 
       SceneEdit.Instance.EditMaid.AllProcProp();
@@ -356,9 +356,9 @@ namespace SCENE_EDIT
 
         for (int i = 0; i < this._selectSubProp.Count; i++)
         {
-          var subPorpData = this._selectSubProp[i];
+          var subPropData = this._selectSubProp[i];
 
-          SceneEdit.Instance.EditMaid.SetSubProp(subPorpData.Item.Mpn, i, subPorpData.Item.MenuFileName);
+          SceneEdit.Instance.EditMaid.SetSubProp(subPropData.Item.Mpn, i, subPropData.Item.MenuFileName);
         }
 
         SceneEdit.Instance.EditMaid.AllProcProp();
@@ -388,9 +388,9 @@ namespace SCENE_EDIT
 
         for (int i = 0; i < this._selectSubProp.Count; i++)
         {
-          var subPorpData = this._selectSubProp[i];
+          var subPropData = this._selectSubProp[i];
 
-          SceneEdit.Instance.EditMaid.SetSubProp(subPorpData.Item.Mpn, i, subPorpData.Item.MenuFileName);
+          SceneEdit.Instance.EditMaid.SetSubProp(subPropData.Item.Mpn, i, subPropData.Item.MenuFileName);
         }
 
         SceneEdit.Instance.EditMaid.AllProcProp();
@@ -572,7 +572,7 @@ namespace SCENE_EDIT
           this.m_buttonDel.Button.interactable = true;
         }
         else
-          this._mainview.AddAction(() => { mgr.Thumb.texture = KhUtility.LoadTexture(item.IconFileName); });
+          this._mainView.AddAction(() => { mgr.Thumb.texture = KhUtility.LoadTexture(item.IconFileName); });
 
         switch (mpn)
         {
@@ -611,7 +611,7 @@ namespace SCENE_EDIT
             }
             else
             {
-              if (this.IsSubPropConteins(item))
+              if (this.IsSubPropContains(item))
               {
                 SubPropData subData = new SubPropData();
                 subData.Item = item;
@@ -718,7 +718,7 @@ namespace SCENE_EDIT
         RandomItemSet(randSetList);
       });
 
-      this._mainview.StartActionCoroutine();
+      this._mainView.StartActionCoroutine();
       this.m_mainScrollView.PositionResetH0V0();
     }
 
@@ -1024,7 +1024,7 @@ namespace SCENE_EDIT
     /// <summary>
     /// Matches file names regardless of case against every sub-prop slot of the item's part.
     /// </summary>
-    private bool IsSubPropConteins(EditMenuItemData item)
+    private bool IsSubPropContains(EditMenuItemData item)
     {
       for (int i = 0; i < SceneEdit.Instance.SubPropMax; i++)
       {

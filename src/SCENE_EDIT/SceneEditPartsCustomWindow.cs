@@ -398,15 +398,15 @@ namespace SCENE_EDIT
 
                 // Captured when the slider is built. Reset returns to the length at the time of
                 // this rebuild, not an original default.
-                var defaltRate = pair.Value.GetLengthRate() * 100f;
-                UnityAction resetHainLength = () =>
+                var defaultRate = pair.Value.GetLengthRate() * 100f;
+                UnityAction resetHairLength = () =>
                 {
-                    pair.Value.SetLengthRate(defaltRate / 100f);
+                    pair.Value.SetLengthRate(defaultRate / 100f);
                     SceneEdit.Instance.EditMaid.body0.HairLengthBlend();
                     lengthSlider.Slider.value = pair.Value.GetLengthRate() * 100f;
                 };
-                m_buttonReset.Button.onClick.RemoveListener(resetHainLength);
-                m_buttonReset.Button.onClick.AddListener(resetHainLength);
+                m_buttonReset.Button.onClick.RemoveListener(resetHairLength);
+                m_buttonReset.Button.onClick.AddListener(resetHairLength);
 
                 i++;
             }
