@@ -79,12 +79,12 @@ public class MaidView : MonoBehaviour
 			{
 				maidObject = Instantiate(_maidPrefabTypeB, _maidScrollView.content) as GameObject;
 			}
-			MaidViewContentData maid = maidObject.GetComponent<MaidViewContentData>();
+			MaidViewContentData content = maidObject.GetComponent<MaidViewContentData>();
             // イベント登録
-            maid.MyButton.onClick.AddListener(() => { MaidClickAction.SafeExecute(mgr.GetMaid(0), data); });
-            maid.NameLabel.text = data.status.m_lastName + " " + data.status.m_firstName;
-            maid.Thumb.texture = data.preset.texThum;
-			_maidViewList.Add(maid);
+            content.MyButton.onClick.AddListener(() => { MaidClickAction.SafeExecute(mgr.GetMaid(0), data); });
+            content.NameLabel.text = data.status.m_lastName + " " + data.status.m_firstName;
+            content.Thumb.texture = data.preset.texThum;
+			_maidViewList.Add(content);
             _prefabSwitch = !_prefabSwitch;
 
             _maidFileList.Add(data);

@@ -60,7 +60,7 @@ namespace SCENE_EDIT
             // Moves the cursor horizontally to match the new value; chroma 255 on a 300-pixel-wide
             // field puts the cursor at x = 300. Before Start has stored the field width, _width is
             // 0 and the cursor stays at x = 0.
-            set { _sliderChroma.value = value; var perY = (float) _sliderChroma.value / CHROMA_MAX; var tY = _width * perY; _transCursor.localPosition = new Vector2(tY, _transCursor.localPosition.y); }
+            set { _sliderChroma.value = value; var perX = (float) _sliderChroma.value / CHROMA_MAX; var tX = _width * perX; _transCursor.localPosition = new Vector2(tX, _transCursor.localPosition.y); }
         }
 
         public float Brightness

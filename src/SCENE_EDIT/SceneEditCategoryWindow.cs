@@ -203,21 +203,21 @@ namespace SCENE_EDIT {
             // カスタムパーツの場合はさらにボタンロックを入れる
             if (data.Type == CategoryType.CUSTOM_PARTS) {
               var attachPointList = SceneEdit.Instance.EditMaid.body0.GetAttachPointListFromMPN (data.Mpn);
-              Dictionary<string, TBodySkin.HairLengthCtrl.HairLength> createHairLength =
+              Dictionary<string, TBodySkin.HairLengthCtrl.HairLength> hairLengthDic =
                 SceneEdit.Instance.EditMaid.body0.GetHairLengthListFromMPN (data.Mpn);
               switch (data.Mpn) {
                 case MPN.hairt:
                 case MPN.hairaho:
                   // 特殊条件
                   // 表示中なら金具付きも可
-                  categoryButton.Button.interactable = (createHairLength != null ||
+                  categoryButton.Button.interactable = (hairLengthDic != null ||
                                                         attachPointList.Count > 0);
                   break;
                 case MPN.hairf:
                 case MPN.hairr:
                 case MPN.hairs:
                   // 表示中なら金具付きも可
-                  categoryButton.Button.interactable = (createHairLength != null);
+                  categoryButton.Button.interactable = (hairLengthDic != null);
                   break;
                 case MPN.acctatoo:
                 case MPN.hokuro:

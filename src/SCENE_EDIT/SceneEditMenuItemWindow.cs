@@ -424,10 +424,10 @@ namespace SCENE_EDIT
 
         foreach (EditMenuItemData childMenu in item.ChildlenMenuList)
         {
-          string[] mpnNameSplit = childMenu.MenuFileName.ToLower().Split('_');
-          string mpnssubMenuName = mpnNameSplit[mpnNameSplit.Length - 1];
+          string[] childNameSplit = childMenu.MenuFileName.ToLower().Split('_');
+          string childSubMenuName = childNameSplit[childNameSplit.Length - 1];
 
-          if (subMenuName.Equals(mpnssubMenuName))
+          if (subMenuName.Equals(childSubMenuName))
           {
             break;
           }
