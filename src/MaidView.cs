@@ -73,11 +73,11 @@ public class MaidView : MonoBehaviour
 			// the first entry always uses type A.
 			if (_prefabSwitch)
 			{
-				maidObject = Instantiate(_maidPrefabTypeA, _maidScrollView.content) as GameObject;
+				maidObject = Instantiate(_maidPrefabTypeA, _maidScrollView.content);
 			}
 			else
 			{
-				maidObject = Instantiate(_maidPrefabTypeB, _maidScrollView.content) as GameObject;
+				maidObject = Instantiate(_maidPrefabTypeB, _maidScrollView.content);
 			}
 			MaidViewContentData content = maidObject.GetComponent<MaidViewContentData>();
             // イベント登録

@@ -142,8 +142,7 @@ public class SceneEdit : MonoBehaviour
 	public Sprite GetAtlasSprite(string fileName)
 	{
 		try {
-			var sp = m_atlasSceneEdit.GetSprite(fileName);
-			return sp;
+			return m_atlasSceneEdit.GetSprite(fileName);
 		} catch (Exception) {
 			
 		}

@@ -22,7 +22,7 @@ namespace SCENE_EDIT
             {
                 // Cursor x runs from 0 to the rect width and maps to 1 to 256; at half width, 0.5
                 // × 255 gives 127, plus 1 is 128.
-                var buf = _cursor.transform.localPosition.x / _rectTransform.rect.width;
+                var buf = _cursor.localPosition.x / _rectTransform.rect.width;
                 return (int)(buf * byte.MaxValue) + 1;
             }
 
@@ -42,7 +42,7 @@ namespace SCENE_EDIT
         {
             get
             {
-                var buf = _cursor.transform.localPosition.y / _rectTransform.rect.height;
+                var buf = _cursor.localPosition.y / _rectTransform.rect.height;
                 // Brightness uses twice the range: at half height, 0.5 × 510 gives 255, plus 1 is
                 // 256.
                 return (int)(buf * byte.MaxValue * 2) + 1;

@@ -60,7 +60,7 @@ namespace SCENE_EDIT
             // Moves the cursor horizontally to match the new value; chroma 255 on a 300-pixel-wide
             // field puts the cursor at x = 300. Before Start has stored the field width, _width is
             // 0 and the cursor stays at x = 0.
-            set { _sliderChroma.value = value; var perX = (float) _sliderChroma.value / CHROMA_MAX; var tX = _width * perX; _transCursor.localPosition = new Vector2(tX, _transCursor.localPosition.y); }
+            set { _sliderChroma.value = value; var perX = _sliderChroma.value / CHROMA_MAX; var tX = _width * perX; _transCursor.localPosition = new Vector2(tX, _transCursor.localPosition.y); }
         }
 
         public float Brightness
@@ -68,7 +68,7 @@ namespace SCENE_EDIT
             get { return _sliderBrightness.value; }
             // Same for the vertical axis, scaled by BRIGHTNESS_MAX: brightness 255 on a
             // 200-pixel-high field gives y = 100.
-            set { _sliderBrightness.value = value; var perY = (float) _sliderBrightness.value / BRIGHTNESS_MAX; var tY = _height * perY; _transCursor.localPosition = new Vector2(_transCursor.localPosition.x, tY); }
+            set { _sliderBrightness.value = value; var perY = _sliderBrightness.value / BRIGHTNESS_MAX; var tY = _height * perY; _transCursor.localPosition = new Vector2(_transCursor.localPosition.x, tY); }
         }
 
         public float Contrast

@@ -294,7 +294,7 @@ namespace SCENE_EDIT
 
       button.IsSelected = false;
       this._selectSubProp.Remove(subData);
-      Destroy(subView.gameObject);
+      Destroy(subView);
       SceneEdit.Instance.EditMaid.DelProp(item.Mpn, false);
 
       // Sub-prop slots are rewritten from index 0 after a removal so the remaining picks stay
@@ -468,7 +468,7 @@ namespace SCENE_EDIT
       SceneEdit.Instance.EditMaid.SetProp(item.Mpn, item.MenuFileName, item.MenuRID, false);
       SceneEdit.Instance.EditMaid.AllProcProp();
 
-      this.ShowOrHideSubItemWindow(item, button.gameObject);
+      this.ShowOrHideSubItemWindow(item, button);
     }
     public void ItemSet(SceneEditMenuItemContentButton mgr, EditMenuItemData item)
     {
