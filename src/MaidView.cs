@@ -73,18 +73,18 @@ public class MaidView : MonoBehaviour
 			// the first entry always uses type A.
 			if (_prefabSwitch)
 			{
-				maidObject = Instantiate(_maidPrefabTypeA, _maidScrollView.content) as GameObject;
+				maidObject = Instantiate(_maidPrefabTypeA, _maidScrollView.content);
 			}
 			else
 			{
-				maidObject = Instantiate(_maidPrefabTypeB, _maidScrollView.content) as GameObject;
+				maidObject = Instantiate(_maidPrefabTypeB, _maidScrollView.content);
 			}
-			MaidViewContentData maid = maidObject.GetComponent<MaidViewContentData>();
+			MaidViewContentData content = maidObject.GetComponent<MaidViewContentData>();
             // イベント登録
-            maid.MyButton.onClick.AddListener(() => { MaidClickAction.SafeExecute(mgr.GetMaid(0), data); });
-            maid.NameLabel.text = data.status.m_lastName + " " + data.status.m_firstName;
-            maid.Thumb.texture = data.preset.texThum;
-			_maidViewList.Add(maid);
+            content.MyButton.onClick.AddListener(() => { MaidClickAction.SafeExecute(mgr.GetMaid(0), data); });
+            content.NameLabel.text = data.status.m_lastName + " " + data.status.m_firstName;
+            content.Thumb.texture = data.preset.texThum;
+			_maidViewList.Add(content);
             _prefabSwitch = !_prefabSwitch;
 
             _maidFileList.Add(data);

@@ -5,11 +5,7 @@ using rentara;
 using UnityEngine.UI;
 using System.IO;
 using System;
-#if UNITY_2019_1_OR_NEWER
 using UnityEngine.U2D;
-#else
-using NInjection;
-#endif
 using UnityEngine.EventSystems;
 using SCENE_EDIT;
 using UnityEngine.Rendering;
@@ -146,8 +142,7 @@ public class SceneEdit : MonoBehaviour
 	public Sprite GetAtlasSprite(string fileName)
 	{
 		try {
-			var sp = m_atlasSceneEdit.GetSprite(fileName);
-			return sp;
+			return m_atlasSceneEdit.GetSprite(fileName);
 		} catch (Exception) {
 			
 		}
