@@ -27,11 +27,11 @@ public class BoneMorph
 	};
 
 	/// <summary>Bone name to the sliders that act on it.</summary>
-	public static Dictionary<string, List<BoneProp>> dic2 = new Dictionary<string, List<BoneProp>>();
+	public static Dictionary<string, List<BoneProp>> dicBoneProp = new Dictionary<string, List<BoneProp>>();
 
 	public static void Init()
 	{
-		if (dic2.Count != 0)
+		if (dicBoneProp.Count != 0)
 		{
 			return;
 		}
@@ -63,9 +63,9 @@ public class BoneMorph
 	private static BoneProp GetProp(string f_strBone, string f_strProp)
 	{
 		List<BoneProp> list;
-		if (!dic2.TryGetValue(f_strBone, out list))
+		if (!dicBoneProp.TryGetValue(f_strBone, out list))
 		{
-			dic2[f_strBone] = list = new List<BoneProp>();
+			dicBoneProp[f_strBone] = list = new List<BoneProp>();
 		}
 		BoneProp bp = list.Find(p => p.strProp == f_strProp);
 		if (bp == null)

@@ -102,38 +102,38 @@ public class BoneMorph_
 	{
 		if (f_mpn == MPN.head && f_slot == TBody.SlotID.head)
 		{
-			Transform transform = CMT.SearchObjName(t, "Mayupos", false);
-			if (transform != null)
+			Transform trMayu = CMT.SearchObjName(t, "Mayupos", false);
+			if (trMayu != null)
 			{
 				this.m_listBoneMorphPos.RemoveAll((BoneMorph_.BoneMorphPos f) => f.strPropName == "MayuY");
-				this.m_listBoneMorphPos.Add(new BoneMorph_.BoneMorphPos("MayuY", transform));
+				this.m_listBoneMorphPos.Add(new BoneMorph_.BoneMorphPos("MayuY", trMayu));
 			}
-			Transform transform2 = CMT.SearchObjName(t, "Eye_L", false);
-			if (transform2 != null)
+			Transform trEyeL = CMT.SearchObjName(t, "Eye_L", false);
+			if (trEyeL != null)
 			{
 				this.m_listBoneMorphPos.RemoveAll((BoneMorph_.BoneMorphPos f) => f.strPropName == "EyeBallPosXL");
-				this.m_listBoneMorphPos.Add(new BoneMorph_.BoneMorphPos("EyeBallPosXL", transform2));
+				this.m_listBoneMorphPos.Add(new BoneMorph_.BoneMorphPos("EyeBallPosXL", trEyeL));
 				this.m_listBoneMorphPos.RemoveAll((BoneMorph_.BoneMorphPos f) => f.strPropName == "EyeBallPosYL");
 				// Offsets are added to the bone's current local position, so min and max are
 				// relative to its pose at registration.
-				this.m_listBoneMorphPos.Add(new BoneMorph_.BoneMorphPos("EyeBallPosYL", transform2, new Vector3(0.00325f, -0.005f, 0f), new Vector3(0f, 0.004f, 0f)));
+				this.m_listBoneMorphPos.Add(new BoneMorph_.BoneMorphPos("EyeBallPosYL", trEyeL, new Vector3(0.00325f, -0.005f, 0f), new Vector3(0f, 0.004f, 0f)));
 				this.m_listBoneMorphScl.RemoveAll((BoneMorph_.BoneMorphScl f) => f.strPropName == "EyeBallSclXL");
-				this.m_listBoneMorphScl.Add(new BoneMorph_.BoneMorphScl("EyeBallSclXL", transform2, new Vector3(0f, -0.3f, -0.3f), new Vector3(0f, 0.1f, 0.1f)));
+				this.m_listBoneMorphScl.Add(new BoneMorph_.BoneMorphScl("EyeBallSclXL", trEyeL, new Vector3(0f, -0.3f, -0.3f), new Vector3(0f, 0.1f, 0.1f)));
 				this.m_listBoneMorphScl.RemoveAll((BoneMorph_.BoneMorphScl f) => f.strPropName == "EyeBallSclYL");
-				this.m_listBoneMorphScl.Add(new BoneMorph_.BoneMorphScl("EyeBallSclYL", transform2, new Vector3(0f, -0.3f, -0.3f), new Vector3(0f, 0.1f, 0.1f)));
+				this.m_listBoneMorphScl.Add(new BoneMorph_.BoneMorphScl("EyeBallSclYL", trEyeL, new Vector3(0f, -0.3f, -0.3f), new Vector3(0f, 0.1f, 0.1f)));
 			}
-			Transform transform3 = CMT.SearchObjName(t, "Eye_R", false);
-			if (transform3 != null)
+			Transform trEyeR = CMT.SearchObjName(t, "Eye_R", false);
+			if (trEyeR != null)
 			{
 				this.m_listBoneMorphPos.RemoveAll((BoneMorph_.BoneMorphPos f) => f.strPropName == "EyeBallPosXR");
-				this.m_listBoneMorphPos.Add(new BoneMorph_.BoneMorphPos("EyeBallPosXR", transform3));
+				this.m_listBoneMorphPos.Add(new BoneMorph_.BoneMorphPos("EyeBallPosXR", trEyeR));
 				this.m_listBoneMorphPos.RemoveAll((BoneMorph_.BoneMorphPos f) => f.strPropName == "EyeBallPosYR");
 				// The right eye mirrors the left eye's Y and vertical offsets with opposite signs.
-				this.m_listBoneMorphPos.Add(new BoneMorph_.BoneMorphPos("EyeBallPosYR", transform3, new Vector3(0.00325f, 0.005f, 0f), new Vector3(0f, -0.004f, 0f)));
+				this.m_listBoneMorphPos.Add(new BoneMorph_.BoneMorphPos("EyeBallPosYR", trEyeR, new Vector3(0.00325f, 0.005f, 0f), new Vector3(0f, -0.004f, 0f)));
 				this.m_listBoneMorphScl.RemoveAll((BoneMorph_.BoneMorphScl f) => f.strPropName == "EyeBallSclXR");
-				this.m_listBoneMorphScl.Add(new BoneMorph_.BoneMorphScl("EyeBallSclXR", transform3, new Vector3(0f, -0.3f, -0.3f), new Vector3(0f, 0.1f, 0.1f)));
+				this.m_listBoneMorphScl.Add(new BoneMorph_.BoneMorphScl("EyeBallSclXR", trEyeR, new Vector3(0f, -0.3f, -0.3f), new Vector3(0f, 0.1f, 0.1f)));
 				this.m_listBoneMorphScl.RemoveAll((BoneMorph_.BoneMorphScl f) => f.strPropName == "EyeBallSclYR");
-				this.m_listBoneMorphScl.Add(new BoneMorph_.BoneMorphScl("EyeBallSclYR", transform3, new Vector3(0f, -0.3f, -0.3f), new Vector3(0f, 0.1f, 0.1f)));
+				this.m_listBoneMorphScl.Add(new BoneMorph_.BoneMorphScl("EyeBallSclYR", trEyeR, new Vector3(0f, -0.3f, -0.3f), new Vector3(0f, 0.1f, 0.1f)));
 			}
 		}
 	}
@@ -167,7 +167,7 @@ public class BoneMorph_
 		}
 		BoneMorphLocal boneMorphLocal = null;
 		List<BoneMorph.BoneProp> list = null;
-		if (BoneMorph.dic2.TryGetValue(name, out list))
+		if (BoneMorph.dicBoneProp.TryGetValue(name, out list))
 		{
 			for (int i = 0; i < list.Count; i++)
 			{
@@ -246,89 +246,89 @@ public class BoneMorph_
 		for (int num = bones.Count - 1; num >= 0; num--)
 		{
 			BoneMorphLocal boneMorphLocal = bones[num];
-			Vector3 a = new Vector3(1f, 1f, 1f);
+			Vector3 scale = new Vector3(1f, 1f, 1f);
 			Vector3 pos = boneMorphLocal.pos;
 			for (int i = 0; i < BoneMorph.PropNames.Length; i++)
 			{
-				float num2 = 1f;
+				float value = 1f;
 				if (i == 0)
 				{
-					num2 = SCALE_Kubi;
+					value = SCALE_Kubi;
 				}
 				if (i == 1)
 				{
-					num2 = SCALE_Ude;
+					value = SCALE_Ude;
 				}
 				if (i == 2)
 				{
-					num2 = SCALE_EyeX;
+					value = SCALE_EyeX;
 				}
 				if (i == 3)
 				{
-					num2 = SCALE_EyeY;
+					value = SCALE_EyeY;
 				}
 				if (i == 4)
 				{
 					// Eye X position is damped by eye Y: with Postion_EyeY 0 the factor is half of
 					// Postion_EyeX, with 1 it is the full value.
-					num2 = Postion_EyeX * (0.5f + Postion_EyeY * 0.5f);
+					value = Postion_EyeX * (0.5f + Postion_EyeY * 0.5f);
 				}
 				if (i == 5)
 				{
-					num2 = Postion_EyeY;
+					value = Postion_EyeY;
 				}
 				if (i == 6)
 				{
-					num2 = SCALE_HeadX;
+					value = SCALE_HeadX;
 				}
 				if (i == 7)
 				{
-					num2 = SCALE_HeadY;
+					value = SCALE_HeadY;
 				}
 				if (i == 8)
 				{
-					num2 = SCALE_DouPer;
+					value = SCALE_DouPer;
 					// Upper-body bones use the inverse value, so SCALE_DouPer 0.3 gives 0.7 above
 					// the thighs and 0.3 below.
 					if (boneMorphLocal.Kahanshin == 0f)
 					{
-						num2 = 1f - num2;
+						value = 1f - value;
 					}
 				}
 				if (i == 9)
 				{
-					num2 = SCALE_Sintyou;
+					value = SCALE_Sintyou;
 				}
 				if (i == 10)
 				{
-					num2 = SCALE_Koshi;
+					value = SCALE_Koshi;
 				}
 				if (i == 11)
 				{
-					num2 = SCALE_Kata;
+					value = SCALE_Kata;
 				}
 				if (i == 12)
 				{
-					num2 = SCALE_West;
+					value = SCALE_West;
 				}
 				// Props without their bit set leave scale or position untouched, so unused vecs
 				// slots are never read.
 				if ((boneMorphLocal.atr & 1L << i) != 0L)
 				{
-					a = Vector3.Scale(a, Vector3.Lerp(boneMorphLocal.vecs_min[i], boneMorphLocal.vecs_max[i], num2));
+					scale = Vector3.Scale(scale, Vector3.Lerp(boneMorphLocal.vecs_min[i], boneMorphLocal.vecs_max[i], value));
 				}
 				if ((boneMorphLocal.atr & 1L << 32 + i) != 0L)
 				{
-					pos = Vector3.Scale(pos, Vector3.Lerp(boneMorphLocal.vecs_min[i + 32], boneMorphLocal.vecs_max[i + 32], num2));
+					pos = Vector3.Scale(pos, Vector3.Lerp(boneMorphLocal.vecs_min[i + 32], boneMorphLocal.vecs_max[i + 32], value));
 				}
 			}
 			// Thigh scale X feeds SnityouOutScale; an X scale of 1.2 gives about 1.178.
 			if (boneMorphLocal.linkT.name.Contains("Thigh_SCL_"))
 			{
-				SnityouOutScale = Mathf.Pow(a.x, 0.9f);
+				SnityouOutScale = Mathf.Pow(scale.x, 0.9f);
 			}
 			boneMorphLocal.linkT.localPosition = pos;
-			boneMorphLocal.linkT.localScale = a;
+			boneMorphLocal.linkT.localScale = scale;
 		}
 		for (int j = 0; j < m_listBoneMorphPos.Count; j++)
 		{
@@ -353,16 +353,16 @@ public class BoneMorph_
 			{
 				// Eyeball width changes only the Z scale and height only Y, leaving other axes as
 				// they are.
-				float d = (EyeBallSclX >= 0.5f) ? Mathf.Lerp(boneMorphScl.m_vDefScl.z, boneMorphScl.m_vAddMax.z, (EyeBallSclX - 0.5f) / 0.5f) : Mathf.Lerp(boneMorphScl.m_vAddMin.z, boneMorphScl.m_vDefScl.z, EyeBallSclX / 0.5f);
+				float scaleZ = (EyeBallSclX >= 0.5f) ? Mathf.Lerp(boneMorphScl.m_vDefScl.z, boneMorphScl.m_vAddMax.z, (EyeBallSclX - 0.5f) / 0.5f) : Mathf.Lerp(boneMorphScl.m_vAddMin.z, boneMorphScl.m_vDefScl.z, EyeBallSclX / 0.5f);
 				Vector3 localScale = boneMorphScl.trBone.localScale;
-				localScale.z = d;
+				localScale.z = scaleZ;
 				boneMorphScl.trBone.localScale = localScale;
 			}
 			else if (boneMorphScl.strPropName == "EyeBallSclYL" || boneMorphScl.strPropName == "EyeBallSclYR")
 			{
-				float d2 = (EyeBallSclY >= 0.5f) ? Mathf.Lerp(boneMorphScl.m_vDefScl.y, boneMorphScl.m_vAddMax.y, (EyeBallSclY - 0.5f) / 0.5f) : Mathf.Lerp(boneMorphScl.m_vAddMin.y, boneMorphScl.m_vDefScl.y, EyeBallSclY / 0.5f);
+				float scaleY = (EyeBallSclY >= 0.5f) ? Mathf.Lerp(boneMorphScl.m_vDefScl.y, boneMorphScl.m_vAddMax.y, (EyeBallSclY - 0.5f) / 0.5f) : Mathf.Lerp(boneMorphScl.m_vAddMin.y, boneMorphScl.m_vDefScl.y, EyeBallSclY / 0.5f);
 				Vector3 localScale = boneMorphScl.trBone.localScale;
-				localScale.y = d2;
+				localScale.y = scaleY;
 				boneMorphScl.trBone.localScale = localScale;
 			}
 		}
