@@ -252,10 +252,10 @@ public class DefValues : MonoBehaviour
 
         foreach ( var str in DefVal )
         {
-            var n1 = UTY.GetStringList( str );
+            var items = UTY.GetStringList( str );
 
-            var key = n1[ 0 ];
-            int val = int.Parse( n1[ 1 ] );
+            var key = items[ 0 ];
+            int val = int.Parse( items[ 1 ] );
             // Duplicates are logged but the later value overwrites the earlier one.
             if ( dicDefVal.ContainsKey( key ) == true )
             {
@@ -267,8 +267,8 @@ public class DefValues : MonoBehaviour
 
         foreach ( var str in WindowVal )
         {
-            var n1 = UTY.GetStringList( str );
-            var key = n1[ 0 ];
+            var items = UTY.GetStringList( str );
+            var key = items[ 0 ];
             // Not cleared first, unlike dicDefVal, so repeated calls only add keys.
             dicWindowVal[ key ] = 0;
         }
