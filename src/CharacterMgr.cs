@@ -1288,17 +1288,17 @@ public class CharacterMgr : MonoBehaviour
         // thumbnail length plus PNG bytes (length 0 means none), props, multicolor, body.
         bw.Write("CC_MAIDSAVE");
         // Version 10001 is at least 200, so files written here always include body data.
-        bw.Write((int)10001);
+        bw.Write(Misc.GAME_VERSION);
         f_maid.Status.Serialize(bw);
         if (tx != null)
         {
             byte[] b = tx.EncodeToPNG();
-            bw.Write((int)b.Length);
+            bw.Write(b.Length);
             bw.Write(b);
         }
         else
         {
-            bw.Write((int)0);
+            bw.Write(0);
         }
         f_maid.SerializeProp(bw);
         f_maid.SerializeMultiColor(bw);
@@ -1550,17 +1550,17 @@ public class CharacterMgr : MonoBehaviour
         MemoryStream ms = new MemoryStream();
         BinaryWriter bw = new BinaryWriter(ms);
         bw.Write("CM3D2_PRESET");
-        bw.Write((int)10001);
+        bw.Write(Misc.GAME_VERSION);
         bw.Write((int)f_type);
         if (tx != null)
         {
             byte[] b = tx.EncodeToPNG();
-            bw.Write((int)b.Length);
+            bw.Write(b.Length);
             bw.Write(b);
         }
         else
         {
-            bw.Write((int)0);
+            bw.Write(0);
         }
         f_maid.SerializeProp(bw);
         f_maid.SerializeMultiColor(bw);
@@ -1620,17 +1620,17 @@ public class CharacterMgr : MonoBehaviour
         MemoryStream ms = new MemoryStream();
         BinaryWriter bw = new BinaryWriter(ms);
         bw.Write("CM3D2_PRESET");
-        bw.Write((int)10001);
+        bw.Write(Misc.GAME_VERSION);
         bw.Write((int)f_type);
         if (tx != null)
         {
             byte[] b = tx.EncodeToPNG();
-            bw.Write((int)b.Length);
+            bw.Write(b.Length);
             bw.Write(b);
         }
         else
         {
-            bw.Write((int)0);
+            bw.Write(0);
         }
         f_maid.SerializeProp(bw);
         f_maid.SerializeMultiColor(bw);
@@ -1947,7 +1947,7 @@ public class CharacterMgr : MonoBehaviour
     public bool Serialize(BinaryWriter bwWrite)
     {
         bwWrite.Write("CM3D2_CHR_MGR");
-        bwWrite.Write((int)10001);
+        bwWrite.Write(Misc.GAME_VERSION);
 
         // ストック情報１
         bwWrite.Write(m_listStockMan.Count);

@@ -388,7 +388,7 @@ public class GameUty
 
     public static string GetBuildVersionTextMobile()
     {
-        int buildVersion = 10003;
+        int buildVersion = Misc.BUILD_VERSION;
 
         string buildVersionString;
 
@@ -404,7 +404,7 @@ public class GameUty
     public static string GetGameVersionText()
     {
         string compileTargetName = "COM3D2x64.exe";
-        int gameVersion = 10001;
+        int gameVersion = Misc.GAME_VERSION;
 
         string updateLstPath = Path.GetFullPath( ".\\" ) + "update.lst";
 
@@ -475,7 +475,7 @@ public class GameUty
 
     public static string InternalGameVersionText()
     {
-        int internalVersion = 10001;
+        int internalVersion = Misc.GAME_VERSION;
 
         string internalVersionString;
 
@@ -488,7 +488,7 @@ public class GameUty
 
     public static string GetGameDownloadVersionText()
     {
-        int gameVersion = 1;
+        int gameVersion = Misc.GAME_DOWNLOAD_VERSION;
 
         string gameVersionString;
 

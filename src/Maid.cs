@@ -492,9 +492,8 @@ public class Maid : MonoBehaviour {
 	/// <summary>プロパティの値をオフセットで動かす</summary>
 	public void Prop_AddValue(string tag,int val)
 	{
-        bool bTmp = true;
-		NDebug.Assert(m_dicMaidProp.ContainsKey(tag)==bTmp, "指定されたプロパティ名がありません。");
-        Prop_AddValue((int)m_dicMaidProp[tag].idx, val);
+		NDebug.Assert(m_dicMaidProp.ContainsKey(tag), "指定されたプロパティ名がありません。");
+        Prop_AddValue(m_dicMaidProp[tag].idx, val);
 	}
 
 	/// <summary>プロパティの値をオフセットで動かす</summary>
@@ -571,8 +570,7 @@ public class Maid : MonoBehaviour {
 
     public void SetProp(string tag, string filename, int f_nFileNameRID, bool f_bTemp = false, bool f_bNoScale = false)
     {
-        bool bTmp = true;
-        NDebug.Assert(m_dicMaidProp.ContainsKey(tag) == bTmp, "指定されたプロパティ名がありません。" + tag);
+        NDebug.Assert(m_dicMaidProp.ContainsKey(tag), "指定されたプロパティ名がありません。" + tag);
 
         MaidProp p = m_dicMaidProp[tag];
         SetProp(p, filename, f_nFileNameRID, f_bTemp, f_bNoScale);
@@ -736,7 +734,7 @@ public class Maid : MonoBehaviour {
             f_nFileNameRID = mp.nFileNameRID;
             if (filename.Contains("_del"))
             {
-                f_nFileNameRID = (int)0;
+                f_nFileNameRID = 0;
             }
             // Putting on a one-piece remembers the one-piece and whatever real wear and skirt were
             // on. That lets the next separate top or skirt restore its partner.
@@ -898,8 +896,7 @@ public class Maid : MonoBehaviour {
     //テンポラリ
     public void ResetProp(string mpn, bool force_reset = false)
     {
-        bool bTmp = true;
-        NDebug.Assert(m_dicMaidProp.ContainsKey(mpn) == bTmp, "指定されたプロパティ名がありません。" + base.tag);
+        NDebug.Assert(m_dicMaidProp.ContainsKey(mpn), "指定されたプロパティ名がありません。" + base.tag);
         MaidProp mp = m_dicMaidProp[mpn];
         ResetProp(mp, force_reset);
     }
@@ -1351,7 +1348,7 @@ public class Maid : MonoBehaviour {
                 if (!string.IsNullOrEmpty(mp.strTempFileName) && !Menu.ProcScript(this, mp.strTempFileName, true))
                 {
                     Debug.LogWarning("メニューファイル " + mp.strTempFileName + " が開けませんでした。");
-                    mp.nTempFileNameRID = (int)0;
+                    mp.nTempFileNameRID = 0;
                     mp.strTempFileName = string.Empty;
                 }
                 ret = true;
@@ -1362,7 +1359,7 @@ public class Maid : MonoBehaviour {
                 if ((((int)MPN.set_maidwear <= mp.idx) && (mp.idx <= (int)MPN.set_body))
                     )
                 {
-                    mp.nTempFileNameRID = (int)0;
+                    mp.nTempFileNameRID = 0;
                     mp.strTempFileName = string.Empty;
                 }
             }
@@ -1385,7 +1382,7 @@ public class Maid : MonoBehaviour {
                 if ((((int)MPN.set_maidwear <= mp.idx) && (mp.idx <= (int)MPN.set_body))
                     )
                 {
-                    mp.nFileNameRID = (int)0;
+                    mp.nFileNameRID = 0;
                     mp.strFileName = string.Empty;
                 }
             }
@@ -1446,17 +1443,17 @@ public class Maid : MonoBehaviour {
             string dat = body0.GetMaterialProperty("head", 3, "_ZTest2", "AUTO");
             if (!string.IsNullOrEmpty(dat))
             {
-                float ffff = 0f;
-                if (float.TryParse(dat, out ffff))
+                float fZTest = 0f;
+                if (float.TryParse(dat, out fZTest))
                 {
                     // The stored depth test is a float string, rounded to an int before it is
                     // compared with CompareFunction. Values other than Never or GreaterEqual read
                     // as false.
-                    if (((int)(ffff + 0.5F)) == (int)(CompareFunction.Never))
+                    if (((int)(fZTest + 0.5F)) == (int)(CompareFunction.Never))
                     {
                         return false;
                     }
-                    else if (((int)(ffff + 0.5F)) == (int)(CompareFunction.GreaterEqual))
+                    else if (((int)(fZTest + 0.5F)) == (int)(CompareFunction.GreaterEqual))
                     {
                         return true;
                     }
@@ -1491,7 +1488,7 @@ public class Maid : MonoBehaviour {
     public bool SerializeProp(BinaryWriter f_bwWrite)
     {
         f_bwWrite.Write("CM3D2_MPROP_LIST");
-        f_bwWrite.Write(10001);
+        f_bwWrite.Write(Misc.GAME_VERSION);
 
         f_bwWrite.Write(m_dicMaidProp.Count);
         foreach (KeyValuePair<string, MaidProp> i in m_dicMaidProp)
@@ -1530,7 +1527,7 @@ public class Maid : MonoBehaviour {
     public bool SerializeMisc(BinaryWriter f_bwWrite)
     {
         f_bwWrite.Write("CM3D2_MAID_MISC");
-        f_bwWrite.Write(10001);
+        f_bwWrite.Write(Misc.GAME_VERSION);
         f_bwWrite.Write(m_nActiveSlotNo);
         // An icon length of 0 means "no icon". The reader uses the same 0 to skip image loading.
         if (m_texIcon != null)
@@ -1560,7 +1557,7 @@ public class Maid : MonoBehaviour {
     public bool SerializeBody(BinaryWriter f_bwWrite)
     {
         f_bwWrite.Write("CM3D2_MAID_BODY");
-        f_bwWrite.Write(10001);
+        f_bwWrite.Write(Misc.GAME_VERSION);
 
         //パラメータなし
 

@@ -120,7 +120,7 @@ public class MaidParts : MonoBehaviour
 	public bool Serialize(System.IO.BinaryWriter f_bwWrite)
 	{
 		f_bwWrite.Write("CM3D2_MULTI_COL");
-		f_bwWrite.Write((int)10001);
+		f_bwWrite.Write(Misc.GAME_VERSION);
 		f_bwWrite.Write(m_aryPartsColor.Length);
 		for (int i = 0; i < m_aryPartsColor.Length; i++)
 		{

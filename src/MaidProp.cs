@@ -35,7 +35,7 @@ public class MaidProp
 	public void Serialize(BinaryWriter f_bwWrite)
 	{
 		f_bwWrite.Write("CM3D2_MPROP");
-		f_bwWrite.Write(10001);
+		f_bwWrite.Write(Misc.GAME_VERSION);
 		f_bwWrite.Write(idx);
 		f_bwWrite.Write(name);
 		f_bwWrite.Write(type);

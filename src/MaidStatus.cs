@@ -23,7 +23,7 @@ public class MaidStatus
 		// The layout is header string, int version, first name, last name. Both readers depend on
 		// this exact order.
 		f_bwWrite.Write("CC_MAIDSTATUS");
-		f_bwWrite.Write((int)10001);
+		f_bwWrite.Write(Misc.GAME_VERSION);
 		f_bwWrite.Write(m_firstName);
 		f_bwWrite.Write(m_lastName);
 	}
