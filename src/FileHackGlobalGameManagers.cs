@@ -90,11 +90,10 @@ public class FileHackGlobalGameManagers
     /// </summary>
     public static int IndexOf(byte[] src, int offset, string text)
     {
-        string asyn = text;
-        byte[] head = new byte[asyn.Length];
-        for (int i = 0; i < asyn.Length; i++)
+        byte[] head = new byte[text.Length];
+        for (int i = 0; i < text.Length; i++)
         {
-            head[i] = (byte)asyn[i];
+            head[i] = (byte)text[i];
         }
 
         for (int i = 0; i + offset < src.Length; i++)
@@ -102,16 +101,16 @@ public class FileHackGlobalGameManagers
             if (src[i + offset] == head[0])
             {
                 int src_key_offset = i + offset;
-                int asyn_key_offset = 0;
-                for (; src_key_offset < src.Length && asyn_key_offset < head.Length; ++src_key_offset, ++asyn_key_offset)
+                int text_key_offset = 0;
+                for (; src_key_offset < src.Length && text_key_offset < head.Length; ++src_key_offset, ++text_key_offset)
                 {
-                    if (src[src_key_offset] != asyn[asyn_key_offset])
+                    if (src[src_key_offset] != text[text_key_offset])
                     {
-                        asyn_key_offset = -1;
+                        text_key_offset = -1;
                         break;
                     }
                 }
-                if (asyn_key_offset == head.Length)
+                if (text_key_offset == head.Length)
                 {
                     return i + offset;
                 }
