@@ -74,7 +74,7 @@ public class MelrolixSceneMgr<T> : MonoBehaviour where T : MelrolixSceneMgr<T> {
         } else {
             // Without loading, characters are hidden and the fade-in starts right away.
             GameMain.Instance.CharacterMgr.DeactivateCharaAll();
-            GameMain.Instance.MainCamera.FadeIn( 0.5f, onComplete: FadeInEnd );
+            GameMain.Instance.MainCamera.FadeIn( Misc.DEFAULT_FADE_TIME, onComplete: FadeInEnd );
         }
     }
 
@@ -94,7 +94,7 @@ public class MelrolixSceneMgr<T> : MonoBehaviour where T : MelrolixSceneMgr<T> {
             OnPostLoadEnd();
         }
 
-        GameMain.Instance.MainCamera.FadeIn( 0.5f, onComplete: FadeInEnd );
+        GameMain.Instance.MainCamera.FadeIn( Misc.DEFAULT_FADE_TIME, onComplete: FadeInEnd );
     }
 
     public void SetCamera() {
@@ -115,7 +115,7 @@ public class MelrolixSceneMgr<T> : MonoBehaviour where T : MelrolixSceneMgr<T> {
 
     public virtual void FadeOut()
     {
-         GameMain.Instance.MainCamera.FadeOut( 0.5f, onComplete: FadeOutEnd );
+         GameMain.Instance.MainCamera.FadeOut( Misc.DEFAULT_FADE_TIME, onComplete: FadeOutEnd );
     }
 
     protected virtual void FadeOutEnd()
