@@ -263,13 +263,13 @@ public class jiggleBone : MonoBehaviour
 		float dotY = 1 - Mathf.Abs(Vector3.Dot(tr.up, Vector3.down));
 		float offsetRad = dotY * -MuneL_y * 0.8f;
 		offsetRad += BlendValue2 * (BlendValue * 0.5f);
-	float ntmpMAXs = BlendValue;
-		if (ntmpMAXs > 1.0f)
+		float fBlendCapped = BlendValue;
+		if (fBlendCapped > 1.0f)
 		{
-			ntmpMAXs = 1.0f;
+			fBlendCapped = 1.0f;
 		}
-		offsetRad = offsetRad * ntmpMAXs * BlendValueON;
-		offsetRad += 3.14159265f;
+		offsetRad = offsetRad * fBlendCapped * BlendValueON;
+		offsetRad += Mathf.PI;
 		m_trSub.localRotation = Quaternion.EulerRotation(0, 0, offsetRad);
 	}
 }
