@@ -1454,14 +1454,14 @@ public class CharacterMgr : MonoBehaviour
         r = null;
 
         // ファイル名からGUIDを取得する
-        string clipName = Path.GetFileNameWithoutExtension(fileName);
-        var splitData = clipName.Split(new Char[] { '_' });
+        string baseName = Path.GetFileNameWithoutExtension(fileName);
+        var splitData = baseName.Split(new Char[] { '_' });
         // Save names must split into exactly three parts on '_' (timestamp_tag_guid); the third
         // part is the GUID. A name with any extra underscore is rejected, and the file has by then
         // already been fully read.
         if (splitData.Length != 3)
         {
-            Debug.LogWarningFormat("このセーブデータはファイル名が不正のためロードできません。null を返却します。\nfileName : {0}", clipName);
+            Debug.LogWarningFormat("このセーブデータはファイル名が不正のためロードできません。null を返却します。\nfileName : {0}", baseName);
             return null;
         }
         fileData.guid = splitData[2];
@@ -1475,8 +1475,8 @@ public class CharacterMgr : MonoBehaviour
         foreach (MaidFileData maidData in maidList)
         {
             if (maidData == null) { continue; }
-            string clipName = Path.GetFileNameWithoutExtension(maidData.fileName);
-            string[] splitName = clipName.Split(new char[] { '_' });
+            string baseName = Path.GetFileNameWithoutExtension(maidData.fileName);
+            string[] splitName = baseName.Split(new char[] { '_' });
             if (splitName.Length != 3) { continue; }
             string guidStr = splitName[2];
             if (guidStr == f_guid) { return maidData; }
@@ -1491,15 +1491,15 @@ public class CharacterMgr : MonoBehaviour
         foreach (MaidFileData maidData in maidList)
         {
             if (maidData == null) { continue; }
-            string clipName = Path.GetFileNameWithoutExtension(maidData.fileName);
-            string[] splitName = clipName.Split(new char[] { '_' });
+            string baseName = Path.GetFileNameWithoutExtension(maidData.fileName);
+            string[] splitName = baseName.Split(new char[] { '_' });
             if (splitName.Length != 3) { continue; }
             string guidStr = splitName[2];
             if (guidStr == f_guid)
             {
-                // clipName has no extension here; MaidFileSave appends ".maid" again, so the same
+                // baseName has no extension here; MaidFileSave appends ".maid" again, so the same
                 // file is overwritten in place.
-                MaidFileSave(clipName, f_maid);
+                MaidFileSave(baseName, f_maid);
                 return true;
             }
         }
