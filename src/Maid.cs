@@ -222,9 +222,9 @@ public class Maid : MonoBehaviour {
 		int nPArry_Max=Enum.GetValues(typeof(MPN)).Length-1+1;
 		m_aryMaidProp=new MaidProp[nPArry_Max];
         List<MaidProp> listTmp = CreateInitMaidPropList();
-        foreach (MaidProp mpn in listTmp)
+        foreach (MaidProp mp in listTmp)
         {
-            AddProp(mpn);
+            AddProp(mp);
         }
         InitializeStatus();
 
@@ -744,17 +744,17 @@ public class Maid : MonoBehaviour {
                 {
                     m_strBefOnepiceFileName = filename;
                     m_nBefOnepiceRID = f_nFileNameRID;
-                    MaidProp mp1 = GetProp(MPN.wear);
-                    if (!mp1.strFileName.Contains("_del"))
+                    MaidProp mpWear = GetProp(MPN.wear);
+                    if (!mpWear.strFileName.Contains("_del"))
                     {
-                        m_strBefWearFileName = mp1.strFileName;
-                        m_nBefWearRID = mp1.nFileNameRID;
+                        m_strBefWearFileName = mpWear.strFileName;
+                        m_nBefWearRID = mpWear.nFileNameRID;
                     }
-                    MaidProp mp2 = GetProp(MPN.skirt);
-                    if (!mp2.strFileName.Contains("_del"))
+                    MaidProp mpSkirt = GetProp(MPN.skirt);
+                    if (!mpSkirt.strFileName.Contains("_del"))
                     {
-                        m_strBefSkirtFileName = mp2.strFileName;
-                        m_nBefSkirtRID = mp2.nFileNameRID;
+                        m_strBefSkirtFileName = mpSkirt.strFileName;
+                        m_nBefSkirtRID = mpSkirt.nFileNameRID;
                     }
                 }
             }
@@ -1010,7 +1010,7 @@ public class Maid : MonoBehaviour {
                     // whether any replaceable (type 3) prop is still dirty, and only a full pass
                     // with nothing dirty moves on to phase 1. Flags raised by cascades below are
                     // therefore picked up on a later pass.
-                    if (Array.Find(m_aryMaidProp, delegate(MaidProp m) { bool Tru = true; return (m.type == 3 && (m.boDut||m.boTempDut==Tru)); }) == null)
+                    if (Array.Find(m_aryMaidProp, delegate(MaidProp m) { return (m.type == 3 && (m.boDut || m.boTempDut)); }) == null)
                     {
                         ++AllProcProp2Fase;
                     }
@@ -1037,70 +1037,70 @@ public class Maid : MonoBehaviour {
                             // body.
                             for (int j = (int)MPN.body + 1; j <= (int)MPN.set_body; j++)
                             {
-                                MaidProp mp2 = GetProp((MPN)j);
-                                mp2.boDut = true;
+                                MaidProp mpPart = GetProp((MPN)j);
+                                mpPart.boDut = true;
                             }
-                            MaidProp mp3 = GetProp(MPN.moza);
-                            mp3.boDut = true;
+                            MaidProp mpMoza = GetProp(MPN.moza);
+                            mpMoza.boDut = true;
                         }
                         else if ((mp.idx == (int)MPN.hairf) || (mp.idx == (int)MPN.hairr) || (mp.idx == (int)MPN.hairt) || (mp.idx == (int)MPN.hairs) || (mp.idx == (int)MPN.hairaho))
                         {
                             // Hair colour is applied to the hair meshes, so loading any hair part
                             // has to re-run haircolor afterwards.
-                            MaidProp mp5 = GetProp(MPN.haircolor);
-                            mp5.boDut = true;
+                            MaidProp mpHairColor = GetProp(MPN.haircolor);
+                            mpHairColor.boDut = true;
                         }
                         else if (mp.idx == (int)MPN.head)
                         {
                             // A new head mesh loses the skin, eye, brow, highlight and face-slider
                             // state, so all of these are queued again.
-                            MaidProp mp6 = GetProp(MPN.skin);
-                            mp6.boDut = true;
-                            MaidProp mp7 = GetProp(MPN.eye);
-                            mp7.boDut = true;
-                            MaidProp mp8 = GetProp(MPN.mayu);
-                            mp8.boDut = true;
-                            MaidProp mp9 = GetProp(MPN.eye_hi);
-                            mp9.boDut = true;
-                            MaidProp mp10 = GetProp(MPN.EyeClose);
-                            mp10.boDut = true;
-                            MaidProp mp11 = GetProp(MPN.FaceShape);
-                            mp11.boDut = true;
-                            MaidProp mp12 = GetProp(MPN.MayuX);
-                            mp12.boDut = true;
-                            MaidProp mp13 = GetProp(MPN.MayuY);
-                            mp13.boDut = true;
+                            MaidProp mpSkin = GetProp(MPN.skin);
+                            mpSkin.boDut = true;
+                            MaidProp mpEye = GetProp(MPN.eye);
+                            mpEye.boDut = true;
+                            MaidProp mpMayu = GetProp(MPN.mayu);
+                            mpMayu.boDut = true;
+                            MaidProp mpEyeHi = GetProp(MPN.eye_hi);
+                            mpEyeHi.boDut = true;
+                            MaidProp mpEyeClose = GetProp(MPN.EyeClose);
+                            mpEyeClose.boDut = true;
+                            MaidProp mpFaceShape = GetProp(MPN.FaceShape);
+                            mpFaceShape.boDut = true;
+                            MaidProp mpMayuX = GetProp(MPN.MayuX);
+                            mpMayuX.boDut = true;
+                            MaidProp mpMayuY = GetProp(MPN.MayuY);
+                            mpMayuY.boDut = true;
                         }
                         else if (mp.idx == (int)MPN.accxxx)
                         {
                             // Loading accxxx re-queues the tattoo and mole props together with all
                             // their sub-items, and the lip, so these are reapplied on top of it.
-                            MaidProp mp14 = GetProp(MPN.acctatoo);
-                            mp14.boDut = true;
-                            if (mp14.listSubProp != null)
+                            MaidProp mpMark = GetProp(MPN.acctatoo);
+                            mpMark.boDut = true;
+                            if (mpMark.listSubProp != null)
                             {
-                                for (int jj = 0; jj < mp14.listSubProp.Count; jj++)
+                                for (int jj = 0; jj < mpMark.listSubProp.Count; jj++)
                                 {
-                                    if (mp14.listSubProp[jj] != null)
+                                    if (mpMark.listSubProp[jj] != null)
                                     {
-                                        mp14.listSubProp[jj].bDut = true;
+                                        mpMark.listSubProp[jj].bDut = true;
                                     }
                                 }
                             }
-                            mp14 = GetProp(MPN.hokuro);
-                            mp14.boDut = true;
-                            if (mp14.listSubProp != null)
+                            mpMark = GetProp(MPN.hokuro);
+                            mpMark.boDut = true;
+                            if (mpMark.listSubProp != null)
                             {
-                                for (int jj = 0; jj < mp14.listSubProp.Count; jj++)
+                                for (int jj = 0; jj < mpMark.listSubProp.Count; jj++)
                                 {
-                                    if (mp14.listSubProp[jj] != null)
+                                    if (mpMark.listSubProp[jj] != null)
                                     {
-                                        mp14.listSubProp[jj].bDut = true;
+                                        mpMark.listSubProp[jj].bDut = true;
                                     }
                                 }
                             }
-                            MaidProp mp15 = GetProp(MPN.lip);
-                            mp15.boDut = true;
+                            MaidProp mpLip = GetProp(MPN.lip);
+                            mpLip.boDut = true;
                         }
                         // Stop after the first item that actually changed the model, so each frame
                         // loads at most one replaceable part. This is what spreads a full rebuild
@@ -1166,7 +1166,7 @@ public class Maid : MonoBehaviour {
         // Synchronous counterpart of AllProcPropSeq. It repeats whole passes until no type 3 prop
         // is dirty, because cascades can dirty slots that were already passed, and then does the
         // slider, texture and SS steps in the same call.
-        while (Array.Find(m_aryMaidProp, delegate(MaidProp m) { bool Tru = true; return (m.type == 3 && (m.boDut || m.boTempDut == Tru)); }) != null)
+        while (Array.Find(m_aryMaidProp, delegate(MaidProp m) { return (m.type == 3 && (m.boDut || m.boTempDut)); }) != null)
         {
             for (int ii = 0; ii < m_aryMaidProp.Length; ii++)
             {
@@ -1187,64 +1187,64 @@ public class Maid : MonoBehaviour {
                         {
                             for (int j = (int)MPN.body + 1; j <= (int)MPN.set_body; j++)
                             {
-                                MaidProp mp2 = GetProp((MPN)j);
-                                mp2.boDut = true;
+                                MaidProp mpPart = GetProp((MPN)j);
+                                mpPart.boDut = true;
                             }
-                            MaidProp mp3 = GetProp(MPN.moza);
-                            mp3.boDut = true;
+                            MaidProp mpMoza = GetProp(MPN.moza);
+                            mpMoza.boDut = true;
                         }
                         else if ((mp.idx == (int)MPN.hairf) || (mp.idx == (int)MPN.hairr) || (mp.idx == (int)MPN.hairt) || (mp.idx == (int)MPN.hairs) || (mp.idx == (int)MPN.hairaho))
                         {
-                            MaidProp mp5 = GetProp(MPN.haircolor);
-                            mp5.boDut = true;
+                            MaidProp mpHairColor = GetProp(MPN.haircolor);
+                            mpHairColor.boDut = true;
                         }
                         else if (mp.idx == (int)MPN.head)
                         {
-                            MaidProp mp6 = GetProp(MPN.skin);
-                            mp6.boDut = true;
-                            MaidProp mp7 = GetProp(MPN.eye);
-                            mp7.boDut = true;
-                            MaidProp mp8 = GetProp(MPN.mayu);
-                            mp8.boDut = true;
-                            MaidProp mp9 = GetProp(MPN.eye_hi);
-                            mp9.boDut = true;
-                            MaidProp mp10 = GetProp(MPN.EyeClose);
-                            mp10.boDut = true;
-                            MaidProp mp11 = GetProp(MPN.FaceShape);
-                            mp11.boDut = true;
-                            MaidProp mp12 = GetProp(MPN.MayuX);
-                            mp12.boDut = true;
-                            MaidProp mp13 = GetProp(MPN.MayuY);
-                            mp13.boDut = true;
+                            MaidProp mpSkin = GetProp(MPN.skin);
+                            mpSkin.boDut = true;
+                            MaidProp mpEye = GetProp(MPN.eye);
+                            mpEye.boDut = true;
+                            MaidProp mpMayu = GetProp(MPN.mayu);
+                            mpMayu.boDut = true;
+                            MaidProp mpEyeHi = GetProp(MPN.eye_hi);
+                            mpEyeHi.boDut = true;
+                            MaidProp mpEyeClose = GetProp(MPN.EyeClose);
+                            mpEyeClose.boDut = true;
+                            MaidProp mpFaceShape = GetProp(MPN.FaceShape);
+                            mpFaceShape.boDut = true;
+                            MaidProp mpMayuX = GetProp(MPN.MayuX);
+                            mpMayuX.boDut = true;
+                            MaidProp mpMayuY = GetProp(MPN.MayuY);
+                            mpMayuY.boDut = true;
                         }
                         else if (mp.idx == (int)MPN.accxxx)
                         {
-                            MaidProp mp14 = GetProp(MPN.acctatoo);
-                            mp14.boDut = true;
-                            if (mp14.listSubProp != null)
+                            MaidProp mpMark = GetProp(MPN.acctatoo);
+                            mpMark.boDut = true;
+                            if (mpMark.listSubProp != null)
                             {
-                                for (int jj = 0; jj < mp14.listSubProp.Count; jj++)
+                                for (int jj = 0; jj < mpMark.listSubProp.Count; jj++)
                                 {
-                                    if (mp14.listSubProp[jj] != null)
+                                    if (mpMark.listSubProp[jj] != null)
                                     {
-                                        mp14.listSubProp[jj].bDut = true;
+                                        mpMark.listSubProp[jj].bDut = true;
                                     }
                                 }
                             }
-                            mp14 = GetProp(MPN.hokuro);
-                            mp14.boDut = true;
-                            if (mp14.listSubProp != null)
+                            mpMark = GetProp(MPN.hokuro);
+                            mpMark.boDut = true;
+                            if (mpMark.listSubProp != null)
                             {
-                                for (int jj = 0; jj < mp14.listSubProp.Count; jj++)
+                                for (int jj = 0; jj < mpMark.listSubProp.Count; jj++)
                                 {
-                                    if (mp14.listSubProp[jj] != null)
+                                    if (mpMark.listSubProp[jj] != null)
                                     {
-                                        mp14.listSubProp[jj].bDut = true;
+                                        mpMark.listSubProp[jj].bDut = true;
                                     }
                                 }
                             }
-                            MaidProp mp15 = GetProp(MPN.lip);
-                            mp15.boDut = true;
+                            MaidProp mpLip = GetProp(MPN.lip);
+                            mpLip.boDut = true;
                         }
                     }
                 }
