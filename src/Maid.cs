@@ -1322,15 +1322,15 @@ public class Maid : MonoBehaviour {
         {
             if (mp.boTempDut == true || mp.boDut == true)
             {
-                if (mp.idx == 34
-                    || mp.idx == 45
-                    || mp.idx == 51
-                    || mp.idx == 52
-                    || mp.idx == 34
-                    || mp.idx == 68
-                    || mp.idx == 76
-                    || mp.idx == 77
-                    || mp.idx == 79
+                if (mp.idx == (int)MPN.head
+                    || mp.idx == (int)MPN.shoes
+                    || mp.idx == (int)MPN.acchana
+                    || mp.idx == (int)MPN.acckamisub
+                    || mp.idx == (int)MPN.head
+                    || mp.idx == (int)MPN.acchat
+                    || mp.idx == (int)MPN.lip
+                    || mp.idx == (int)MPN.eye
+                    || mp.idx == (int)MPN.chikubi
                     )
                 {
                     mp.boDut = false;
@@ -1418,13 +1418,13 @@ public class Maid : MonoBehaviour {
                 {
                     foreach (KeyValuePair<TBody.SlotID, Dictionary<string, KeyValuePair<int, VtxAttachPos>>> i in mp.m_dicTBodyAttachPos)
                     {
-                        TBodySkin slod = body0.goSlot[(int)i.Key];
+                        TBodySkin skin = body0.goSlot[(int)i.Key];
 
-                        if (slod.morph != null)
+                        if (skin.morph != null)
                         {
                             foreach (KeyValuePair<string, KeyValuePair<int, VtxAttachPos>> j in i.Value)
                             {
-                                slod.morph.SetAttachPointOffsetLocal(j.Key, j.Value.Value);
+                                skin.morph.SetAttachPointOffsetLocal(j.Key, j.Value.Value);
                                 ret = true;
                             }
                         }
@@ -1628,25 +1628,25 @@ public class Maid : MonoBehaviour {
                 if (mp.idx == (int)MPN.EyeScl)
                 {
                     //複製
-                    MaidProp mps1 = new MaidProp();
-                    mps1.type = mp.type;
-                    mps1.idx = (int)MPN.EyeSclX;
-                    mps1.name = MPN.EyeSclX.ToString();
-                    mps1.value = mp.value;
-                    mps1.min = mp.min;
-                    mps1.max = mp.max;
-                    mps1.boDut = true;
-                    listMp.Add(mps1);
+                    MaidProp mps_EyeSclX = new MaidProp();
+                    mps_EyeSclX.type = mp.type;
+                    mps_EyeSclX.idx = (int)MPN.EyeSclX;
+                    mps_EyeSclX.name = MPN.EyeSclX.ToString();
+                    mps_EyeSclX.value = mp.value;
+                    mps_EyeSclX.min = mp.min;
+                    mps_EyeSclX.max = mp.max;
+                    mps_EyeSclX.boDut = true;
+                    listMp.Add(mps_EyeSclX);
 
-                    MaidProp mps2 = new MaidProp();
-                    mps2.type = mp.type;
-                    mps2.idx = (int)MPN.EyeSclY;
-                    mps2.name = MPN.EyeSclY.ToString();
-                    mps2.value = mp.value;
-                    mps2.min = mp.min;
-                    mps2.max = mp.max;
-                    mps2.boDut = true;
-                    listMp.Add(mps2);
+                    MaidProp mps_EyeSclY = new MaidProp();
+                    mps_EyeSclY.type = mp.type;
+                    mps_EyeSclY.idx = (int)MPN.EyeSclY;
+                    mps_EyeSclY.name = MPN.EyeSclY.ToString();
+                    mps_EyeSclY.value = mp.value;
+                    mps_EyeSclY.min = mp.min;
+                    mps_EyeSclY.max = mp.max;
+                    mps_EyeSclY.boDut = true;
+                    listMp.Add(mps_EyeSclY);
                 }
             }
         }
