@@ -2268,11 +2268,11 @@ public class Maid : MonoBehaviour {
         if (is_start)
         {
             if (!MicLipData.salsa3D)
-                MicLipData.salsa3D = audioVoice.gameObject.AddComponent<Salsa3D>() as Salsa3D;
+                MicLipData.salsa3D = audioVoice.gameObject.AddComponent<Salsa3D>();
             if (!MicLipData.MicInput)
-                MicLipData.MicInput = audioVoice.gameObject.AddComponent<CM_MicInput>() as CM_MicInput;
+                MicLipData.MicInput = audioVoice.gameObject.AddComponent<CM_MicInput>();
             if (!MicLipData.salsaMorph)
-                MicLipData.salsaMorph = audioVoice.gameObject.AddComponent<SalsaMorph>() as SalsaMorph;
+                MicLipData.salsaMorph = audioVoice.gameObject.AddComponent<SalsaMorph>();
 
             MicLipData.salsaMorph.Init(this);
             MicLipData.MicInput.Init();
