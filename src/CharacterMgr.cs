@@ -1840,15 +1840,15 @@ public class CharacterMgr : MonoBehaviour
             // Body presets apply only property indices 1–52 and 87–90; Wear presets apply 53–82;
             // anything else (All) applies 1–82 and 87–90. Indices 83–86 and anything above 90 are
             // never applied from a preset.
-            maidPropSelect = listMprop.Where(mp => ((1 <= mp.idx && mp.idx <= 52) || (87 <= mp.idx && mp.idx <= 90))).ToArray();
+            maidPropSelect = listMprop.Where(mp => (((int)MPN.MuneL <= mp.idx && mp.idx <= (int)MPN.acckamisub) || ((int)MPN.folder_eye <= mp.idx && mp.idx <= (int)MPN.folder_skin))).ToArray();
         }
 		else if (f_prest.ePreType == PresetType.Wear)
         {
-            maidPropSelect = listMprop.Where(mp => (53 <= mp.idx && mp.idx <= 82)).ToArray();
+            maidPropSelect = listMprop.Where(mp => ((int)MPN.acckami <= mp.idx && mp.idx <= (int)MPN.onepiece)).ToArray();
         }
         else
         {
-            maidPropSelect = listMprop.Where(mp => ((1 <= mp.idx && mp.idx <= 82) || (87 <= mp.idx && mp.idx <= 90))).ToArray();
+            maidPropSelect = listMprop.Where(mp => (((int)MPN.MuneL <= mp.idx && mp.idx <= (int)MPN.onepiece) || ((int)MPN.folder_eye <= mp.idx && mp.idx <= (int)MPN.folder_skin))).ToArray();
         }
 
         // Where() followed by ToArray() never yields null, so this assert cannot fire; an empty
