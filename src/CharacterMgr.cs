@@ -1288,17 +1288,17 @@ public class CharacterMgr : MonoBehaviour
         // thumbnail length plus PNG bytes (length 0 means none), props, multicolor, body.
         bw.Write("CC_MAIDSAVE");
         // Version 10001 is at least 200, so files written here always include body data.
-        bw.Write((int)10001);
+        bw.Write(Misc.GAME_VERSION);
         f_maid.Status.Serialize(bw);
         if (tx != null)
         {
             byte[] b = tx.EncodeToPNG();
-            bw.Write((int)b.Length);
+            bw.Write(b.Length);
             bw.Write(b);
         }
         else
         {
-            bw.Write((int)0);
+            bw.Write(0);
         }
         f_maid.SerializeProp(bw);
         f_maid.SerializeMultiColor(bw);
@@ -1454,14 +1454,14 @@ public class CharacterMgr : MonoBehaviour
         r = null;
 
         // ファイル名からGUIDを取得する
-        string clipName = Path.GetFileNameWithoutExtension(fileName);
-        var splitData = clipName.Split(new Char[] { '_' });
+        string baseName = Path.GetFileNameWithoutExtension(fileName);
+        var splitData = baseName.Split(new Char[] { '_' });
         // Save names must split into exactly three parts on '_' (timestamp_tag_guid); the third
         // part is the GUID. A name with any extra underscore is rejected, and the file has by then
         // already been fully read.
         if (splitData.Length != 3)
         {
-            Debug.LogWarningFormat("このセーブデータはファイル名が不正のためロードできません。null を返却します。\nfileName : {0}", clipName);
+            Debug.LogWarningFormat("このセーブデータはファイル名が不正のためロードできません。null を返却します。\nfileName : {0}", baseName);
             return null;
         }
         fileData.guid = splitData[2];
@@ -1475,8 +1475,8 @@ public class CharacterMgr : MonoBehaviour
         foreach (MaidFileData maidData in maidList)
         {
             if (maidData == null) { continue; }
-            string clipName = Path.GetFileNameWithoutExtension(maidData.fileName);
-            string[] splitName = clipName.Split(new char[] { '_' });
+            string baseName = Path.GetFileNameWithoutExtension(maidData.fileName);
+            string[] splitName = baseName.Split(new char[] { '_' });
             if (splitName.Length != 3) { continue; }
             string guidStr = splitName[2];
             if (guidStr == f_guid) { return maidData; }
@@ -1491,15 +1491,15 @@ public class CharacterMgr : MonoBehaviour
         foreach (MaidFileData maidData in maidList)
         {
             if (maidData == null) { continue; }
-            string clipName = Path.GetFileNameWithoutExtension(maidData.fileName);
-            string[] splitName = clipName.Split(new char[] { '_' });
+            string baseName = Path.GetFileNameWithoutExtension(maidData.fileName);
+            string[] splitName = baseName.Split(new char[] { '_' });
             if (splitName.Length != 3) { continue; }
             string guidStr = splitName[2];
             if (guidStr == f_guid)
             {
-                // clipName has no extension here; MaidFileSave appends ".maid" again, so the same
+                // baseName has no extension here; MaidFileSave appends ".maid" again, so the same
                 // file is overwritten in place.
-                MaidFileSave(clipName, f_maid);
+                MaidFileSave(baseName, f_maid);
                 return true;
             }
         }
@@ -1550,17 +1550,17 @@ public class CharacterMgr : MonoBehaviour
         MemoryStream ms = new MemoryStream();
         BinaryWriter bw = new BinaryWriter(ms);
         bw.Write("CM3D2_PRESET");
-        bw.Write((int)10001);
+        bw.Write(Misc.GAME_VERSION);
         bw.Write((int)f_type);
         if (tx != null)
         {
             byte[] b = tx.EncodeToPNG();
-            bw.Write((int)b.Length);
+            bw.Write(b.Length);
             bw.Write(b);
         }
         else
         {
-            bw.Write((int)0);
+            bw.Write(0);
         }
         f_maid.SerializeProp(bw);
         f_maid.SerializeMultiColor(bw);
@@ -1620,17 +1620,17 @@ public class CharacterMgr : MonoBehaviour
         MemoryStream ms = new MemoryStream();
         BinaryWriter bw = new BinaryWriter(ms);
         bw.Write("CM3D2_PRESET");
-        bw.Write((int)10001);
+        bw.Write(Misc.GAME_VERSION);
         bw.Write((int)f_type);
         if (tx != null)
         {
             byte[] b = tx.EncodeToPNG();
-            bw.Write((int)b.Length);
+            bw.Write(b.Length);
             bw.Write(b);
         }
         else
         {
-            bw.Write((int)0);
+            bw.Write(0);
         }
         f_maid.SerializeProp(bw);
         f_maid.SerializeMultiColor(bw);
@@ -1840,15 +1840,15 @@ public class CharacterMgr : MonoBehaviour
             // Body presets apply only property indices 1–52 and 87–90; Wear presets apply 53–82;
             // anything else (All) applies 1–82 and 87–90. Indices 83–86 and anything above 90 are
             // never applied from a preset.
-            maidPropSelect = listMprop.Where(mp => ((1 <= mp.idx && mp.idx <= 52) || (87 <= mp.idx && mp.idx <= 90))).ToArray();
+            maidPropSelect = listMprop.Where(mp => (((int)MPN.MuneL <= mp.idx && mp.idx <= (int)MPN.acckamisub) || ((int)MPN.folder_eye <= mp.idx && mp.idx <= (int)MPN.folder_skin))).ToArray();
         }
 		else if (f_prest.ePreType == PresetType.Wear)
         {
-            maidPropSelect = listMprop.Where(mp => (53 <= mp.idx && mp.idx <= 82)).ToArray();
+            maidPropSelect = listMprop.Where(mp => ((int)MPN.acckami <= mp.idx && mp.idx <= (int)MPN.onepiece)).ToArray();
         }
         else
         {
-            maidPropSelect = listMprop.Where(mp => ((1 <= mp.idx && mp.idx <= 82) || (87 <= mp.idx && mp.idx <= 90))).ToArray();
+            maidPropSelect = listMprop.Where(mp => (((int)MPN.MuneL <= mp.idx && mp.idx <= (int)MPN.onepiece) || ((int)MPN.folder_eye <= mp.idx && mp.idx <= (int)MPN.folder_skin))).ToArray();
         }
 
         // Where() followed by ToArray() never yields null, so this assert cannot fire; an empty
@@ -1947,7 +1947,7 @@ public class CharacterMgr : MonoBehaviour
     public bool Serialize(BinaryWriter bwWrite)
     {
         bwWrite.Write("CM3D2_CHR_MGR");
-        bwWrite.Write((int)10001);
+        bwWrite.Write(Misc.GAME_VERSION);
 
         // ストック情報１
         bwWrite.Write(m_listStockMan.Count);

@@ -222,9 +222,9 @@ public class Maid : MonoBehaviour {
 		int nPArry_Max=Enum.GetValues(typeof(MPN)).Length-1+1;
 		m_aryMaidProp=new MaidProp[nPArry_Max];
         List<MaidProp> listTmp = CreateInitMaidPropList();
-        foreach (MaidProp mpn in listTmp)
+        foreach (MaidProp mp in listTmp)
         {
-            AddProp(mpn);
+            AddProp(mp);
         }
         InitializeStatus();
 
@@ -492,9 +492,8 @@ public class Maid : MonoBehaviour {
 	/// <summary>プロパティの値をオフセットで動かす</summary>
 	public void Prop_AddValue(string tag,int val)
 	{
-        bool bTmp = true;
-		NDebug.Assert(m_dicMaidProp.ContainsKey(tag)==bTmp, "指定されたプロパティ名がありません。");
-        Prop_AddValue((int)m_dicMaidProp[tag].idx, val);
+		NDebug.Assert(m_dicMaidProp.ContainsKey(tag), "指定されたプロパティ名がありません。");
+        Prop_AddValue(m_dicMaidProp[tag].idx, val);
 	}
 
 	/// <summary>プロパティの値をオフセットで動かす</summary>
@@ -571,8 +570,7 @@ public class Maid : MonoBehaviour {
 
     public void SetProp(string tag, string filename, int f_nFileNameRID, bool f_bTemp = false, bool f_bNoScale = false)
     {
-        bool bTmp = true;
-        NDebug.Assert(m_dicMaidProp.ContainsKey(tag) == bTmp, "指定されたプロパティ名がありません。" + tag);
+        NDebug.Assert(m_dicMaidProp.ContainsKey(tag), "指定されたプロパティ名がありません。" + tag);
 
         MaidProp p = m_dicMaidProp[tag];
         SetProp(p, filename, f_nFileNameRID, f_bTemp, f_bNoScale);
@@ -736,7 +734,7 @@ public class Maid : MonoBehaviour {
             f_nFileNameRID = mp.nFileNameRID;
             if (filename.Contains("_del"))
             {
-                f_nFileNameRID = (int)0;
+                f_nFileNameRID = 0;
             }
             // Putting on a one-piece remembers the one-piece and whatever real wear and skirt were
             // on. That lets the next separate top or skirt restore its partner.
@@ -746,17 +744,17 @@ public class Maid : MonoBehaviour {
                 {
                     m_strBefOnepiceFileName = filename;
                     m_nBefOnepiceRID = f_nFileNameRID;
-                    MaidProp mp1 = GetProp(MPN.wear);
-                    if (!mp1.strFileName.Contains("_del"))
+                    MaidProp mpWear = GetProp(MPN.wear);
+                    if (!mpWear.strFileName.Contains("_del"))
                     {
-                        m_strBefWearFileName = mp1.strFileName;
-                        m_nBefWearRID = mp1.nFileNameRID;
+                        m_strBefWearFileName = mpWear.strFileName;
+                        m_nBefWearRID = mpWear.nFileNameRID;
                     }
-                    MaidProp mp2 = GetProp(MPN.skirt);
-                    if (!mp2.strFileName.Contains("_del"))
+                    MaidProp mpSkirt = GetProp(MPN.skirt);
+                    if (!mpSkirt.strFileName.Contains("_del"))
                     {
-                        m_strBefSkirtFileName = mp2.strFileName;
-                        m_nBefSkirtRID = mp2.nFileNameRID;
+                        m_strBefSkirtFileName = mpSkirt.strFileName;
+                        m_nBefSkirtRID = mpSkirt.nFileNameRID;
                     }
                 }
             }
@@ -898,8 +896,7 @@ public class Maid : MonoBehaviour {
     //テンポラリ
     public void ResetProp(string mpn, bool force_reset = false)
     {
-        bool bTmp = true;
-        NDebug.Assert(m_dicMaidProp.ContainsKey(mpn) == bTmp, "指定されたプロパティ名がありません。" + base.tag);
+        NDebug.Assert(m_dicMaidProp.ContainsKey(mpn), "指定されたプロパティ名がありません。" + base.tag);
         MaidProp mp = m_dicMaidProp[mpn];
         ResetProp(mp, force_reset);
     }
@@ -1013,7 +1010,7 @@ public class Maid : MonoBehaviour {
                     // whether any replaceable (type 3) prop is still dirty, and only a full pass
                     // with nothing dirty moves on to phase 1. Flags raised by cascades below are
                     // therefore picked up on a later pass.
-                    if (Array.Find(m_aryMaidProp, delegate(MaidProp m) { bool Tru = true; return (m.type == 3 && (m.boDut||m.boTempDut==Tru)); }) == null)
+                    if (Array.Find(m_aryMaidProp, delegate(MaidProp m) { return (m.type == 3 && (m.boDut || m.boTempDut)); }) == null)
                     {
                         ++AllProcProp2Fase;
                     }
@@ -1040,70 +1037,70 @@ public class Maid : MonoBehaviour {
                             // body.
                             for (int j = (int)MPN.body + 1; j <= (int)MPN.set_body; j++)
                             {
-                                MaidProp mp2 = GetProp((MPN)j);
-                                mp2.boDut = true;
+                                MaidProp mpPart = GetProp((MPN)j);
+                                mpPart.boDut = true;
                             }
-                            MaidProp mp3 = GetProp(MPN.moza);
-                            mp3.boDut = true;
+                            MaidProp mpMoza = GetProp(MPN.moza);
+                            mpMoza.boDut = true;
                         }
                         else if ((mp.idx == (int)MPN.hairf) || (mp.idx == (int)MPN.hairr) || (mp.idx == (int)MPN.hairt) || (mp.idx == (int)MPN.hairs) || (mp.idx == (int)MPN.hairaho))
                         {
                             // Hair colour is applied to the hair meshes, so loading any hair part
                             // has to re-run haircolor afterwards.
-                            MaidProp mp5 = GetProp(MPN.haircolor);
-                            mp5.boDut = true;
+                            MaidProp mpHairColor = GetProp(MPN.haircolor);
+                            mpHairColor.boDut = true;
                         }
                         else if (mp.idx == (int)MPN.head)
                         {
                             // A new head mesh loses the skin, eye, brow, highlight and face-slider
                             // state, so all of these are queued again.
-                            MaidProp mp6 = GetProp(MPN.skin);
-                            mp6.boDut = true;
-                            MaidProp mp7 = GetProp(MPN.eye);
-                            mp7.boDut = true;
-                            MaidProp mp8 = GetProp(MPN.mayu);
-                            mp8.boDut = true;
-                            MaidProp mp9 = GetProp(MPN.eye_hi);
-                            mp9.boDut = true;
-                            MaidProp mp10 = GetProp(MPN.EyeClose);
-                            mp10.boDut = true;
-                            MaidProp mp11 = GetProp(MPN.FaceShape);
-                            mp11.boDut = true;
-                            MaidProp mp12 = GetProp(MPN.MayuX);
-                            mp12.boDut = true;
-                            MaidProp mp13 = GetProp(MPN.MayuY);
-                            mp13.boDut = true;
+                            MaidProp mpSkin = GetProp(MPN.skin);
+                            mpSkin.boDut = true;
+                            MaidProp mpEye = GetProp(MPN.eye);
+                            mpEye.boDut = true;
+                            MaidProp mpMayu = GetProp(MPN.mayu);
+                            mpMayu.boDut = true;
+                            MaidProp mpEyeHi = GetProp(MPN.eye_hi);
+                            mpEyeHi.boDut = true;
+                            MaidProp mpEyeClose = GetProp(MPN.EyeClose);
+                            mpEyeClose.boDut = true;
+                            MaidProp mpFaceShape = GetProp(MPN.FaceShape);
+                            mpFaceShape.boDut = true;
+                            MaidProp mpMayuX = GetProp(MPN.MayuX);
+                            mpMayuX.boDut = true;
+                            MaidProp mpMayuY = GetProp(MPN.MayuY);
+                            mpMayuY.boDut = true;
                         }
                         else if (mp.idx == (int)MPN.accxxx)
                         {
                             // Loading accxxx re-queues the tattoo and mole props together with all
                             // their sub-items, and the lip, so these are reapplied on top of it.
-                            MaidProp mp14 = GetProp(MPN.acctatoo);
-                            mp14.boDut = true;
-                            if (mp14.listSubProp != null)
+                            MaidProp mpMark = GetProp(MPN.acctatoo);
+                            mpMark.boDut = true;
+                            if (mpMark.listSubProp != null)
                             {
-                                for (int jj = 0; jj < mp14.listSubProp.Count; jj++)
+                                for (int jj = 0; jj < mpMark.listSubProp.Count; jj++)
                                 {
-                                    if (mp14.listSubProp[jj] != null)
+                                    if (mpMark.listSubProp[jj] != null)
                                     {
-                                        mp14.listSubProp[jj].bDut = true;
+                                        mpMark.listSubProp[jj].bDut = true;
                                     }
                                 }
                             }
-                            mp14 = GetProp(MPN.hokuro);
-                            mp14.boDut = true;
-                            if (mp14.listSubProp != null)
+                            mpMark = GetProp(MPN.hokuro);
+                            mpMark.boDut = true;
+                            if (mpMark.listSubProp != null)
                             {
-                                for (int jj = 0; jj < mp14.listSubProp.Count; jj++)
+                                for (int jj = 0; jj < mpMark.listSubProp.Count; jj++)
                                 {
-                                    if (mp14.listSubProp[jj] != null)
+                                    if (mpMark.listSubProp[jj] != null)
                                     {
-                                        mp14.listSubProp[jj].bDut = true;
+                                        mpMark.listSubProp[jj].bDut = true;
                                     }
                                 }
                             }
-                            MaidProp mp15 = GetProp(MPN.lip);
-                            mp15.boDut = true;
+                            MaidProp mpLip = GetProp(MPN.lip);
+                            mpLip.boDut = true;
                         }
                         // Stop after the first item that actually changed the model, so each frame
                         // loads at most one replaceable part. This is what spreads a full rebuild
@@ -1169,7 +1166,7 @@ public class Maid : MonoBehaviour {
         // Synchronous counterpart of AllProcPropSeq. It repeats whole passes until no type 3 prop
         // is dirty, because cascades can dirty slots that were already passed, and then does the
         // slider, texture and SS steps in the same call.
-        while (Array.Find(m_aryMaidProp, delegate(MaidProp m) { bool Tru = true; return (m.type == 3 && (m.boDut || m.boTempDut == Tru)); }) != null)
+        while (Array.Find(m_aryMaidProp, delegate(MaidProp m) { return (m.type == 3 && (m.boDut || m.boTempDut)); }) != null)
         {
             for (int ii = 0; ii < m_aryMaidProp.Length; ii++)
             {
@@ -1190,64 +1187,64 @@ public class Maid : MonoBehaviour {
                         {
                             for (int j = (int)MPN.body + 1; j <= (int)MPN.set_body; j++)
                             {
-                                MaidProp mp2 = GetProp((MPN)j);
-                                mp2.boDut = true;
+                                MaidProp mpPart = GetProp((MPN)j);
+                                mpPart.boDut = true;
                             }
-                            MaidProp mp3 = GetProp(MPN.moza);
-                            mp3.boDut = true;
+                            MaidProp mpMoza = GetProp(MPN.moza);
+                            mpMoza.boDut = true;
                         }
                         else if ((mp.idx == (int)MPN.hairf) || (mp.idx == (int)MPN.hairr) || (mp.idx == (int)MPN.hairt) || (mp.idx == (int)MPN.hairs) || (mp.idx == (int)MPN.hairaho))
                         {
-                            MaidProp mp5 = GetProp(MPN.haircolor);
-                            mp5.boDut = true;
+                            MaidProp mpHairColor = GetProp(MPN.haircolor);
+                            mpHairColor.boDut = true;
                         }
                         else if (mp.idx == (int)MPN.head)
                         {
-                            MaidProp mp6 = GetProp(MPN.skin);
-                            mp6.boDut = true;
-                            MaidProp mp7 = GetProp(MPN.eye);
-                            mp7.boDut = true;
-                            MaidProp mp8 = GetProp(MPN.mayu);
-                            mp8.boDut = true;
-                            MaidProp mp9 = GetProp(MPN.eye_hi);
-                            mp9.boDut = true;
-                            MaidProp mp10 = GetProp(MPN.EyeClose);
-                            mp10.boDut = true;
-                            MaidProp mp11 = GetProp(MPN.FaceShape);
-                            mp11.boDut = true;
-                            MaidProp mp12 = GetProp(MPN.MayuX);
-                            mp12.boDut = true;
-                            MaidProp mp13 = GetProp(MPN.MayuY);
-                            mp13.boDut = true;
+                            MaidProp mpSkin = GetProp(MPN.skin);
+                            mpSkin.boDut = true;
+                            MaidProp mpEye = GetProp(MPN.eye);
+                            mpEye.boDut = true;
+                            MaidProp mpMayu = GetProp(MPN.mayu);
+                            mpMayu.boDut = true;
+                            MaidProp mpEyeHi = GetProp(MPN.eye_hi);
+                            mpEyeHi.boDut = true;
+                            MaidProp mpEyeClose = GetProp(MPN.EyeClose);
+                            mpEyeClose.boDut = true;
+                            MaidProp mpFaceShape = GetProp(MPN.FaceShape);
+                            mpFaceShape.boDut = true;
+                            MaidProp mpMayuX = GetProp(MPN.MayuX);
+                            mpMayuX.boDut = true;
+                            MaidProp mpMayuY = GetProp(MPN.MayuY);
+                            mpMayuY.boDut = true;
                         }
                         else if (mp.idx == (int)MPN.accxxx)
                         {
-                            MaidProp mp14 = GetProp(MPN.acctatoo);
-                            mp14.boDut = true;
-                            if (mp14.listSubProp != null)
+                            MaidProp mpMark = GetProp(MPN.acctatoo);
+                            mpMark.boDut = true;
+                            if (mpMark.listSubProp != null)
                             {
-                                for (int jj = 0; jj < mp14.listSubProp.Count; jj++)
+                                for (int jj = 0; jj < mpMark.listSubProp.Count; jj++)
                                 {
-                                    if (mp14.listSubProp[jj] != null)
+                                    if (mpMark.listSubProp[jj] != null)
                                     {
-                                        mp14.listSubProp[jj].bDut = true;
+                                        mpMark.listSubProp[jj].bDut = true;
                                     }
                                 }
                             }
-                            mp14 = GetProp(MPN.hokuro);
-                            mp14.boDut = true;
-                            if (mp14.listSubProp != null)
+                            mpMark = GetProp(MPN.hokuro);
+                            mpMark.boDut = true;
+                            if (mpMark.listSubProp != null)
                             {
-                                for (int jj = 0; jj < mp14.listSubProp.Count; jj++)
+                                for (int jj = 0; jj < mpMark.listSubProp.Count; jj++)
                                 {
-                                    if (mp14.listSubProp[jj] != null)
+                                    if (mpMark.listSubProp[jj] != null)
                                     {
-                                        mp14.listSubProp[jj].bDut = true;
+                                        mpMark.listSubProp[jj].bDut = true;
                                     }
                                 }
                             }
-                            MaidProp mp15 = GetProp(MPN.lip);
-                            mp15.boDut = true;
+                            MaidProp mpLip = GetProp(MPN.lip);
+                            mpLip.boDut = true;
                         }
                     }
                 }
@@ -1325,15 +1322,15 @@ public class Maid : MonoBehaviour {
         {
             if (mp.boTempDut == true || mp.boDut == true)
             {
-                if (mp.idx == 34
-                    || mp.idx == 45
-                    || mp.idx == 51
-                    || mp.idx == 52
-                    || mp.idx == 34
-                    || mp.idx == 68
-                    || mp.idx == 76
-                    || mp.idx == 77
-                    || mp.idx == 79
+                if (mp.idx == (int)MPN.head
+                    || mp.idx == (int)MPN.shoes
+                    || mp.idx == (int)MPN.acchana
+                    || mp.idx == (int)MPN.acckamisub
+                    || mp.idx == (int)MPN.head
+                    || mp.idx == (int)MPN.acchat
+                    || mp.idx == (int)MPN.lip
+                    || mp.idx == (int)MPN.eye
+                    || mp.idx == (int)MPN.chikubi
                     )
                 {
                     mp.boDut = false;
@@ -1351,7 +1348,7 @@ public class Maid : MonoBehaviour {
                 if (!string.IsNullOrEmpty(mp.strTempFileName) && !Menu.ProcScript(this, mp.strTempFileName, true))
                 {
                     Debug.LogWarning("メニューファイル " + mp.strTempFileName + " が開けませんでした。");
-                    mp.nTempFileNameRID = (int)0;
+                    mp.nTempFileNameRID = 0;
                     mp.strTempFileName = string.Empty;
                 }
                 ret = true;
@@ -1362,7 +1359,7 @@ public class Maid : MonoBehaviour {
                 if ((((int)MPN.set_maidwear <= mp.idx) && (mp.idx <= (int)MPN.set_body))
                     )
                 {
-                    mp.nTempFileNameRID = (int)0;
+                    mp.nTempFileNameRID = 0;
                     mp.strTempFileName = string.Empty;
                 }
             }
@@ -1385,7 +1382,7 @@ public class Maid : MonoBehaviour {
                 if ((((int)MPN.set_maidwear <= mp.idx) && (mp.idx <= (int)MPN.set_body))
                     )
                 {
-                    mp.nFileNameRID = (int)0;
+                    mp.nFileNameRID = 0;
                     mp.strFileName = string.Empty;
                 }
             }
@@ -1421,13 +1418,13 @@ public class Maid : MonoBehaviour {
                 {
                     foreach (KeyValuePair<TBody.SlotID, Dictionary<string, KeyValuePair<int, VtxAttachPos>>> i in mp.m_dicTBodyAttachPos)
                     {
-                        TBodySkin slod = body0.goSlot[(int)i.Key];
+                        TBodySkin skin = body0.goSlot[(int)i.Key];
 
-                        if (slod.morph != null)
+                        if (skin.morph != null)
                         {
                             foreach (KeyValuePair<string, KeyValuePair<int, VtxAttachPos>> j in i.Value)
                             {
-                                slod.morph.SetAttachPointOffsetLocal(j.Key, j.Value.Value);
+                                skin.morph.SetAttachPointOffsetLocal(j.Key, j.Value.Value);
                                 ret = true;
                             }
                         }
@@ -1446,17 +1443,17 @@ public class Maid : MonoBehaviour {
             string dat = body0.GetMaterialProperty("head", 3, "_ZTest2", "AUTO");
             if (!string.IsNullOrEmpty(dat))
             {
-                float ffff = 0f;
-                if (float.TryParse(dat, out ffff))
+                float fZTest = 0f;
+                if (float.TryParse(dat, out fZTest))
                 {
                     // The stored depth test is a float string, rounded to an int before it is
                     // compared with CompareFunction. Values other than Never or GreaterEqual read
                     // as false.
-                    if (((int)(ffff + 0.5F)) == (int)(CompareFunction.Never))
+                    if (((int)(fZTest + 0.5F)) == (int)(CompareFunction.Never))
                     {
                         return false;
                     }
-                    else if (((int)(ffff + 0.5F)) == (int)(CompareFunction.GreaterEqual))
+                    else if (((int)(fZTest + 0.5F)) == (int)(CompareFunction.GreaterEqual))
                     {
                         return true;
                     }
@@ -1491,7 +1488,7 @@ public class Maid : MonoBehaviour {
     public bool SerializeProp(BinaryWriter f_bwWrite)
     {
         f_bwWrite.Write("CM3D2_MPROP_LIST");
-        f_bwWrite.Write(10001);
+        f_bwWrite.Write(Misc.GAME_VERSION);
 
         f_bwWrite.Write(m_dicMaidProp.Count);
         foreach (KeyValuePair<string, MaidProp> i in m_dicMaidProp)
@@ -1530,7 +1527,7 @@ public class Maid : MonoBehaviour {
     public bool SerializeMisc(BinaryWriter f_bwWrite)
     {
         f_bwWrite.Write("CM3D2_MAID_MISC");
-        f_bwWrite.Write(10001);
+        f_bwWrite.Write(Misc.GAME_VERSION);
         f_bwWrite.Write(m_nActiveSlotNo);
         // An icon length of 0 means "no icon". The reader uses the same 0 to skip image loading.
         if (m_texIcon != null)
@@ -1560,7 +1557,7 @@ public class Maid : MonoBehaviour {
     public bool SerializeBody(BinaryWriter f_bwWrite)
     {
         f_bwWrite.Write("CM3D2_MAID_BODY");
-        f_bwWrite.Write(10001);
+        f_bwWrite.Write(Misc.GAME_VERSION);
 
         //パラメータなし
 
@@ -1631,25 +1628,25 @@ public class Maid : MonoBehaviour {
                 if (mp.idx == (int)MPN.EyeScl)
                 {
                     //複製
-                    MaidProp mps1 = new MaidProp();
-                    mps1.type = mp.type;
-                    mps1.idx = (int)MPN.EyeSclX;
-                    mps1.name = MPN.EyeSclX.ToString();
-                    mps1.value = mp.value;
-                    mps1.min = mp.min;
-                    mps1.max = mp.max;
-                    mps1.boDut = true;
-                    listMp.Add(mps1);
+                    MaidProp mps_EyeSclX = new MaidProp();
+                    mps_EyeSclX.type = mp.type;
+                    mps_EyeSclX.idx = (int)MPN.EyeSclX;
+                    mps_EyeSclX.name = MPN.EyeSclX.ToString();
+                    mps_EyeSclX.value = mp.value;
+                    mps_EyeSclX.min = mp.min;
+                    mps_EyeSclX.max = mp.max;
+                    mps_EyeSclX.boDut = true;
+                    listMp.Add(mps_EyeSclX);
 
-                    MaidProp mps2 = new MaidProp();
-                    mps2.type = mp.type;
-                    mps2.idx = (int)MPN.EyeSclY;
-                    mps2.name = MPN.EyeSclY.ToString();
-                    mps2.value = mp.value;
-                    mps2.min = mp.min;
-                    mps2.max = mp.max;
-                    mps2.boDut = true;
-                    listMp.Add(mps2);
+                    MaidProp mps_EyeSclY = new MaidProp();
+                    mps_EyeSclY.type = mp.type;
+                    mps_EyeSclY.idx = (int)MPN.EyeSclY;
+                    mps_EyeSclY.name = MPN.EyeSclY.ToString();
+                    mps_EyeSclY.value = mp.value;
+                    mps_EyeSclY.min = mp.min;
+                    mps_EyeSclY.max = mp.max;
+                    mps_EyeSclY.boDut = true;
+                    listMp.Add(mps_EyeSclY);
                 }
             }
         }
@@ -2271,11 +2268,11 @@ public class Maid : MonoBehaviour {
         if (is_start)
         {
             if (!MicLipData.salsa3D)
-                MicLipData.salsa3D = audioVoice.gameObject.AddComponent<Salsa3D>() as Salsa3D;
+                MicLipData.salsa3D = audioVoice.gameObject.AddComponent<Salsa3D>();
             if (!MicLipData.MicInput)
-                MicLipData.MicInput = audioVoice.gameObject.AddComponent<CM_MicInput>() as CM_MicInput;
+                MicLipData.MicInput = audioVoice.gameObject.AddComponent<CM_MicInput>();
             if (!MicLipData.salsaMorph)
-                MicLipData.salsaMorph = audioVoice.gameObject.AddComponent<SalsaMorph>() as SalsaMorph;
+                MicLipData.salsaMorph = audioVoice.gameObject.AddComponent<SalsaMorph>();
 
             MicLipData.salsaMorph.Init(this);
             MicLipData.MicInput.Init();
