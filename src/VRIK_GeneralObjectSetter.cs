@@ -8,8 +8,7 @@ using System.Linq;
 /// <summary>
 /// vrikに一般オブジェクトを持たせるための設定画面
 /// </summary>
-public class 
-    VRIKGeneralObjectSetter : MonoBehaviour
+public class VRIK_GeneralObjectSetter : MonoBehaviour
 {
     //アタッチしたウィンドウをリスト表示する領域
     [SerializeField]
