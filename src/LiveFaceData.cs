@@ -48,7 +48,7 @@ public class LiveFaceData
             using (CsvReader csv = new CsvReader())
             {
                 bool bRet = csv.Open(afile);
-                NDebug.Assert(bRet, "live_face_list.nei\nopen failed.");
+                NDebug.Assert(bRet, "live_face_list.csv\nopen failed.");
 
                 // Row 0 is a header. Rows with an empty first cell are skipped.
                 for (int i = 1; i < csv.max_cell_y; ++i)

@@ -38,10 +38,10 @@ public class LiveMotionData {
 
 		m_MotionList = new List<LiveMotionData>();
 
-		HashSet<int> İdList = new HashSet<int> ();
-		// Fills İdList from the enabled-ID list. An ID missing there is skipped below even when
+		HashSet<int> idList = new HashSet<int> ();
+		// Fills idList from the enabled-ID list. An ID missing there is skipped below even when
 		// the CSV has it.
-		wf.CsvCommonIdManager.ReadEnabledIdList (wf.CsvCommonIdManager.FileSystemType.Normal, true, "live_motion_enabled_list", ref İdList);
+		wf.CsvCommonIdManager.ReadEnabledIdList (wf.CsvCommonIdManager.FileSystemType.Normal, true, "live_motion_enabled_list", ref idList);
 
 		using (AFileBase afile = GameUty.FileSystem.FileOpen("live_motion_list.csv")) {
 			using (CsvReader csv = new CsvReader ()) {
@@ -53,7 +53,7 @@ public class LiveMotionData {
 						continue;
 					}
 
-					if(!İdList.Contains (csv.GetCellAsInteger (0, i))){
+					if(!idList.Contains (csv.GetCellAsInteger (0, i))){
 						//有効なIDでなければ飛ばす
 						continue;
 					}

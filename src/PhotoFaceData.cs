@@ -15,8 +15,8 @@ public class PhotoFaceData
 		{
 			using (CsvReader csvReader = new CsvReader())
 			{
-				bool flag = csvReader.Open(afileBase);
-				NDebug.Assert(flag, "phot_face_list.nei\nopen failed.");
+				bool isOpen = csvReader.Open(afileBase);
+				NDebug.Assert(isOpen, "phot_face_list.csv\nopen failed.");
 				for (int i = 1; i < csvReader.max_cell_y; i++)
 				{
 					if (csvReader.IsCellToExistData(0, i))
@@ -38,18 +38,18 @@ public class PhotoFaceData
 		}
 		PhotoFaceData.category_list_ = new Dictionary<string, List<PhotoFaceData>>();
 		PhotoFaceData.popup_menu_list_ = new List<KeyValuePair<string, Object>>();
-		HashSet<string> hashSet = new HashSet<string>();
-		foreach (PhotoFaceData photoFaceData2 in PhotoFaceData.data)
+		HashSet<string> addedCategories = new HashSet<string>();
+		foreach (PhotoFaceData faceData in PhotoFaceData.data)
 		{
-			if (!PhotoFaceData.category_list_.ContainsKey(photoFaceData2.category))
+			if (!PhotoFaceData.category_list_.ContainsKey(faceData.category))
 			{
-				PhotoFaceData.category_list_.Add(photoFaceData2.category, new List<PhotoFaceData>());
+				PhotoFaceData.category_list_.Add(faceData.category, new List<PhotoFaceData>());
 			}
-			PhotoFaceData.category_list_[photoFaceData2.category].Add(photoFaceData2);
-			if (!hashSet.Contains(photoFaceData2.category))
+			PhotoFaceData.category_list_[faceData.category].Add(faceData);
+			if (!addedCategories.Contains(faceData.category))
 			{
-				PhotoFaceData.popup_menu_list_.Add(new KeyValuePair<string, Object>(photoFaceData2.category, null));
-				hashSet.Add(photoFaceData2.category);
+				PhotoFaceData.popup_menu_list_.Add(new KeyValuePair<string, Object>(faceData.category, null));
+				addedCategories.Add(faceData.category);
 			}
 		}
 	}
@@ -58,7 +58,7 @@ public class PhotoFaceData
 	{
 		get
 		{
-			return "ScenePhotoMode/表情タイプ/" + this.name.TrimEnd(new char[0]);
+			return "ScenePhotoMode/表情タイプ/" + this.name.TrimEnd();
 		}
 	}
 
@@ -140,7 +140,7 @@ public class PhotoFaceData
 	{
 		for (int i = 0; i < PhotoFaceData.face_data_.Count; i++)
 		{
-			if ((long)PhotoFaceData.face_data_[i].id == id)
+			if (PhotoFaceData.face_data_[i].id == id)
 			{
 				return PhotoFaceData.face_data_[i];
 			}

@@ -9,21 +9,21 @@ public class PhotoMotionData
 	public static void Create()
 	{
 		PhotoMotionData.motion_data_ = new List<PhotoMotionData>();
-		HashSet<int> list = new HashSet<int>();
-		CsvCommonIdManager.ReadEnabledIdList(CsvCommonIdManager.FileSystemType.Normal, true, "phot_motion_enabled_list", ref list);
+		HashSet<int> idList = new HashSet<int>();
+		CsvCommonIdManager.ReadEnabledIdList(CsvCommonIdManager.FileSystemType.Normal, true, "phot_motion_enabled_list", ref idList);
 		using (AFileBase afileBase = GameUty.FileSystem.FileOpen("phot_motion_list.csv"))
 		{
 			using (CsvReader csvReader = new CsvReader())
 			{
-				bool flag = csvReader.Open(afileBase);
-				NDebug.Assert(flag, "phot_motion_list.csv\nopen failed.");
+				bool isOpen = csvReader.Open(afileBase);
+				NDebug.Assert(isOpen, "phot_motion_list.csv\nopen failed.");
 				for (int i = 1; i < csvReader.max_cell_y; i++)
 				{
-					if (csvReader.IsCellToExistData(0, i) && list.Contains(csvReader.GetCellAsInteger(0, i)))
+					if (csvReader.IsCellToExistData(0, i) && idList.Contains(csvReader.GetCellAsInteger(0, i)))
 					{
 						int columnAtLine = 0;
 						PhotoMotionData photoMotionData = new PhotoMotionData();
-						photoMotionData.id = (long)csvReader.GetCellAsInteger(columnAtLine++, i);
+						photoMotionData.id = csvReader.GetCellAsInteger(columnAtLine++, i);
 						photoMotionData.category = csvReader.GetCellAsString(columnAtLine++, i);
 						photoMotionData.name = csvReader.GetCellAsString(columnAtLine++, i);
 						photoMotionData.direct_file = csvReader.GetCellAsString(columnAtLine++, i);
@@ -31,11 +31,11 @@ public class PhotoMotionData
 						photoMotionData.call_script_fil = csvReader.GetCellAsString(columnAtLine++, i);
 						photoMotionData.call_script_label = csvReader.GetCellAsString(columnAtLine++, i);
 						photoMotionData.is_mod = false;
-						string cellAsString = csvReader.GetCellAsString(columnAtLine++, i);
-						bool flag2 = csvReader.GetCellAsString(columnAtLine++, i) == "○";
-						photoMotionData.use_animekey_mune_l = (photoMotionData.use_animekey_mune_r = flag2);
+						string exclude = csvReader.GetCellAsString(columnAtLine++, i);
+						bool useMuneAnime = csvReader.GetCellAsString(columnAtLine++, i) == "○";
+						photoMotionData.use_animekey_mune_l = (photoMotionData.use_animekey_mune_r = useMuneAnime);
 						photoMotionData.is_man_pose = (csvReader.GetCellAsString(columnAtLine++, i) == "○");
-						if (string.IsNullOrEmpty(cellAsString))
+						if (string.IsNullOrEmpty(exclude))
 						{
 							PhotoMotionData.motion_data_.Add(photoMotionData);
 							if (photoMotionData.call_script_fil == "h_edit_pose_001.ks" && photoMotionData.call_script_label == "*ポーズ001")
@@ -69,43 +69,43 @@ public class PhotoMotionData
 				CheckModFile(directories[k], result_list);
 			}
 		};
-		List<string> list2 = new List<string>();
+		List<string> modFiles = new List<string>();
 		// The mod folder is the save folder's Mod, as Menu.ExportModScript writes it.
 		string modPath = AFileSystemBase.base_path + Misc.MOD_PATH;
 		if (Directory.Exists(modPath))
 		{
-			CheckModFile(modPath, list2);
+			CheckModFile(modPath, modFiles);
 		}
 		CRC32 crc = new CRC32();
-		for (int i = 0; i < list2.Count; i++)
+		for (int i = 0; i < modFiles.Count; i++)
 		{
-			long num = 0L;
+			long modId = 0L;
 			try
 			{
-				using (FileStream fileStream = new FileStream(list2[i], FileMode.Open, FileAccess.Read))
+				using (FileStream fileStream = new FileStream(modFiles[i], FileMode.Open, FileAccess.Read))
 				{
-					byte[] array = new byte[fileStream.Length];
-					fileStream.Read(array, 0, array.Length);
-					uint num2 = crc.ComputeChecksum(array);
-					num = 4294967295L + (long)((ulong)num2);
+					byte[] bytes = new byte[fileStream.Length];
+					fileStream.Read(bytes, 0, bytes.Length);
+					uint checksum = crc.ComputeChecksum(bytes);
+					modId = 4294967295L + checksum;
 				}
 			}
 			catch
 			{
 			}
-			if (4294967295L <= num)
+			if (4294967295L <= modId)
 			{
-				string fileName = Path.GetFileName(list2[i]);
-				PhotoMotionData photoMotionData2 = new PhotoMotionData();
-				photoMotionData2.id = num;
-				photoMotionData2.category = "Mod";
-				photoMotionData2.name = Path.GetFileNameWithoutExtension(fileName);
-				photoMotionData2.direct_file = list2[i];
-				photoMotionData2.is_loop = false;
-				photoMotionData2.call_script_fil = string.Empty;
-				photoMotionData2.call_script_label = string.Empty;
-				photoMotionData2.is_mod = true;
-				PhotoMotionData.motion_data_.Add(photoMotionData2);
+				string fileName = Path.GetFileName(modFiles[i]);
+				PhotoMotionData modMotion = new PhotoMotionData();
+				modMotion.id = modId;
+				modMotion.category = "Mod";
+				modMotion.name = Path.GetFileNameWithoutExtension(fileName);
+				modMotion.direct_file = modFiles[i];
+				modMotion.is_loop = false;
+				modMotion.call_script_fil = string.Empty;
+				modMotion.call_script_label = string.Empty;
+				modMotion.is_mod = true;
+				PhotoMotionData.motion_data_.Add(modMotion);
 			}
 		}
 		// マイポーズモーション
@@ -120,47 +120,47 @@ public class PhotoMotionData
 				}
 			}
 		};
-		list2.Clear();
-		foreach (string path in list2)
+		modFiles.Clear();
+		foreach (string path in modFiles)
 		{
 			PhotoMotionData.AddMyPose(path);
 		}
-		List<string> list3 = new List<string>();
+		List<string> categories = new List<string>();
 		PhotoMotionData.category_list_ = new Dictionary<string, List<PhotoMotionData>>();
 		for (int i = 0; i < PhotoMotionData.data.Count; i++)
 		{
-			PhotoMotionData photoMotionData3 = PhotoMotionData.data[i];
-			if (!PhotoMotionData.category_list_.ContainsKey(photoMotionData3.category))
+			PhotoMotionData motion = PhotoMotionData.data[i];
+			if (!PhotoMotionData.category_list_.ContainsKey(motion.category))
 			{
-				PhotoMotionData.category_list_.Add(photoMotionData3.category, new List<PhotoMotionData>());
-				list3.Add(photoMotionData3.category);
+				PhotoMotionData.category_list_.Add(motion.category, new List<PhotoMotionData>());
+				categories.Add(motion.category);
 			}
-			PhotoMotionData.category_list_[photoMotionData3.category].Add(photoMotionData3);
+			PhotoMotionData.category_list_[motion.category].Add(motion);
 		}
 
-		HashSet<string> hashSet = new HashSet<string>();
+		HashSet<string> addedCategories = new HashSet<string>();
 		PhotoMotionData.popup_menu_list_ = new List<KeyValuePair<string, UnityEngine.Object>>();
-		for (int j = 0; j < list3.Count; j++)
+		for (int j = 0; j < categories.Count; j++)
 		{
-			string key = list3[j];
-			if (!hashSet.Contains(key))
+			string key = categories[j];
+			if (!addedCategories.Contains(key))
 			{
-				bool flag3 = false;
-				List<PhotoMotionData> list4 = PhotoMotionData.category_list_[key];
-				using (List<PhotoMotionData>.Enumerator enumerator = list4.GetEnumerator())
+				bool hasMaidPose = false;
+				List<PhotoMotionData> categoryMotions = PhotoMotionData.category_list_[key];
+				using (List<PhotoMotionData>.Enumerator enumerator = categoryMotions.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						if (!enumerator.Current.is_man_pose)
 						{
-							flag3 = true;
+							hasMaidPose = true;
 							break;
 						}
 					}
 				}
-				if (flag3)
+				if (hasMaidPose)
 				{
-					hashSet.Add(key);
+					addedCategories.Add(key);
 					PhotoMotionData.popup_menu_list_.Add(new KeyValuePair<string, UnityEngine.Object>(key, null));
 				}
 			}
@@ -170,30 +170,30 @@ public class PhotoMotionData
 			PhotoMotionData.popup_menu_list_.Add(new KeyValuePair<string, UnityEngine.Object>("マイポーズ", null));
 			PhotoMotionData.category_list_.Add("マイポーズ", new List<PhotoMotionData>());
 		}
-		hashSet.Clear();
+		addedCategories.Clear();
 		PhotoMotionData.popup_menu_list_for_man_ = new List<KeyValuePair<string, UnityEngine.Object>>();
-		for (int j = 0; j < list3.Count; j++)
+		for (int j = 0; j < categories.Count; j++)
 		{
-			string key2 = list3[j];
-			if (!hashSet.Contains(key2))
+			string key = categories[j];
+			if (!addedCategories.Contains(key))
 			{
-				bool flag4 = false;
-				List<PhotoMotionData> list5 = PhotoMotionData.category_list_[key2];
-				using (List<PhotoMotionData>.Enumerator enumerator2 = list5.GetEnumerator())
+				bool hasManPose = false;
+				List<PhotoMotionData> categoryMotions = PhotoMotionData.category_list_[key];
+				using (List<PhotoMotionData>.Enumerator enumerator = categoryMotions.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						if (enumerator2.Current.is_man_pose)
+						if (enumerator.Current.is_man_pose)
 						{
-							flag4 = true;
+							hasManPose = true;
 							break;
 						}
 					}
 				}
-				if (flag4)
+				if (hasManPose)
 				{
-					hashSet.Add(key2);
-					PhotoMotionData.popup_menu_list_for_man_.Add(new KeyValuePair<string, UnityEngine.Object>(key2, null));
+					addedCategories.Add(key);
+					PhotoMotionData.popup_menu_list_for_man_.Add(new KeyValuePair<string, UnityEngine.Object>(key, null));
 				}
 			}
 		}
@@ -203,7 +203,7 @@ public class PhotoMotionData
 	{
 		string fileName = Path.GetFileName(fullpath);
 		PhotoMotionData photoMotionData = new PhotoMotionData();
-		photoMotionData.id = (long)fileName.GetHashCode();
+		photoMotionData.id = fileName.GetHashCode();
 		photoMotionData.category = "マイポーズ";
 		photoMotionData.name = Path.GetFileNameWithoutExtension(fileName);
 		photoMotionData.direct_file = fullpath;
@@ -212,26 +212,26 @@ public class PhotoMotionData
 		photoMotionData.call_script_label = string.Empty;
 		photoMotionData.is_mod = false;
 		photoMotionData.is_mypose = true;
-		byte[] array = new byte[2];
+		byte[] muneFlags = new byte[2];
 		try
 		{
 			using (FileStream fileStream = new FileStream(photoMotionData.direct_file, FileMode.Open, FileAccess.Read))
 			{
-				int num = 1000;
+				int version = 1000;
 				using (BinaryReader binaryReader = new BinaryReader(fileStream))
 				{
-					string a = binaryReader.ReadString();
-					if ("CM3D2_ANIM" != a)
+					string header = binaryReader.ReadString();
+					if ("CM3D2_ANIM" != header)
 					{
 						return null;
 					}
-					num = binaryReader.ReadInt32();
-					if (1001 <= num)
+					version = binaryReader.ReadInt32();
+					if (1001 <= version)
 					{
 						fileStream.Seek(-2L, SeekOrigin.End);
-						fileStream.Read(array, 0, array.Length);
-						photoMotionData.use_animekey_mune_l = (array[0] != 0);
-						photoMotionData.use_animekey_mune_r = (array[1] != 0);
+						fileStream.Read(muneFlags, 0, muneFlags.Length);
+						photoMotionData.use_animekey_mune_l = (muneFlags[0] != 0);
+						photoMotionData.use_animekey_mune_r = (muneFlags[1] != 0);
 					}
 					else
 					{
@@ -286,22 +286,22 @@ public class PhotoMotionData
 			}
 			else
 			{
-				byte[] array = new byte[0];
+				byte[] bytes = new byte[0];
 				try
 				{
 					using (FileStream fileStream = new FileStream(this.direct_file, FileMode.Open, FileAccess.Read))
 					{
-						array = new byte[fileStream.Length];
-						fileStream.Read(array, 0, array.Length);
+						bytes = new byte[fileStream.Length];
+						fileStream.Read(bytes, 0, bytes.Length);
 					}
 				}
 				catch
 				{
 				}
-				if (0 < array.Length)
+				if (0 < bytes.Length)
 				{
-					maid.body0.CrossFade(this.id.ToString(), array, false, this.is_loop, false, 0f, 1f);
-					Maid.AutoTwist[] array2 = new Maid.AutoTwist[]
+					maid.body0.CrossFade(this.id.ToString(), bytes, false, this.is_loop, false, 0f, 1f);
+					Maid.AutoTwist[] twists = new Maid.AutoTwist[]
 					{
 						Maid.AutoTwist.ShoulderL,
 						Maid.AutoTwist.ShoulderR,
@@ -310,9 +310,9 @@ public class PhotoMotionData
 						Maid.AutoTwist.ThighL,
 						Maid.AutoTwist.ThighR
 					};
-					for (int j = 0; j < array2.Length; j++)
+					for (int j = 0; j < twists.Length; j++)
 					{
-						maid.SetAutoTwist(array2[j], true);
+						maid.SetAutoTwist(twists[j], true);
 					}
 				}
 			}
@@ -320,12 +320,12 @@ public class PhotoMotionData
 		else if (!string.IsNullOrEmpty(this.call_script_fil) && !string.IsNullOrEmpty(this.call_script_label))
 		{
 			CharacterMgr characterMgr = GameMain.Instance.CharacterMgr;
-			int num = 0;
+			int maidIndex = 0;
 			for (int i = 0; i < characterMgr.GetMaidCount(); i++)
 			{
 				if (maid == characterMgr.GetMaid(i))
 				{
-					num = i;
+					maidIndex = i;
 					break;
 				}
 			}
