@@ -37,13 +37,12 @@ public class CameraConfigUI : GenericUICreater
 		CacheItemTemplate<ItemSelectButton>("temp select");
 		CacheItemTemplate<ItemSlider>("temp slider");
 		CreateItems();
-		SettingUIWindow myWindow = m_MyWindow;
 		// OnOpen is combined rather than assigned so handlers added elsewhere on the same window
 		// are kept.
-		myWindow.OnOpen = (Action)Delegate.Combine(myWindow.OnOpen, (Action)delegate
+		m_MyWindow.OnOpen += delegate
 		{
 			GameMain.Instance.SettingUIMgr.HelpWindow.OpenForFirstTime("カメラ");
-		});
+		};
 		// Every close path, Back or Close, goes through m_OnCloseWindow, so the config is written
 		// whenever this window closes.
 		m_MyWindow.AddOnClose(delegate()
@@ -67,7 +66,7 @@ public class CameraConfigUI : GenericUICreater
 		itemSelectButton.onClickIsLeft = delegate(bool isLeft)
 		{
 			config.isEyeToCam = isLeft;
-			if ((bool)CMCastScenebase<SceneLive>.Instance)
+			if (CMCastScenebase<SceneLive>.Instance)
 			{
 				GameMain.Instance.CharacterMgr.GetMaid(0).EyeToCamera(isLeft ? Maid.EyeMoveType.目と顔を向ける : Maid.EyeMoveType.無視する, 0.8f);
 			}
@@ -77,15 +76,15 @@ public class CameraConfigUI : GenericUICreater
 		// toggle plus the AR sliders.
 		if (!UTY.IsIphoneX())
 		{
-			ItemSelectButton itemSelectButton2 = CreateItem<ItemSelectButton>("ジャイロカメラ(3Dモデル)");
-			itemSelectButton2.textLeft.text = "有効";
-			itemSelectButton2.textRight.text = "無効";
-			itemSelectButton2.onClickIsLeft = delegate(bool isLeft)
+			ItemSelectButton charaGyroButton = CreateItem<ItemSelectButton>("ジャイロカメラ(3Dモデル)");
+			charaGyroButton.textLeft.text = "有効";
+			charaGyroButton.textRight.text = "無効";
+			charaGyroButton.onClickIsLeft = delegate(bool isLeft)
 			{
 				config.charaTracking = isLeft;
 				// Camera changes only apply while a SceneLive exists; outside it only the config
 				// value changes.
-				if ((bool)CMCastScenebase<SceneLive>.Instance)
+				if (CMCastScenebase<SceneLive>.Instance)
 				{
 					// Tap-to-reset is on only when both gyro options are off, so it must be
 					// recomputed from both flags.
@@ -101,14 +100,14 @@ public class CameraConfigUI : GenericUICreater
 					}
 				}
 			};
-			itemSelectButton2.Set(config.charaTracking);
+			charaGyroButton.Set(config.charaTracking);
 			m_GyroBgButtons = CreateItem<ItemSelectButton>("ジャイロカメラ(背景)");
 			m_GyroBgButtons.textLeft.text = "有効";
 			m_GyroBgButtons.textRight.text = "無効";
 			m_GyroBgButtons.onClickIsLeft = delegate(bool isLeft)
 			{
 				config.useSensor = isLeft;
-				if ((bool)CMCastScenebase<SceneLive>.Instance)
+				if (CMCastScenebase<SceneLive>.Instance)
 				{
 					GameMain.Instance.MainCamera.SetControl(!isLeft);
 					GameMain.Instance.MainCamera.TapCamResetOn = (!isLeft && !config.charaTracking);
@@ -142,7 +141,7 @@ public class CameraConfigUI : GenericUICreater
 			itemSelectButton.onClickIsLeft = delegate(bool isLeft)
 			{
 				config.useSensor = isLeft;
-				if ((bool)CMCastScenebase<SceneLive>.Instance)
+				if (CMCastScenebase<SceneLive>.Instance)
 				{
 					GameMain.Instance.MainCamera.SetControl(!isLeft);
 					GameMain.Instance.MainCamera.TapCamResetOn = !isLeft;
@@ -180,8 +179,8 @@ public class CameraConfigUI : GenericUICreater
 		}
 		// Resize the grid after all rows exist, then re-record the close button parent size so
 		// Open restores the new height.
-		uGUIContentSizeChanger component = m_Grid.GetComponent<uGUIContentSizeChanger>();
-		component.SizeChange();
+		uGUIContentSizeChanger sizeChanger = m_Grid.GetComponent<uGUIContentSizeChanger>();
+		sizeChanger.SizeChange();
 		MyWindow.UpdateCloseButtonParentSize();
 	}
 }

@@ -43,11 +43,10 @@ public class GenericConfigUI : GenericUICreater
 		CacheItemTemplate<TripleSelectButton>("temp select");
 		CacheItemTemplate<QuattroSelectButton>("temp select4");
 		CreateItems();
-		SettingUIWindow myWindow = m_MyWindow;
-		myWindow.OnOpen = (Action)Delegate.Combine(myWindow.OnOpen, (Action)delegate
+		m_MyWindow.OnOpen += delegate
 		{
 			GameMain.Instance.SettingUIMgr.HelpWindow.OpenForFirstTime("設定");
-		});
+		};
 		m_MyWindow.AddOnClose(delegate()
 		{
 			MobileConfigData.config.Write();
@@ -116,35 +115,35 @@ public class GenericConfigUI : GenericUICreater
 			// This forces Low tracking accuracy on that branch every time the items are built.
 			config.trackingAccuracy = CMDlibFaceTracking.TrackingAccuracy.Low;
 		}
-		QuattroSelectButton muliti4_buttons = CreateItem<QuattroSelectButton>("フリックとカメラの操作設定");
+		QuattroSelectButton operateButtons = CreateItem<QuattroSelectButton>("フリックとカメラの操作設定");
 		// The index is cast straight to OparateType, so button order must match the enum order.
-		muliti4_buttons.onClickButton = delegate(int index)
+		operateButtons.onClickButton = delegate(int index)
 		{
 			config.flickOperate = (FlickShortcut.OparateType)index;
-			if ((bool)FlickShortcut.Instance)
+			if (FlickShortcut.Instance)
 			{
 				FlickShortcut.Instance.ApplyFlickOparate();
 			}
-			if ((bool)muliti4_buttons.descriptText)
+			if (operateButtons.descriptText)
 			{
 				switch (config.flickOperate)
 				{
 				case FlickShortcut.OparateType.Flick_BG:
-					muliti4_buttons.descriptText.text = "画面上半分がフリック、下半分がカメラ";
+					operateButtons.descriptText.text = "画面上半分がフリック、下半分がカメラ";
 					break;
 				case FlickShortcut.OparateType.BG_Flick:
-					muliti4_buttons.descriptText.text = "画面上半分がカメラ、下半分がフリック";
+					operateButtons.descriptText.text = "画面上半分がカメラ、下半分がフリック";
 					break;
 				case FlickShortcut.OparateType.All_Flick:
-					muliti4_buttons.descriptText.text = "画面全てがフリック";
+					operateButtons.descriptText.text = "画面全てがフリック";
 					break;
 				case FlickShortcut.OparateType.All_BG:
-					muliti4_buttons.descriptText.text = "画面全てがカメラ";
+					operateButtons.descriptText.text = "画面全てがカメラ";
 					break;
 				}
 			}
 		};
-		muliti4_buttons.Set((int)config.flickOperate);
+		operateButtons.Set((int)config.flickOperate);
 	}
 
 	public void Open()

@@ -36,11 +36,10 @@ public class LipSyncConfigUI : GenericUICreater
 		CacheItemTemplate<ItemSlider>("temp slider");
 		CacheItemTemplate<ItemSelectButton>("temp select");
 		CreateItems();
-		SettingUIWindow myWindow = m_MyWindow;
-		myWindow.OnOpen = (Action)Delegate.Combine(myWindow.OnOpen, (Action)delegate
+		m_MyWindow.OnOpen += delegate
 		{
 			GameMain.Instance.SettingUIMgr.HelpWindow.OpenForFirstTime("リップシンク");
-		});
+		};
 		m_MyWindow.AddOnClose(delegate()
 		{
 			MobileConfigData.config.Write();
@@ -49,7 +48,6 @@ public class LipSyncConfigUI : GenericUICreater
 
 	public override void CreateItems()
 	{
-		SalsaMgr.VariableData variable = GameMain.Instance.LipSyncMgr.Variable;
 		ItemSelectButton itemSelectButton = null;
 		ItemSlider itemSlider = null;
 		itemSelectButton = CreateItem<ItemSelectButton>("リップシンクの認識設定");
@@ -62,7 +60,7 @@ public class LipSyncConfigUI : GenericUICreater
 			// 0 if it has mic lip sync.
 			SwitchActiveUI();
 			Maid maid = GameMain.Instance.CharacterMgr.GetMaid(0);
-			if ((bool)maid && (bool)maid.MicLipSync)
+			if (maid && maid.MicLipSync)
 			{
 				if (isLeft)
 				{
@@ -90,10 +88,10 @@ public class LipSyncConfigUI : GenericUICreater
 			MobileConfigData.config.micSensitivity = value;
 			// 0 maps to 0 (off); any other value maps 1-100 to sensitivity 1.0-10.0, e.g. 50 gives
 			// about 5.5.
-			float num = value / 100f;
-			if (num != 0f)
+			float rate = value / 100f;
+			if (rate != 0f)
 			{
-				GameMain.Instance.LipSyncMgr.Variable.MicSensitivity = Mathf.Lerp(1f, 10f, num);
+				GameMain.Instance.LipSyncMgr.Variable.MicSensitivity = Mathf.Lerp(1f, 10f, rate);
 			}
 			else
 			{
@@ -124,9 +122,9 @@ public class LipSyncConfigUI : GenericUICreater
 		{
 			item.SetActive(MobileConfigData.config.lipsyncFromMic);
 		}
-		foreach (GameObject item2 in m_CamLipsyncUI)
+		foreach (GameObject item in m_CamLipsyncUI)
 		{
-			item2.SetActive(!MobileConfigData.config.lipsyncFromMic);
+			item.SetActive(!MobileConfigData.config.lipsyncFromMic);
 		}
 		// Hidden rows leave gaps until the grid is repositioned.
 		EvretecUtility.Reposition(m_Grid);

@@ -22,8 +22,7 @@ public class LiveMaidSelectUI : SettingUIWindow
 
 	public void Init()
 	{
-		MaidView maidView = m_MaidView;
-		maidView.MaidClickAction = (UnityEngine.Events.UnityAction<Maid, CharacterMgr.MaidFileData>)Delegate.Combine(maidView.MaidClickAction, new UnityEngine.Events.UnityAction<Maid, CharacterMgr.MaidFileData>(OnMaidSelect));
+		m_MaidView.MaidClickAction += OnMaidSelect;
 		m_MaidView.LoadMaidSaveData();
 		if (m_MaidView.MaidViewList.Count > 0)
 		{
@@ -35,21 +34,21 @@ public class LiveMaidSelectUI : SettingUIWindow
 			}
 			else
 			{
-				int num = m_MaidView.MaidDataList.FindIndex((CharacterMgr.MaidFileData data) => data.guid == GameMain.Instance.LiveMgr.liveData.DataGUID);
-				m_MaidView.MaidViewList[num].MyButton.onClick.Invoke();
+				int index = m_MaidView.MaidDataList.FindIndex((CharacterMgr.MaidFileData data) => data.guid == GameMain.Instance.LiveMgr.liveData.DataGUID);
+				m_MaidView.MaidViewList[index].MyButton.onClick.Invoke();
 			}
 		}
-		OnOpen = (Action)Delegate.Combine(OnOpen, (Action)delegate
+		OnOpen += delegate
 		{
 			GameMain.Instance.SettingUIMgr.HelpWindow.OpenForFirstTime("プリセット");
-		});
+		};
 		// Registered after the help handler, so on open the help runs before the list reloads.
-		OnOpen = (Action)Delegate.Combine(OnOpen, new Action(OpenWindow));
+		OnOpen += OpenWindow;
 		AddOnClose(GameMain.Instance.LiveMgr.Save);
-		OnOpen = (Action)Delegate.Combine(OnOpen, (Action)delegate
+		OnOpen += delegate
 		{
 			m_MaidView.CanvasGroup.interactable = true;
-		});
+		};
 		// Awake is called explicitly so base setup such as the button lookup happens at Init time.
 		Awake();
 	}
@@ -59,8 +58,8 @@ public class LiveMaidSelectUI : SettingUIWindow
 		m_MaidView.LoadMaidSaveData();
 		if (m_MaidView.MaidViewList.Count > 0)
 		{
-			((Component)m_CurSelectUI).gameObject.SetActive(value: true);
-			((Component)m_noCharacterMessage).gameObject.SetActive(value: false);
+			m_CurSelectUI.gameObject.SetActive(value: true);
+			m_noCharacterMessage.gameObject.SetActive(value: false);
 			m_NextButton.interactable = true;
 			if (!GameMain.Instance.LiveMgr.liveData.MaidDataExist)
 			{
@@ -68,14 +67,14 @@ public class LiveMaidSelectUI : SettingUIWindow
 			}
 			else
 			{
-				int num = m_MaidView.MaidDataList.FindIndex((CharacterMgr.MaidFileData data) => data.guid == GameMain.Instance.LiveMgr.liveData.DataGUID);
-				m_MaidView.MaidViewList[num].MyButton.onClick.Invoke();
+				int index = m_MaidView.MaidDataList.FindIndex((CharacterMgr.MaidFileData data) => data.guid == GameMain.Instance.LiveMgr.liveData.DataGUID);
+				m_MaidView.MaidViewList[index].MyButton.onClick.Invoke();
 			}
 		}
 		else
 		{
-			((Component)m_CurSelectUI).gameObject.SetActive(value: false);
-			((Component)m_noCharacterMessage).gameObject.SetActive(value: true);
+			m_CurSelectUI.gameObject.SetActive(value: false);
+			m_noCharacterMessage.gameObject.SetActive(value: true);
 			m_NextButton.interactable = false;
 		}
 	}

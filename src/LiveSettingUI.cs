@@ -14,18 +14,18 @@ public class LiveSettingUI : MainMenu.MenuUI
 		//# ショートカット表示
 		this.m_PhaseWindowPair.Add(LiveSettingUI.SettingPhase.CheckShortCut, GameMain.Instance.SettingUIMgr.ShortcutSet);
 		
-		this.OnOpen = (Action)Delegate.Combine(this.OnOpen, new Action(delegate
+		this.OnOpen += delegate
 		{
 			if (this.m_PhaseWindowPair.ContainsKey(this.m_CurPhase))
 			{
 				this.m_PhaseWindowPair[this.m_CurPhase].Open(0.25f, null, true, true, false);
 			}
-		}));
+		};
 		
 		foreach (SettingUIWindow settingUIWindow in this.m_PhaseWindowPair.Values)
 		{
-			settingUIWindow.NextButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickNextButton));
-			settingUIWindow.BackButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickBackButton));
+			settingUIWindow.NextButton.onClick.AddListener(this.OnClickNextButton);
+			settingUIWindow.BackButton.onClick.AddListener(this.OnClickBackButton);
 		}
 		
 		base.Close(0.25f, null);
@@ -37,8 +37,8 @@ public class LiveSettingUI : MainMenu.MenuUI
 		{
 			if (settingUIWindow)
 			{
-				settingUIWindow.NextButton.onClick.RemoveListener(new UnityEngine.Events.UnityAction(this.OnClickNextButton));
-				settingUIWindow.BackButton.onClick.RemoveListener(new UnityEngine.Events.UnityAction(this.OnClickBackButton));
+				settingUIWindow.NextButton.onClick.RemoveListener(this.OnClickNextButton);
+				settingUIWindow.BackButton.onClick.RemoveListener(this.OnClickBackButton);
 			}
 		}
 	}

@@ -75,10 +75,10 @@ public class SettingUIMgr : MonoBehaviour
 			for (int i = 0; i < base.transform.childCount; i++)
 			{
 				Transform child = base.transform.GetChild(i);
-				SettingUIWindow component = child.GetComponent<SettingUIWindow>();
-				if ((bool)component)
+				SettingUIWindow window = child.GetComponent<SettingUIWindow>();
+				if (window)
 				{
-					m_SettingUIList.Add(component);
+					m_SettingUIList.Add(window);
 				}
 			}
 			m_MyCanvas = GetComponent<CanvasGroup>();

@@ -59,15 +59,15 @@ public class SettingUIWindow : uGUIWindow
 		base.Awake();
 		// Children named "Next" and "Back" under m_ButtonGrid are optional; either may be null
 		// afterwards.
-		Transform transform = m_ButtonGrid.transform.Find("Next");
-		if ((bool)transform)
+		Transform nextTransform = m_ButtonGrid.transform.Find("Next");
+		if (nextTransform)
 		{
-			m_NextButton = transform.GetComponent<Button>();
+			m_NextButton = nextTransform.GetComponent<Button>();
 		}
-		Transform transform2 = m_ButtonGrid.transform.Find("Back");
-		if ((bool)transform2)
+		Transform backTransform = m_ButtonGrid.transform.Find("Back");
+		if (backTransform)
 		{
-			m_BackButton = transform2.GetComponent<Button>();
+			m_BackButton = backTransform.GetComponent<Button>();
 			m_BackButton.onClick.AddListener(delegate
 			{
 				Close(is_back: true);
@@ -75,13 +75,13 @@ public class SettingUIWindow : uGUIWindow
 		}
 		if (!m_CloseButton)
 		{
-			Transform transform3 = base.transform.Find("Close");
-			if ((bool)transform3)
+			Transform closeTransform = base.transform.Find("Close");
+			if (closeTransform)
 			{
-				m_CloseButton = transform3.GetComponent<Button>();
+				m_CloseButton = closeTransform.GetComponent<Button>();
 			}
 		}
-		if ((bool)m_CloseButton)
+		if (m_CloseButton)
 		{
 			m_CloseButton.onClick.AddListener(delegate
 			{
@@ -107,7 +107,7 @@ public class SettingUIWindow : uGUIWindow
 
 	public void UpdateCloseButtonParentSize()
 	{
-		if ((bool)m_CloseButtonParent)
+		if (m_CloseButtonParent)
 		{
 			m_CloseButtonParentSize = m_CloseButtonParent.sizeDelta;
 		}
@@ -116,12 +116,12 @@ public class SettingUIWindow : uGUIWindow
 	public virtual void Open(float time = 0.25f, Action callback = null, bool button_on = true, bool next_on = false, bool close_on = true)
 	{
 		m_ButtonGrid.gameObject.SetActive(button_on);
-		if ((bool)m_NextButton)
+		if (m_NextButton)
 		{
 			m_NextButton.gameObject.SetActive(next_on);
 			EvretecUtility.Reposition(m_ButtonGrid);
 		}
-		if ((bool)m_CloseButton)
+		if (m_CloseButton)
 		{
 			m_CloseButton.gameObject.SetActive(close_on);
 			if (m_CloseActivateSizeChange)
@@ -166,7 +166,7 @@ public class SettingUIWindow : uGUIWindow
 
 	public void AddOnClose(Action<bool> action)
 	{
-		m_OnCloseWindow = (Action<bool>)Delegate.Combine(m_OnCloseWindow, action);
+		m_OnCloseWindow += action;
 	}
 
 	/// <summary>
@@ -184,6 +184,6 @@ public class SettingUIWindow : uGUIWindow
 
 	public void RemoveOnClose(Action<bool> action)
 	{
-		m_OnCloseWindow = (Action<bool>)Delegate.Remove(m_OnCloseWindow, action);
+		m_OnCloseWindow -= action;
 	}
 }
