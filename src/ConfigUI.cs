@@ -134,7 +134,7 @@ public class ConfigUI : MainMenu.MenuUI
 
         // The same Open handler is attached to the shared setting windows here and removed in
         // OnSceneChange; both lists must stay in step.
-        GameMain.Instance.SettingUIMgr.GengericConfig.MyWindow.AddOnClose(Open);
+        GameMain.Instance.SettingUIMgr.GenericConfig.MyWindow.AddOnClose(Open);
         GameMain.Instance.SettingUIMgr.LipsyncConfig.MyWindow.AddOnClose(Open);
         GameMain.Instance.SettingUIMgr.ShortcutSet.AddOnClose(Open);
         GameMain.Instance.SettingUIMgr.CameraConfig.MyWindow.AddOnClose(Open);
@@ -143,7 +143,7 @@ public class ConfigUI : MainMenu.MenuUI
 
     void OnSceneChange(Scene prev, Scene next)
     {
-        GameMain.Instance.SettingUIMgr.GengericConfig.MyWindow.RemoveOnClose(Open);
+        GameMain.Instance.SettingUIMgr.GenericConfig.MyWindow.RemoveOnClose(Open);
         GameMain.Instance.SettingUIMgr.LipsyncConfig.MyWindow.RemoveOnClose(Open);
         GameMain.Instance.SettingUIMgr.ShortcutSet.RemoveOnClose(Open);
         GameMain.Instance.SettingUIMgr.CameraConfig.MyWindow.RemoveOnClose(Open);
@@ -176,7 +176,7 @@ public class ConfigUI : MainMenu.MenuUI
             case ButtonMenu.Config:
                 // Each setting window opens before this panel closes; closing that window comes
                 // back through Open(bool).
-                GameMain.Instance.SettingUIMgr.GengericConfig.MyWindow.Open(0.25f,null, true, false,true);
+                GameMain.Instance.SettingUIMgr.GenericConfig.MyWindow.Open(0.25f,null, true, false,true);
                 this.Close();
                 break;
             case ButtonMenu.LipSync:

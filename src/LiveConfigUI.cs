@@ -191,7 +191,7 @@ public class LiveConfigUI : SettingUIWindow {
                 GameMain.Instance.SettingUIMgr.BgSelectWindow.Open(0.25f, null, true, false, true);
                 break;
             case ConfigMenu.GenericConfig:
-                GameMain.Instance.SettingUIMgr.GengericConfig.Open();
+                GameMain.Instance.SettingUIMgr.GenericConfig.Open();
                 break;
             case ConfigMenu.LipsyncConfig:
                 GameMain.Instance.SettingUIMgr.LipsyncConfig.Open();

@@ -45,7 +45,7 @@ public class SettingUIMgr : MonoBehaviour
 
 	public LipSyncConfigUI LipsyncConfig => m_LipsyncConfig;
 
-	public GenericConfigUI GengericConfig => m_GengericConfig;
+	public GenericConfigUI GenericConfig => m_GengericConfig;
 
 	public CameraConfigUI CameraConfig => m_CameraConfig;
 

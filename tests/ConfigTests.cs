@@ -285,7 +285,7 @@ public class ConfigTests
 	public void GenericSettingsApplyToSoundAndScreenAndAreSavedOnClose()
 	{
 		ConfigUI config = StartToConfig();
-		GenericConfigUI generic = GameMain.Instance.SettingUIMgr.GengericConfig;
+		GenericConfigUI generic = GameMain.Instance.SettingUIMgr.GenericConfig;
 
 		TestScene.Click(MenuButton(config, "Config"));
 		Assert.True(generic.gameObject.activeSelf);
@@ -390,7 +390,7 @@ public class ConfigTests
 	{
 		TestScene.Fresh();
 		TestScene.StartGameMain();
-		SettingUIWindow window = GameMain.Instance.SettingUIMgr.GengericConfig.MyWindow;
+		SettingUIWindow window = GameMain.Instance.SettingUIMgr.GenericConfig.MyWindow;
 		int closed = 0;
 		Action count = () => closed++;
 		window.AddOnClose(count);

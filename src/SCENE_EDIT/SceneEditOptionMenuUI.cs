@@ -61,13 +61,13 @@ namespace SCENE_EDIT
 		{
 			// Registered in Start and removed in OnDestroy, so the main menu and edit window come
 			// back whenever the config closes.
-			GameMain.Instance.SettingUIMgr.GengericConfig.MyWindow.AddOnClose(this.GengericConfigRelease);
+			GameMain.Instance.SettingUIMgr.GenericConfig.MyWindow.AddOnClose(this.GengericConfigRelease);
 		}
 		#endregion
 		#region OnDestroy()
 		private void OnDestroy()
 		{
-			GameMain.Instance.SettingUIMgr.GengericConfig.MyWindow.RemoveOnClose(this.GengericConfigRelease);
+			GameMain.Instance.SettingUIMgr.GenericConfig.MyWindow.RemoveOnClose(this.GengericConfigRelease);
 		}
 		#endregion
 		#region OpenInitialize()
@@ -119,7 +119,7 @@ namespace SCENE_EDIT
 			SceneEdit.Instance.MainMenuUI.Close();
 			SceneEdit.Instance.EditWindow.Close();
 
-			GameMain.Instance.SettingUIMgr.GengericConfig.Open();
+			GameMain.Instance.SettingUIMgr.GenericConfig.Open();
 		}
 		#endregion
 		#region GengericConfigRelease
