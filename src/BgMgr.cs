@@ -282,8 +282,7 @@ public class BgMgr : MonoBehaviour
 
 
 
-					UObject asset = abo.obj;
-					obResult = asset;
+					obResult = abo.obj;
 
 
 					// シェーダーデータの取得
@@ -378,9 +377,9 @@ public class BgMgr : MonoBehaviour
 				}
 
 				// BG以下のMeshRendererを設定していく
-				Renderer[] meshFilterList = bgObject.GetComponentsInChildren<Renderer>(true);
+				Renderer[] renderers = bgObject.GetComponentsInChildren<Renderer>(true);
 
-				foreach (Renderer renderer in meshFilterList)
+				foreach (Renderer renderer in renderers)
 				{
 					// Rendererの名前を取得しDicのキー値で取得しておく															
 					List<int> shaderIndexList = materialShaderIndexDic[renderer.gameObject.name];
@@ -627,9 +626,9 @@ public class BgMgr : MonoBehaviour
 	/// <summary>
 	/// Carries the arguments through the single object that StartCoroutine(string, object) accepts.
 	/// </summary>
-	class MovePfefab
+	class MovePrefab
 	{
-		public MovePfefab(string f_strPrefabName, Maid f_maid, string f_strDestBone, Vector3 f_vOffsPos, Vector3 f_vOffsRot, float f_fTime)
+		public MovePrefab(string f_strPrefabName, Maid f_maid, string f_strDestBone, Vector3 f_vOffsPos, Vector3 f_vOffsRot, float f_fTime)
 		{
 			strPrefabName = f_strPrefabName;
 			maid = f_maid;
@@ -649,12 +648,12 @@ public class BgMgr : MonoBehaviour
 
 	public void MovePrefabToChara(string f_strPrefabName, Maid f_maid, string f_strDestBone, Vector3 f_vOffsPos, Vector3 f_vOffsRot, float f_fTime)
 	{
-		MovePfefab mp = new MovePfefab(f_strPrefabName, f_maid, f_strDestBone, f_vOffsPos, f_vOffsRot, f_fTime);
+		MovePrefab mp = new MovePrefab(f_strPrefabName, f_maid, f_strDestBone, f_vOffsPos, f_vOffsRot, f_fTime);
 		// Started by name so that StopCoroutine("CoWaitMovePrefabToChara") can cancel it.
 		StartCoroutine("CoWaitMovePrefabToChara", mp);
 	}
 
-	IEnumerator CoWaitMovePrefabToChara(MovePfefab f_mp)
+	IEnumerator CoWaitMovePrefabToChara(MovePrefab f_mp)
 	{
 		float fNowTime = 0f;
 
@@ -761,8 +760,8 @@ public class BgMgr : MonoBehaviour
 		// says to show it.
 		if (!f_bShowForce)
 		{
-			CMSystem.TransDD settiong = null;
-			if (!GameMain.Instance.CMSystem.OvrDDBG.TryGetValue(strBGName, out settiong))
+			CMSystem.TransDD setting = null;
+			if (!GameMain.Instance.CMSystem.OvrDDBG.TryGetValue(strBGName, out setting))
 			{
 				if (desktop_screen_ != null)
 				{
@@ -772,7 +771,7 @@ public class BgMgr : MonoBehaviour
 				return;
 			}
 
-			if (!settiong.m_bShow)
+			if (!setting.m_bShow)
 			{
 				if (desktop_screen_!=null)
 				{
@@ -802,12 +801,12 @@ public class BgMgr : MonoBehaviour
 			desktop_screen_.transform.localRotation = Quaternion.identity;
 			desktop_screen_.transform.localScale = Vector3.one;
 
-			CMSystem.TransDD settiong = null;
-			if (GameMain.Instance.CMSystem.OvrDDBG.TryGetValue(strBGName, out settiong))
+			CMSystem.TransDD setting = null;
+			if (GameMain.Instance.CMSystem.OvrDDBG.TryGetValue(strBGName, out setting))
 			{
-				desktop_screen_.transform.localPosition = settiong.m_vPos;
-				desktop_screen_.transform.localRotation = settiong.m_qRot;
-				desktop_screen_.transform.localScale = settiong.m_vScale;
+				desktop_screen_.transform.localPosition = setting.m_vPos;
+				desktop_screen_.transform.localRotation = setting.m_qRot;
+				desktop_screen_.transform.localScale = setting.m_vScale;
 			}
 		}
 	}
@@ -829,17 +828,17 @@ public class BgMgr : MonoBehaviour
 			strBGName = "__NoDDtoBG";
 		}
 
-		CMSystem.TransDD settiong = null;
-		if (!GameMain.Instance.CMSystem.OvrDDBG.TryGetValue(strBGName, out settiong))
+		CMSystem.TransDD setting = null;
+		if (!GameMain.Instance.CMSystem.OvrDDBG.TryGetValue(strBGName, out setting))
 		{
-			settiong = new CMSystem.TransDD();
-			GameMain.Instance.CMSystem.OvrDDBG.Add(strBGName, settiong);
+			setting = new CMSystem.TransDD();
+			GameMain.Instance.CMSystem.OvrDDBG.Add(strBGName, setting);
 		}
 
-		settiong.m_vPos = desktop_screen_.transform.localPosition;
-		settiong.m_qRot = desktop_screen_.transform.localRotation;
-		settiong.m_vScale = desktop_screen_.transform.localScale;
-		settiong.m_bShow = f_bShowing;
+		setting.m_vPos = desktop_screen_.transform.localPosition;
+		setting.m_qRot = desktop_screen_.transform.localRotation;
+		setting.m_vScale = desktop_screen_.transform.localScale;
+		setting.m_bShow = f_bShowing;
 	}
        
     public void Update()
