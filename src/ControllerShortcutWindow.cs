@@ -157,12 +157,12 @@ public class ControllerShortcutWindow : MonoBehaviour
 
 		// スタートウィンドウのリスナー登録
 		m_FadeWindowCalibration.OnOpen += () => {
-			var winStrat = m_FadeWindowCalibration.GetCache<uGUIWindow>("FadeWindow Start");
+			var winStart = m_FadeWindowCalibration.GetCache<uGUIWindow>("FadeWindow Start");
 			var winCountdown = m_FadeWindowCalibration.GetCache<uGUIWindow>("FadeWindow Countdown");
 
-			winStrat.Open(0.001f);
+			winStart.Open(0.001f);
 			winCountdown.Close(0.001f);
-			winStrat.gameObject.SetActive(true);
+			winStart.gameObject.SetActive(true);
 			winCountdown.gameObject.SetActive(false);
 
 			ChangeLayout();
@@ -281,12 +281,12 @@ public class ControllerShortcutWindow : MonoBehaviour
 		// 時間カウント
 		while (nowTime <= maxTime)
 		{
-			textCountdown.text = (maxTime - nowTime).ToString("f" + STR_LABEL_CALIBRATION_COUNTDOWN_FIESTA_PLACE);
+			textCountdown.text = (maxTime - nowTime).ToString("f" + STR_LABEL_CALIBRATION_COUNTDOWN_DECIMAL_PLACE);
 			nowTime += Time.deltaTime;
 			yield return null;
 		}
 
-		textCountdown.text = 0.ToString("f" + STR_LABEL_CALIBRATION_COUNTDOWN_FIESTA_PLACE);
+		textCountdown.text = 0.ToString("f" + STR_LABEL_CALIBRATION_COUNTDOWN_DECIMAL_PLACE);
 
 		if (onEnd != null)
 		{
@@ -369,7 +369,7 @@ public class ControllerShortcutWindow : MonoBehaviour
 	private const string STR_LABEL_MOTION = "モーション";
 	private const string STR_LABEL_GENERAL_OBJECT = "一般オブジェクト";
 	private const string STR_LABEL_COUNTDOWN = "countdown";
-	private const string STR_LABEL_CALIBRATION_COUNTDOWN_FIESTA_PLACE = "2";
+	private const string STR_LABEL_CALIBRATION_COUNTDOWN_DECIMAL_PLACE = "2";
 
 	private const string STR_LABEL_DEBUG_HIDE_BUTTON_CALIBRATION_AND_HAND_AND_GENERAL_OBJECT = "メインメニューのうち、キャリブレーションボタン・ハンドサイン登録ボタン・一般オブジェクトボタンを隠します。";
 	private const string STR_LABEL_DEBUG_START_CALIBRATION = "キャリブレーション開始";

@@ -295,7 +295,7 @@ public class PhotoFaceDataShortcut : MonoBehaviour
 		}
 		if (maid == null)
 		{
-			Debug.Log(STR_LOG_WARNGING_MAID_NULL);
+			Debug.Log(STR_LOG_WARNING_MAID_NULL);
 			return;
 		}
 
@@ -341,6 +341,6 @@ public class PhotoFaceDataShortcut : MonoBehaviour
 	private const string STR_LABEL_ADDITIONAL_FACE = "追加表情：";
 	private const string STR_LOG_WARNING_SELECT_ITEM_NULL = "選択項目にnullが入った";
 	private const string STR_LOG_WARNING_DATA_NULL = "表情データにnullが指定されました。";
-	private const string STR_LOG_WARNGING_MAID_NULL = "メイドにnullが指定されました。";
+	private const string STR_LOG_WARNING_MAID_NULL = "メイドにnullが指定されました。";
 	private const string STR_LOG_WARNING_INVALID_DATA = "コントローラ上に存在しないデータを選んだ";
 }

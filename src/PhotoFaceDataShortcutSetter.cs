@@ -84,7 +84,7 @@ public class PhotoFaceDataShortcutSetter : MonoBehaviour
 		// Only the left ring is used for expressions. It is hidden on the right and moved to x = 0
 		// so it sits centred.
 		m_ButtonListShortcutRight.gameObject.SetActive(false);
-		// sAdjust position.
+		// Adjust position.
 		m_ButtonListShortcutLeft.transform.localPosition -= Vector3.right * m_ButtonListShortcutLeft.transform.localPosition.x;
 
 		var labelTitle = m_ButtonListShortcutLeft.listViewer.GetComponentInChildren<UnityEngine.UI.Text>();
@@ -181,7 +181,7 @@ public class PhotoFaceDataShortcutSetter : MonoBehaviour
 			m_FadeWindowShortcutButtonsLeft.Open(fadeSpeed);
 		});
 
-        // 作成したデータをXMLにセーブ
+        // 作成したデータをJSONにセーブ
 		ControllerShortcutSettingData.config.Write();
 	}
 

@@ -79,7 +79,7 @@ public class PhotoMotionDataShortcutSetter : MonoBehaviour
 
 		// The right ring is hidden, and the left ring is centred by setting its x to 0.
 		m_ButtonListShortcutRight.gameObject.SetActive(false);
-		// sAdjust position.
+		// Adjust position.
 		m_ButtonListShortcutLeft.transform.localPosition -= Vector3.right * m_ButtonListShortcutLeft.transform.localPosition.x;
 
 		var labelTitle = m_ButtonListShortcutLeft.listViewer.GetComponentInChildren<UnityEngine.UI.Text>();
