@@ -76,7 +76,7 @@ public class CalendarTexture : MonoBehaviour
 		{
 			return;
 		}
-		Texture[] array = new Texture[]
+		Texture[] pages = new Texture[]
 		{
 			this.January,
 			this.February,
@@ -91,10 +91,10 @@ public class CalendarTexture : MonoBehaviour
 			this.November,
 			this.December
 		};
-		if (array[month - 1] == null)
+		if (pages[month - 1] == null)
 		{
 			return;
 		}
-		this.TargetMaterial.mainTexture = array[month - 1];
+		this.TargetMaterial.mainTexture = pages[month - 1];
 	}
 }

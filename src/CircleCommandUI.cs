@@ -132,8 +132,6 @@ public class CircleCommandUI : MonoBehaviour
 		GameObject[] items = m_ListViewer.ItemArray;
 		if (items == null) { return; }
 
-		Transform viewerTransform = m_ListViewer.parentItemArea;
-
 		// Items are spread evenly: 4 items gives 90 degrees apart, starting at offsetAngle;
 		// clockwise negates the step.
 		float stepAngle = 360f / items.Length;
@@ -232,8 +230,6 @@ public class CircleCommandUI : MonoBehaviour
 	{
 		GameObject[] items = m_ListViewer.ItemArray;
 		if (items == null) { return; }
-
-		Transform viewerTransform = m_ListViewer.parentItemArea;
 
 		GameObject newSelectItem = null;
 		// Starts at infinity so the first item always wins; ties keep the earlier item.

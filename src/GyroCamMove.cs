@@ -40,18 +40,18 @@ public class GyroCamMove : MonoBehaviour {
             * MobileSensor.VerticalGyroRot();
 
         if(m_IsMainCam) {
-            CameraMain Mcam = GameMain.Instance.MainCamera;
+            CameraMain mainCam = GameMain.Instance.MainCamera;
             //view対象を中心に回転じゃないと
             //注視可能範囲になる度に外した方向が中心になっちゃう
             Vector3 newVec = bRot * Vector3.back;
             // The pitch is clamped to 0 to 45 degrees, so the orbit never goes below or steeply
             // above the target.
             float viewAngle = Mathf.Atan2(newVec.z, newVec.x) * Mathf.Rad2Deg;
-            float cosAngle = Mathf.Clamp(Mathf.Atan2(newVec.y,
+            float pitchAngle = Mathf.Clamp(Mathf.Atan2(newVec.y,
                                                 Mathf.Abs(newVec.z)) * Mathf.Rad2Deg,
                                                 0f,
                                                 45f);
-            Mcam.SetAroundAngle(new Vector2(viewAngle, cosAngle));
+            mainCam.SetAroundAngle(new Vector2(viewAngle, pitchAngle));
         } else {
             Vector3 rot = bRot.eulerAngles;
             // Removing roll keeps the horizon level.

@@ -76,7 +76,7 @@ public class HelpWindow : SettingUIWindow, ixtador.ISaveLoadBinary
         HelpWindowData.Load();
         // PreLoadReset is passed alongside Load so the static open flags are cleared before saved
         // values are applied.
-        EvretecUtility.BinaryLoad(this.SaveFilePath, new System.Action<BinaryReader>(this.Load), new System.Action(this.PreLoadReset));
+        EvretecUtility.BinaryLoad(this.SaveFilePath, this.Load, this.PreLoadReset);
 
         m_buttonBackSnap.onClick.AddListener(() =>
         {

@@ -50,16 +50,16 @@ public class LiveConfigUI : SettingUIWindow {
         // Buttons map to ConfigMenu by their order in the top, middle and under groups with the
         // back button removed, so that order must match the enum.
         for(int i = 0; i < buttonList.Count; i++) {
-            var p = (ConfigMenu)i;
-            if(p == ConfigMenu.LiveSwitch) {
+            var menu = (ConfigMenu)i;
+            if(menu == ConfigMenu.LiveSwitch) {
                 m_LiveIcon = buttonList[i].GetComponent<Image>();
-            } else if(p == ConfigMenu.ToMain) {
+            } else if(menu == ConfigMenu.ToMain) {
                 m_ToMainIconUI = buttonList[i].GetComponent<Image>();
             }
 
-            m_MenuButtonPair.Add(p, buttonList[i]);
+            m_MenuButtonPair.Add(menu, buttonList[i]);
             buttonList[i].onClick.AddListener(() => {
-                OnClickButton(p);
+                OnClickButton(menu);
             });
         }
 

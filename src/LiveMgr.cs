@@ -115,8 +115,7 @@ public class LiveMgr: MonoBehaviour
 		get{
 			// Under the game's base path. Awake creates this folder before anything is loaded or
 			// saved.
-			string strFileName = AFileSystemBase.base_path + "LiveData/";
-			return strFileName;
+			return AFileSystemBase.base_path + "LiveData/";
 		}
 	}
 	/// <summary>

@@ -147,11 +147,11 @@ public class SalsaMorph : MonoBehaviour
         else
         {
             
-            var data = GameMain.Instance.LipSyncMgr;
+            var lipSyncMgr = GameMain.Instance.LipSyncMgr;
 
             // morphfromCam is scaled down by 100, so 50 halves the tracked mouth opening.
             var transValue = conf.morphfromCam / DIVIDE_MAX;
-            var faceTracker = data.faceTracker;
+            var faceTracker = lipSyncMgr.faceTracker;
 
             // Only LipSync1 follows the camera. Without a tracker it stays 0.
             m_Morph.LipSync1 = faceTracker ? faceTracker.mouthOpenVal * transValue : 0;

@@ -15,7 +15,6 @@ protected override void Start()
 base.Start();
 m_OkButton.onClick.AddListener(() =>
 {
-var maid = GameMain.Instance.CharacterMgr.GetMaid(0);
 // Saves the base transform's local rotation under the rotated parent as the tracking offset.
 MobileConfigData.config.trackingOffset = m_BaseRot.localRotation;
 MobileConfigData.config.Write();
@@ -36,12 +35,12 @@ base.LoadEnd();
 OvrMobileIK.InitStart();
 // The neck's rest-pose world rotation is sampled with its local rotation zeroed, then restored.
 // This must stay in this order, or the character's pose changes.
-Quaternion lch = maid.body0.trsNeck.localRotation;
+Quaternion neckLocalRot = maid.body0.trsNeck.localRotation;
 maid.body0.trsNeck.localRotation = Quaternion.identity;
-Quaternion s = maid.body0.trsNeck.rotation;
-this.m_BaseRot.rotation = s;
-this.m_FirstRot = s;
-maid.body0.trsNeck.localRotation = lch;
+Quaternion neckRestRot = maid.body0.trsNeck.rotation;
+this.m_BaseRot.rotation = neckRestRot;
+this.m_FirstRot = neckRestRot;
+maid.body0.trsNeck.localRotation = neckLocalRot;
 GameMain.Instance.SettingUIMgr.HelpWindow.OpenForFirstTime("初期位置");
 }
 void Update()

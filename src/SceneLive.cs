@@ -72,12 +72,12 @@ public class SceneLive : CMCastScenebase<SceneLive>
     {
 		// Character slot 0 is the streamed character. Its head position is read below, so it must
 		// already be loaded.
-		Maid Maid = GameMain.Instance.CharacterMgr.GetMaid(0);
+		Maid maid = GameMain.Instance.CharacterMgr.GetMaid(0);
         //色々な初期化処理
         base.LoadEnd();
 
 		//メイドの頭をターゲットに持ってくる
-        m_TargetPos = Maid.body0.trsHead.position;
+        m_TargetPos = maid.body0.trsHead.position;
 
 		//カメラ位置セット
 		SetCamera();
@@ -91,7 +91,7 @@ public class SceneLive : CMCastScenebase<SceneLive>
 		GameMain.Instance.MainCamera.SaveResetPosition();
 
 		//音声口パク
-		GameMain.Instance.LipSyncMgr.SetLipSync(Maid, true);
+		GameMain.Instance.LipSyncMgr.SetLipSync(maid, true);
 		//モーション初期化
 		OvrMobileIK.InitStart();
 
