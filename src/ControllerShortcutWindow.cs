@@ -120,7 +120,7 @@ public class ControllerShortcutWindow : MonoBehaviour
 		m_FadeWindowHideButton.onClick.AddListener(() => { m_FadeWindowParent.Close(WINDOW_FADE_SPEED); });
 
 		// キャリブレーションウィンドウ
-		SetupCaribWindow();
+		SetupCalibWindow();
 
 		// ステータス初期化
 		m_ParentButtonMainMenu.UpdateChildren();
@@ -132,7 +132,7 @@ public class ControllerShortcutWindow : MonoBehaviour
 		WaitTime(fadeSpeed, Close);
 		m_FadeWindowParent.OnOpen += OnOpenFadeWindowParent;
 
-		// ChangeLayout reads the calibration caches, so it must run after SetupCaribWindow has
+		// ChangeLayout reads the calibration caches, so it must run after SetupCalibWindow has
 		// filled them.
 		ChangeLayout();
 
@@ -144,7 +144,7 @@ public class ControllerShortcutWindow : MonoBehaviour
 	/// Every calibration child is cached under a key that ChangeLayout and the countdown read back,
 	/// so renaming a key here means renaming it at each GetCache call as well.
 	/// </summary>
-	void SetupCaribWindow()
+	void SetupCalibWindow()
 	{
 		// キャッシュ
 		m_FadeWindowCalibration.CacheChildObject<uGUIWindow>("Window Start", "FadeWindow Start");

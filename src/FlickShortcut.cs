@@ -323,7 +323,7 @@ public class FlickShortcut : MonoBehaviour {
     Shortcut m_lastSelectShortcut = null;
 
     Vector3 m_LastTouchPos = Vector3.zero;
-    Vector2 m_OrijinFlickRange = Vector2.zero;
+    Vector2 m_OriginFlickRange = Vector2.zero;
 
     public static FlickShortcut Instance { get; private set; }
 
@@ -341,7 +341,7 @@ public class FlickShortcut : MonoBehaviour {
         m_TouchOnRect = m_TouchOnUI.GetComponent<RectTransform>();
         // The designed size is kept so each touch can restore it after All_Flick enlarges the rect
         // to full screen.
-        m_OrijinFlickRange = m_TouchOnRect.sizeDelta;
+        m_OriginFlickRange = m_TouchOnRect.sizeDelta;
         m_TouchOnParent = m_TouchOnUI.transform.parent.GetComponent<RectTransform>();
         m_LastTouchPos = m_TouchOnParent.position;
 
@@ -357,7 +357,7 @@ public class FlickShortcut : MonoBehaviour {
                 // Centres the flick origin on the finger, so directions are measured from where
                 // the touch began.
                 m_TouchOnUI.transform.position = TouchUty.GetTouchPosition();
-                m_TouchOnRect.sizeDelta = m_OrijinFlickRange;
+                m_TouchOnRect.sizeDelta = m_OriginFlickRange;
             }
         };
 
@@ -479,16 +479,16 @@ public class FlickShortcut : MonoBehaviour {
         // the circle.
         var maxCount = m_ShortcutCircle.listViewer.ItemArray.Length;
         //項目間の角度を求める
-        float stp = 360.0f / maxCount;
+        float step = 360.0f / maxCount;
         float nowOfs = m_ShortcutCircle.offsetAngle;
         if(m_ShortcutCircle.isClockwise) {
-            stp *= -1.0f;
+            step *= -1.0f;
         }
 
         // The largest dot product between the drag direction and an item's direction marks the
         // nearest item by angle.
         float dotMax = -1;
-        Shortcut neer_shortcut = null;
+        Shortcut near_shortcut = null;
         for(int i = 0; i < maxCount; i++) {
             Vector3 itemVec = Vector3.zero;
             itemVec.x = Mathf.Cos(nowOfs * Mathf.Deg2Rad);
@@ -499,53 +499,53 @@ public class FlickShortcut : MonoBehaviour {
             var itemDot = Vector3.Dot(itemVec, moveVec);
             if(dotMax < itemDot) {
                 dotMax = itemDot;
-                neer_shortcut = MobileConfigData.config.shortcutList[i];
+                near_shortcut = MobileConfigData.config.shortcutList[i];
             }
 
-            nowOfs += stp;
+            nowOfs += step;
         }
 
-        // If the circle has no items, neer_shortcut stays null and this line throws.
-        if(!neer_shortcut.IsNothing) {
+        // If the circle has no items, near_shortcut stays null and this line throws.
+        if(!near_shortcut.IsNothing) {
             //iOSでセンサーで行った操作に対する
             //フリックによるリセットを抑止
             if(UTY.IsIphoneX()) {
-                if(neer_shortcut.category == FlickShortcut.Category.Face
+                if(near_shortcut.category == FlickShortcut.Category.Face
                     && MobileConfigData.config.useSensor) {
                     return;
                 }
             }
 
-            if(neer_shortcut != m_NowSelectShortcut) {
+            if(near_shortcut != m_NowSelectShortcut) {
                 m_lastSelectShortcut = m_NowSelectShortcut;
-                m_NowSelectShortcut = neer_shortcut;
+                m_NowSelectShortcut = near_shortcut;
                 // Only one shortcut per category stays selected, so choosing a new face or motion
                 // clears the previous one's flag.
                 if(m_lastSelectShortcut != null &&
-                    m_lastSelectShortcut.category == neer_shortcut.category
+                    m_lastSelectShortcut.category == near_shortcut.category
                     ) {
                     m_lastSelectShortcut.IsSelect = false;
                 }
             }
             // Flicking an already active shortcut turns it off by applying the reset data for that
             // category.
-            if(neer_shortcut.IsSelect) {
-                neer_shortcut.Reset();
+            if(near_shortcut.IsSelect) {
+                near_shortcut.Reset();
             } else {
-                if(neer_shortcut.category == Category.Stamp
+                if(near_shortcut.category == Category.Stamp
                     && StampMgr.Instance) {
                     // A stamp clears its own flag when it shrinks away, so the next flick shows it
                     // again instead of resetting.
                     StampMgr.Instance.onPostShrink.Add(() => {
-                        neer_shortcut.IsSelect = false;
+                        near_shortcut.IsSelect = false;
                     }, true);
                 }
-                neer_shortcut.Apply();
+                near_shortcut.Apply();
             }
 
             if(!MobileConfigData.config.forceLipSync) {
                 // Lip sync stays off while a shortcut is active, unless forced on in the config.
-                GameMain.Instance.LipSyncMgr.DoLipSync = !neer_shortcut.IsSelect;
+                GameMain.Instance.LipSyncMgr.DoLipSync = !near_shortcut.IsSelect;
             }
         }
 

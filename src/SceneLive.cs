@@ -14,7 +14,7 @@ public class SceneLive : CMCastScenebase<SceneLive>
     [SerializeField]
     float m_AngleYMax=45f;
 
-	bool m_FistInfoBack = false;
+	bool m_FirstInfoBack = false;
 
 	[SerializeField]
 	Button m_MenuButton;

@@ -30,7 +30,7 @@ public class StampMgr : MonoBehaviour
 
     Vector3 m_lastHeadPos = Vector3.zero;
 
-    IEnumerator m_ObjDiactiveCo;
+    IEnumerator m_ObjDeactiveCo;
     IEnumerator m_HideWaitCo;
 
     /// <summary>
