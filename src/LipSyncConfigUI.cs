@@ -91,7 +91,7 @@ public class LipSyncConfigUI : GenericUICreater
 			float rate = value / 100f;
 			if (rate != 0f)
 			{
-				GameMain.Instance.LipSyncMgr.Variable.MicSensitivity = Mathf.Lerp(1f, 10f, rate);
+				GameMain.Instance.LipSyncMgr.Variable.MicSensitivity = Mathf.Lerp(SalsaMgr.SensitivityMin, SalsaMgr.SensitivityMax, rate);
 			}
 			else
 			{

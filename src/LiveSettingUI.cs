@@ -83,7 +83,7 @@ public class LiveSettingUI : MainMenu.MenuUI
 						{
 							msg = "マイクへのアクセスが許可されてません。\nアプリを終了します。";
 						}
-						uGUISystemDialog.OpenOK(msg, new Action(Application.Quit));
+						uGUISystemDialog.OpenOK(msg, Application.Quit);
 					}
 					// 遊べる
 					else

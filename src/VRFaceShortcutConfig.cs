@@ -139,8 +139,8 @@ public class VRFaceShortcutConfig : MonoBehaviour
         ItemSlider lipSyncSensitivity = CreateItem<ItemSlider>("リップシンク：\nマイク感度");
         // min and max must be set before Set, because value is mapped through InverseLerp with the
         // current range.
-        lipSyncSensitivity.min = 1;
-        lipSyncSensitivity.max = 10;
+        lipSyncSensitivity.min = SalsaMgr.SensitivityMin;
+        lipSyncSensitivity.max = SalsaMgr.SensitivityMax;
         // With range 1 to 10, a sensitivity of 5.5 is stored on the slider as 0.5.
         lipSyncSensitivity.Set(salsaData.MicSensitivity);
         lipSyncSensitivity.onValueChanged = (value) => {
