@@ -245,7 +245,7 @@ public class SNSShare : MonoBehaviour
         Camera main_cam = GameMain.Instance.MainCamera.camera;
 
         // カメラの描画先を保存しておく（キャプチャしおわったら戻す）
-        RenderTexture orijin_rendtex = main_cam.targetTexture;
+        RenderTexture origin_rendtex = main_cam.targetTexture;
 
         // ここ tex.ReadPixelsでGPUからCPUで呼んでキャプチャからTextrue2Dの作成するときActiveのRenderTextureを参照しているらしく、それをキャプチャ用のrend_texに変更する
         RenderTexture active_tex = RenderTexture.active;
@@ -273,7 +273,7 @@ public class SNSShare : MonoBehaviour
         NativeGallery.SaveImageToGallery(bytes, "CustomCast", image_name);
 
         // 描画先を戻す
-        main_cam.targetTexture = orijin_rendtex;
+        main_cam.targetTexture = origin_rendtex;
 
         // activeRTを戻す
         RenderTexture.active = active_tex;
