@@ -61,13 +61,13 @@ namespace SCENE_EDIT
 		{
 			// Registered in Start and removed in OnDestroy, so the main menu and edit window come
 			// back whenever the config closes.
-			GameMain.Instance.SettingUIMgr.GenericConfig.MyWindow.AddOnClose(this.GengericConfigRelease);
+			GameMain.Instance.SettingUIMgr.GenericConfig.MyWindow.AddOnClose(this.GenericConfigRelease);
 		}
 		#endregion
 		#region OnDestroy()
 		private void OnDestroy()
 		{
-			GameMain.Instance.SettingUIMgr.GenericConfig.MyWindow.RemoveOnClose(this.GengericConfigRelease);
+			GameMain.Instance.SettingUIMgr.GenericConfig.MyWindow.RemoveOnClose(this.GenericConfigRelease);
 		}
 		#endregion
 		#region OpenInitialize()
@@ -115,15 +115,15 @@ namespace SCENE_EDIT
 		private void OnClickConfig()
 		{
 			// The main menu and edit window are hidden while the config is open;
-			// GengericConfigRelease reopens them.
+			// GenericConfigRelease reopens them.
 			SceneEdit.Instance.MainMenuUI.Close();
 			SceneEdit.Instance.EditWindow.Close();
 
 			GameMain.Instance.SettingUIMgr.GenericConfig.Open();
 		}
 		#endregion
-		#region GengericConfigRelease
-		private void GengericConfigRelease()
+		#region GenericConfigRelease
+		private void GenericConfigRelease()
 		{
 			SceneEdit.Instance.MainMenuUI.Open();
 			SceneEdit.Instance.EditWindow.Open();
