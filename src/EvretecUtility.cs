@@ -14,7 +14,7 @@ using UnityEngine.UI;
         /// <summary>
         /// 徐々にフェードさせるコルーチン
         /// </summary>
-        public static IEnumerator FadeCoroutine(CanvasGroup canvas,bool is_fadeout,float fade_time = 0.5f, Action end_action = null,bool auto_setting = true , bool liner_valiable = true)
+        public static IEnumerator FadeCoroutine(CanvasGroup canvas,bool is_fadeout,float fade_time = 0.5f, Action end_action = null,bool auto_setting = true , bool is_linear = true)
         {
             float timer = 0;
             //処理を自動的に初期化する
@@ -43,7 +43,7 @@ using UnityEngine.UI;
             while (true)
             {
                 //リニアの値か、sin波の値のどちらか
-                if (liner_valiable)
+                if (is_linear)
                     canvas.alpha = is_fadeout ? 1f - Mathf.Clamp01(timer / fade_time) : Mathf.Clamp01(timer / fade_time);
                 else
                     canvas.alpha = SinRate01(timer, fade_time,is_fadeout);
@@ -77,7 +77,7 @@ using UnityEngine.UI;
         /// <summary>
         /// 徐々にフェードさせるコルーチン UIPanel用
         /// </summary>
-        public static IEnumerator FadeCoroutine(UIPanel ui_panel, bool is_fadeout, float fade_time = 0.5f, Action end_action = null, bool auto_setting = true , bool liner_valiable = true)
+        public static IEnumerator FadeCoroutine(UIPanel ui_panel, bool is_fadeout, float fade_time = 0.5f, Action end_action = null, bool auto_setting = true , bool is_linear = true)
         {
             float timer = 0;
             //処理を自動的に初期化する
@@ -98,7 +98,7 @@ using UnityEngine.UI;
             while (true)
             {
                 //リニアの値か、sin波の値のどちらか
-                if (liner_valiable)
+                if (is_linear)
                     ui_panel.alpha = is_fadeout ? 1f - Mathf.Clamp01(timer / fade_time) : Mathf.Clamp01(timer / fade_time);
                 else
                     ui_panel.alpha = SinRate01(timer, fade_time,is_fadeout);
@@ -125,7 +125,7 @@ using UnityEngine.UI;
         /// <summary>
         /// Timerを管理してくれるコルーチン(コールバックに経過時間を返します。
         /// </summary>
-        public static IEnumerator TimeCroutine(float time_rimmit,Action<float> update_call,Action end_call = null)
+        public static IEnumerator TimeCoroutine(float time_limit,Action<float> update_call,Action end_call = null)
         {
             float timer = 0;
             while (true)
@@ -133,7 +133,7 @@ using UnityEngine.UI;
                 if (update_call != null)
                     update_call(timer);
 
-                if (timer > time_rimmit)
+                if (timer > time_limit)
                 {
                     if (end_call != null)
                         end_call();
@@ -435,8 +435,7 @@ using UnityEngine.UI;
         {
             Vector3 p0c = Vector3.Lerp(p0, c, t);
             Vector3 cp1 = Vector3.Lerp(c, p1, t);
-            Vector3 bt = Vector3.Lerp(p0c, cp1, t);
-            return bt;
+            return Vector3.Lerp(p0c, cp1, t);
         }
 
         /// <summary>
