@@ -48,8 +48,8 @@ public class MouseExposition : MonoBehaviour
 			// the new text.
 			if(visible_) {
 				iTween.Stop(this.gameObject);
-				foreach(var opIt in gameObject.GetComponents<iTween>())
-					DestroyImmediate(opIt);
+				foreach(var tween in gameObject.GetComponents<iTween>())
+					DestroyImmediate(tween);
 			}
 		}
 	}
@@ -64,8 +64,8 @@ public class MouseExposition : MonoBehaviour
 			// getter reads activeSelf, not this flag.
 			if(!visible_) {
 				iTween.Stop(this.gameObject);
-				foreach(var opIt in GetComponentsInChildren<iTween>())
-					DestroyImmediate(opIt);
+				foreach(var tween in GetComponentsInChildren<iTween>())
+					DestroyImmediate(tween);
 				UpdateAlpha(0);
 			}
 		}

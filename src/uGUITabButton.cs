@@ -11,7 +11,7 @@ public class uGUITabButton : uGUISelectButton
     /// </summary>
     public new static uGUITabButton current
     {
-        get { return (uGUISelectButton.current is uGUITabButton) ? (uGUITabButton)uGUISelectButton.current : null; }
+        get { return uGUISelectButton.current as uGUITabButton; }
         set { uGUISelectButton.current = value; }
     }
 

@@ -243,8 +243,7 @@ namespace rentara
             }
 
             // This is null when the child exists but lacks T.
-            var component = childTransform.GetComponent<T>();
-            return component;
+            return childTransform.GetComponent<T>();
         }
 
         public static T GetChildComponent<T>(this Component self, string childName) where T : Component
@@ -255,8 +254,7 @@ namespace rentara
                 return null;
             }
 
-            var component = childTransform.GetComponent<T>();
-            return component;
+            return childTransform.GetComponent<T>();
         }
 
         /// <summary>
