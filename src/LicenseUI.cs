@@ -56,14 +56,14 @@ public class LicenseUI : MainMenu.MenuUI
 		this.m_scrollView.content.DestroyAllChild();
 		this.m_scrollView.verticalNormalizedPosition = 1f;
 		
-		TextAsset[] array = Resources.LoadAll<TextAsset>("License");
-		foreach (TextAsset textAsset in array)
+		TextAsset[] licenseTexts = Resources.LoadAll<TextAsset>("License");
+		foreach (TextAsset textAsset in licenseTexts)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_textPrefab, this.m_scrollView.content);
-			gameObject.name = textAsset.name;
+			GameObject textObject = UnityEngine.Object.Instantiate<GameObject>(this.m_textPrefab, this.m_scrollView.content);
+			textObject.name = textAsset.name;
 			
-			Text component = gameObject.GetComponent<Text>();
-			component.text = textAsset.text;
+			Text label = textObject.GetComponent<Text>();
+			label.text = textAsset.text;
 		}
 	}
 

@@ -288,14 +288,14 @@ public class SceneEdit : MonoBehaviour
 		{
 			yield break;
 		}
-		float speedParSec = (distance - m_wfCameraMoveSupport.distance) / time;
+		float speedPerSec = (distance - m_wfCameraMoveSupport.distance) / time;
 
 		if(distance < m_wfCameraMoveSupport.distance)
 		{
 			// 縮小.
 			while(distance < m_wfCameraMoveSupport.distance)
 			{
-				m_wfCameraMoveSupport.distance += speedParSec * Time.deltaTime;
+				m_wfCameraMoveSupport.distance += speedPerSec * Time.deltaTime;
 				yield return null;
 			}
 		}
@@ -304,7 +304,7 @@ public class SceneEdit : MonoBehaviour
 			// 拡大.
 			while(m_wfCameraMoveSupport.distance < distance)
 			{
-				m_wfCameraMoveSupport.distance += speedParSec * Time.deltaTime;
+				m_wfCameraMoveSupport.distance += speedPerSec * Time.deltaTime;
 				yield return null;
 			}
 		}

@@ -19,7 +19,7 @@ namespace MainMenu
 			base.Awake();
 			if (this.m_BackButton)
 			{
-				this.m_BackButton.onClick.AddListener(new UnityAction(this.OnClickBackButton));
+				this.m_BackButton.onClick.AddListener(this.OnClickBackButton);
 			}
 		}
 

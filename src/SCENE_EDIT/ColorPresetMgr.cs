@@ -54,7 +54,7 @@ namespace SCENE_EDIT
 
         private void Start()
         {
-            _prefabPresetButton.gameObject.SetActive(false);
+            _prefabPresetButton.SetActive(false);
         }
         #endregion
 

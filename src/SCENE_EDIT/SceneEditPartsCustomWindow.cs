@@ -109,7 +109,7 @@ namespace SCENE_EDIT
         [Header("Path : LengthWindow/CenterLine")]
         [SerializeField]
         Image m_imageCenterLine = null;
-        const string ScrollViewFindPath = "LengthWindow/CenterLine";
+        const string CenterLineFindPath = "LengthWindow/CenterLine";
 
         [Header("Path : LengthWindow/LengthSliders/CustomPartsLengthSlider")]
         [SerializeField]

@@ -116,9 +116,8 @@ m_createView = null;
 // Cleared before the children are destroyed so no entry points at a destroyed button.
 m_categoryDic.Clear();
 // リストをクリアする
-var scrollContent = this.m_scrollView.content;
 // The prefab is itself a child of the content, so it is kept and only its copies are removed.
-scrollContent.DestroyFindAllChild((child) => child != this.m_categoryButtonPrefab.transform);
+this.m_scrollView.content.DestroyFindAllChild((child) => child != this.m_categoryButtonPrefab.transform);
 this.m_scrollView.PositionResetH0V0();
 // 設定ウィンドウを開く
 this.m_settingWindow.Open();
@@ -145,8 +144,7 @@ m_createView = null;
 }
 m_categoryDic.Clear();
 // リストをクリアする
-var scrollContent = this.m_scrollView.content;
-scrollContent.DestroyFindAllChild((child) => child != this.m_categoryButtonPrefab.transform);
+this.m_scrollView.content.DestroyFindAllChild((child) => child != this.m_categoryButtonPrefab.transform);
 this.m_scrollView.PositionResetH0V0();
 // 設定ウィンドウを閉じる
 this.m_settingWindow.Close();
