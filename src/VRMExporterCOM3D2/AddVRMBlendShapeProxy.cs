@@ -46,7 +46,7 @@ namespace VRMExporterCOM3D2
             faceMorph.FixBlendValues_Face();
 
             // Frames are added to this copy, so the shared mesh asset never receives them.
-            var blendShapeMesh = (Mesh)UnityEngine.Object.Instantiate(smrFace.sharedMesh);
+            var blendShapeMesh = UnityEngine.Object.Instantiate(smrFace.sharedMesh);
             smrFace.sharedMesh = blendShapeMesh;
             blendShapeMesh.name = smrFace.gameObject.name;
 

@@ -39,7 +39,7 @@ namespace VRMCOM3D2
 					renderer.rootBone = skinned.rootBone != null && map.ContainsKey(skinned.rootBone) ? map[skinned.rootBone] : skinned.rootBone;
 					if (skinned.sharedMesh != null)
 					{
-						var mesh = (Mesh)Object.Instantiate(skinned.sharedMesh);
+						var mesh = Object.Instantiate(skinned.sharedMesh);
 						mesh.name = skinned.sharedMesh.name;
 						// Each bone's new bind pose gives the vertex the same world position through the
 						// new bone: dstBone.localToWorld * newBindpose == srcBone.localToWorld * bindpose.
@@ -62,7 +62,7 @@ namespace VRMCOM3D2
 				{
 					// A static mesh is moved into the new transform's space.
 					var toDst = dst.worldToLocalMatrix * src.localToWorldMatrix;
-					var mesh = (Mesh)Object.Instantiate(filter.sharedMesh);
+					var mesh = Object.Instantiate(filter.sharedMesh);
 					mesh.name = filter.sharedMesh.name;
 					mesh.vertices = filter.sharedMesh.vertices.Select(x => toDst.MultiplyPoint(x)).ToArray();
 					mesh.normals = filter.sharedMesh.normals.Select(x => toDst.MultiplyVector(x).normalized).ToArray();
