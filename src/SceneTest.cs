@@ -223,12 +223,12 @@ public class SceneTest : MonoBehaviour
 
 
 
-                AndroidJavaObject intent2 = new AndroidJavaObject("android.content.Intent");
-                intent2.Call<AndroidJavaObject>("setAction", "jp.co.dwango.nicocas.service.NicocasMessageService");
-                intent2.Call<AndroidJavaObject>("setPackage", "jp.co.dwango.nicocas");
+                AndroidJavaObject serviceIntent = new AndroidJavaObject("android.content.Intent");
+                serviceIntent.Call<AndroidJavaObject>("setAction", "jp.co.dwango.nicocas.service.NicocasMessageService");
+                serviceIntent.Call<AndroidJavaObject>("setPackage", "jp.co.dwango.nicocas");
                 // Bind flag 1 is Context.BIND_AUTO_CREATE.
                 AndroidJavaProxy serviceConnection = new MyServiceConnection();
-                activity.Call("bindService", intent2, serviceConnection, 1);
+                activity.Call("bindService", serviceIntent, serviceConnection, 1);
                 activity.Dispose();
 
             }

@@ -20,7 +20,7 @@ namespace VRMExporterCOM3D2
             }
 
             #region ---------- 移動したパーツの検索 ----------
-            Dictionary<GameObject, List<GameObject>> movedTBodySkinns = new Dictionary<GameObject, List<GameObject>>();
+            Dictionary<GameObject, List<GameObject>> movedTBodySkins = new Dictionary<GameObject, List<GameObject>>();
             {
                 // Each name must match an MPN member exactly, since Enum.Parse throws on an
                 // unknown name.
@@ -38,11 +38,11 @@ namespace VRMExporterCOM3D2
                         if (maidBody.GetEnableAttachPointEdit(slotID, attachPointName))
                         {
                             var tbodySkin = maidBody.GetSlot(slotID.ToString());
-                            if (!movedTBodySkinns.ContainsKey(tbodySkin.obj))
+                            if (!movedTBodySkins.ContainsKey(tbodySkin.obj))
                             {
-                                movedTBodySkinns.Add(tbodySkin.obj, new List<GameObject>());
+                                movedTBodySkins.Add(tbodySkin.obj, new List<GameObject>());
                             }
-                            List<GameObject> movedTBodySkinList = movedTBodySkinns[tbodySkin.obj];
+                            List<GameObject> movedTBodySkinList = movedTBodySkins[tbodySkin.obj];
                             // Every slot of the same MPN is re-parented under the moved slot, with
                             // duplicates skipped by instance ID.
                             foreach (var targetTBodySkin in maidBody.GetSlotListFromMPN(mpn))
@@ -60,7 +60,7 @@ namespace VRMExporterCOM3D2
             #endregion
             #region ---------- 親子付け変換が必要なパーツの一覧作成 ----------
             Dictionary<string, List<string>> parentAndChildrensDic = new Dictionary<string, List<string>>();
-            foreach (var keyValue in movedTBodySkinns)
+            foreach (var keyValue in movedTBodySkins)
             {
                 // Paths relative to the bone root let the objects be found again in the exported
                 // copy, which holds different GameObjects.
