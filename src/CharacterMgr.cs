@@ -1309,8 +1309,8 @@ public class CharacterMgr : MonoBehaviour
         escapedFileName = UTY.FileNameEscape(escapedFileName);
         escapedFileName += ".maid";
 
-        string maidPath = Application.persistentDataPath;
-        string savePath = Path.Combine(maidPath, "Maid");
+        string dataPath = Application.persistentDataPath;
+        string savePath = Path.Combine(dataPath, "Maid");
         // Creating the folder first is needed because File.WriteAllBytes does not create missing
         // directories.
         if (!Directory.Exists(savePath))
@@ -1332,8 +1332,8 @@ public class CharacterMgr : MonoBehaviour
     public List<MaidFileData> MaidFileListLoad()
     {
         List<MaidFileData> list = new List<MaidFileData>();
-        string maidPath = Application.persistentDataPath;
-        string path = Path.Combine(maidPath, "Maid");
+        string dataPath = Application.persistentDataPath;
+        string path = Path.Combine(dataPath, "Maid");
         if (!Directory.Exists(path))
         {
             // The defaults are written only when the Maid folder does not exist yet, so a user who
@@ -1522,18 +1522,18 @@ public class CharacterMgr : MonoBehaviour
     {
         try
         {
-            string maidPath = Application.persistentDataPath;
-            string savePath = Path.Combine(maidPath, "Maid");
+            string dataPath = Application.persistentDataPath;
+            string savePath = Path.Combine(dataPath, "Maid");
             // fileName from MaidFileLoadPre is already a full path; Path.Combine returns the
             // second argument unchanged when it is rooted, so the full path is what gets used.
-            string filePass = Path.Combine(savePath, maidSaveData.fileName);
-            if (File.Exists(filePass))
+            string filePath = Path.Combine(savePath, maidSaveData.fileName);
+            if (File.Exists(filePath))
             {
-                File.Delete(filePass);
+                File.Delete(filePath);
             }
             else
             {
-                Debug.LogWarning("MaidFileData削除失敗 ファイルがありません。" + filePass);
+                Debug.LogWarning("MaidFileData削除失敗 ファイルがありません。" + filePath);
             }
         }
         catch (Exception e)
@@ -1573,10 +1573,10 @@ public class CharacterMgr : MonoBehaviour
         escapedFileName += ".preset";
 
         // データ保存先
-        string tokusyuPath = Application.persistentDataPath;
+        string dataPath = Application.persistentDataPath;
 
         // ファイルへの保存
-        string path = Path.Combine(tokusyuPath, "Preset");
+        string path = Path.Combine(dataPath, "Preset");
         if (!Directory.Exists(path))
         {
             Directory.CreateDirectory(path);
@@ -1598,8 +1598,8 @@ public class CharacterMgr : MonoBehaviour
     public Preset PresetOverWriteSave(Maid f_maid, PresetType f_type, string f_strOrgFileName)
     {
         // データ保存先
-        string tokusyuPath = Application.persistentDataPath;
-        string path = Path.Combine(tokusyuPath, "Preset");
+        string dataPath = Application.persistentDataPath;
+        string path = Path.Combine(dataPath, "Preset");
         if (!Directory.Exists(path))
         {
             Directory.CreateDirectory(path);
@@ -1745,16 +1745,16 @@ public class CharacterMgr : MonoBehaviour
     {
         try
         {
-            string maidPath = Application.persistentDataPath;
-            string path = Path.Combine(maidPath, "Preset");
-            string filePass = Path.Combine(path, f_pre.strFileName);
-            if (File.Exists(filePass))
+            string dataPath = Application.persistentDataPath;
+            string path = Path.Combine(dataPath, "Preset");
+            string filePath = Path.Combine(path, f_pre.strFileName);
+            if (File.Exists(filePath))
             {
-                File.Delete(filePass);
+                File.Delete(filePath);
             }
             else
             {
-                Debug.LogWarning("PresetDelete削除失敗 ファイルがありません。" + filePass);
+                Debug.LogWarning("PresetDelete削除失敗 ファイルがありません。" + filePath);
             }
         }
         catch (Exception e)
@@ -1768,8 +1768,8 @@ public class CharacterMgr : MonoBehaviour
     public List<Preset> PresetListLoad()
     {
         List<Preset> list = new List<Preset>();
-        string tokusyuPath = Application.persistentDataPath;
-        string path = Path.Combine(tokusyuPath, "Preset");
+        string dataPath = Application.persistentDataPath;
+        string path = Path.Combine(dataPath, "Preset");
         if (!Directory.Exists(path))
         {
             Directory.CreateDirectory(path);
