@@ -1682,8 +1682,8 @@ public class Maid : MonoBehaviour {
         int propCnt = reader.ReadChar();
         for (int i = 0; i < propCnt; ++i)
         {
-            int mpnhash = reader.ReadChar();
-            MaidProp mp = dicMp[mpnhash];
+            int mpnIdx = reader.ReadChar();
+            MaidProp mp = dicMp[mpnIdx];
             mp.DeserializeLowCapacity(reader);
         }
 
