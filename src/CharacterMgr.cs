@@ -1271,8 +1271,7 @@ public class CharacterMgr : MonoBehaviour
     /// </summary>
     public Texture2D ThumShot(Maid f_maid)
     {
-        Texture2D ret = GameMain.Instance.ThumCamera.GetComponent<ThumShot>().ShotThumPreset(f_maid);
-        return ret;
+        return GameMain.Instance.ThumCamera.GetComponent<ThumShot>().ShotThumPreset(f_maid);
     }
     /// <summary>
     /// 渡されたファイル名でメイドを保存
@@ -1812,8 +1811,7 @@ public class CharacterMgr : MonoBehaviour
 
         foreach (string f in Directory.GetFiles(path, "*.preset"))
         {
-            Preset temp = PresetLoad(f);
-            list.Add(temp);
+            list.Add(PresetLoad(f));
         }
 
         return list;

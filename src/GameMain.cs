@@ -311,9 +311,8 @@ public class GameMain : MonoSingleton<GameMain>
 		Maid maid = GameMain.Instance.CharacterMgr.GetMaid(0);
 		if (maid == null) 
 		{
-			Maid new_maid = GameMain.Instance.CharacterMgr.AddStockMaid();
-			GameMain.Instance.CharacterMgr.SetActiveMaid(new_maid, 0);
-			maid = new_maid;
+			maid = GameMain.Instance.CharacterMgr.AddStockMaid();
+			GameMain.Instance.CharacterMgr.SetActiveMaid(maid, 0);
 
 			maid.AllProcPropSeqStart();
 			maid.Visible = true;

@@ -833,9 +833,8 @@ public class Maid : MonoBehaviour {
         sp = mp.listSubProp[subno];
         if (sp == null)
         {
-            SubProp ss = new SubProp();
-            mp.listSubProp[subno] = ss;
-            sp = ss;
+            sp = new SubProp();
+            mp.listSubProp[subno] = sp;
         }
 
         sp.bDut = true;
@@ -1162,7 +1161,6 @@ public class Maid : MonoBehaviour {
     public void AllProcProp()
     {
         boModelChg = false;
-        float StartTime = Time.realtimeSinceStartup;
         // Synchronous counterpart of AllProcPropSeq. It repeats whole passes until no type 3 prop
         // is dirty, because cascades can dirty slots that were already passed, and then does the
         // slider, texture and SS steps in the same call.
@@ -1250,7 +1248,6 @@ public class Maid : MonoBehaviour {
                 }
             }
         }
-        StartTime = Time.realtimeSinceStartup;
 
         //-----------------------------------
         //パラメータの値の変化をすべて反映する。
@@ -1267,7 +1264,6 @@ public class Maid : MonoBehaviour {
             body0.ItemScaleReset();
         }
         
-        StartTime = Time.realtimeSinceStartup;
         if (boModelChg == true)
         {
             body0.MulTexProc();
@@ -1275,7 +1271,6 @@ public class Maid : MonoBehaviour {
             body0.FixVisibleFlag(false);
         }
 
-        StartTime = Time.realtimeSinceStartup;
         ProcSSParam();
     }
 
@@ -1293,13 +1288,13 @@ public class Maid : MonoBehaviour {
             if (mp.boTempDut == true)
             {
                 mp.boTempDut = false;
-                body0.VertexMorph_FromProcItem(key, ((float)mp.temp_value) / 100.0f);
+                body0.VertexMorph_FromProcItem(key, mp.temp_value / 100.0f);
                 ret = true;
             }
             if (mp.boDut == true)
             {
                 mp.boDut = false;
-                body0.VertexMorph_FromProcItem(key, ((float)mp.value) / 100.0f);
+                body0.VertexMorph_FromProcItem(key, mp.value / 100.0f);
                 ret = true;
             }
         }
@@ -1308,13 +1303,13 @@ public class Maid : MonoBehaviour {
             if (mp.boTempDut == true)
             {
                 mp.boTempDut = false;
-                body0.BoneMorph_FromProcItem(key, ((float)mp.temp_value) / 100.0f);
+                body0.BoneMorph_FromProcItem(key, mp.temp_value / 100.0f);
                 ret = true;
             }
             if (mp.boDut == true)
             {
                 mp.boDut = false;
-				body0.BoneMorph_FromProcItem(key, ((float)mp.value) / 100.0f);
+				body0.BoneMorph_FromProcItem(key, mp.value / 100.0f);
                 ret = true;
             }
         }
@@ -1538,8 +1533,7 @@ public class Maid : MonoBehaviour {
         }
         else
         {
-            int nSize = 0;
-            f_bwWrite.Write(nSize);
+            f_bwWrite.Write(0);
         }
         f_bwWrite.Write(m_strThumCardTime);
         f_bwWrite.Write(m_colMan.r);
