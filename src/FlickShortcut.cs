@@ -296,7 +296,7 @@ public class FlickShortcut : MonoBehaviour {
         Nothing = 2,
     }
 
-    public enum OparateType {
+    public enum OperateType {
         Flick_BG,
         BG_Flick,
         All_Flick,
@@ -381,31 +381,31 @@ public class FlickShortcut : MonoBehaviour {
             MobileConfigData.config.shortcutList[si].IsSelect = false;
         }
 
-        ApplyFlickOparate();
+        ApplyFlickOperate();
     }
 
     /// <summary>
     /// Flick_BG puts the flick area on the top half of the screen and BG_Flick on the bottom half;
     /// All_BG turns it off.
     /// </summary>
-    public void ApplyFlickOparate() {
+    public void ApplyFlickOperate() {
         var conf = MobileConfigData.config;
 
         m_TouchOnParent.gameObject.SetActive(true);
         switch(conf.flickOperate) {
-            case OparateType.Flick_BG:
+            case OperateType.Flick_BG:
                 m_TouchOnParent.position = m_CenterPos + (Vector3.up * Screen.height / 4);
                 m_TouchOnParent.sizeDelta = new Vector2(Screen.width, Screen.height / 2);
                 break;
-            case OparateType.BG_Flick:
+            case OperateType.BG_Flick:
                 m_TouchOnParent.position = m_CenterPos + (Vector3.down * Screen.height / 4);
                 m_TouchOnParent.sizeDelta = new Vector2(Screen.width, Screen.height / 2);
                 break;
-            case OparateType.All_Flick:
+            case OperateType.All_Flick:
                 m_TouchOnParent.position = m_CenterPos;
                 m_TouchOnParent.sizeDelta = m_TouchOnRect.sizeDelta = new Vector2(Screen.width, Screen.height);
                 break;
-            case OparateType.All_BG:
+            case OperateType.All_BG:
                 m_TouchOnParent.gameObject.SetActive(false);
                 break;
         }
@@ -457,7 +457,7 @@ public class FlickShortcut : MonoBehaviour {
 
         m_TouchOnUI.transform.localPosition = Vector3.zero;
 
-        ApplyFlickOparate();
+        ApplyFlickOperate();
     }
 
     /// <summary>

@@ -116,28 +116,28 @@ public class GenericConfigUI : GenericUICreater
 			config.trackingAccuracy = CMDlibFaceTracking.TrackingAccuracy.Low;
 		}
 		QuattroSelectButton operateButtons = CreateItem<QuattroSelectButton>("フリックとカメラの操作設定");
-		// The index is cast straight to OparateType, so button order must match the enum order.
+		// The index is cast straight to OperateType, so button order must match the enum order.
 		operateButtons.onClickButton = delegate(int index)
 		{
-			config.flickOperate = (FlickShortcut.OparateType)index;
+			config.flickOperate = (FlickShortcut.OperateType)index;
 			if (FlickShortcut.Instance)
 			{
-				FlickShortcut.Instance.ApplyFlickOparate();
+				FlickShortcut.Instance.ApplyFlickOperate();
 			}
 			if (operateButtons.descriptText)
 			{
 				switch (config.flickOperate)
 				{
-				case FlickShortcut.OparateType.Flick_BG:
+				case FlickShortcut.OperateType.Flick_BG:
 					operateButtons.descriptText.text = "画面上半分がフリック、下半分がカメラ";
 					break;
-				case FlickShortcut.OparateType.BG_Flick:
+				case FlickShortcut.OperateType.BG_Flick:
 					operateButtons.descriptText.text = "画面上半分がカメラ、下半分がフリック";
 					break;
-				case FlickShortcut.OparateType.All_Flick:
+				case FlickShortcut.OperateType.All_Flick:
 					operateButtons.descriptText.text = "画面全てがフリック";
 					break;
-				case FlickShortcut.OparateType.All_BG:
+				case FlickShortcut.OperateType.All_BG:
 					operateButtons.descriptText.text = "画面全てがカメラ";
 					break;
 				}

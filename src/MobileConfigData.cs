@@ -34,7 +34,7 @@ public static class MobileConfigData {
         [SerializeField] private bool CharaTracking = true;              // キャラトラッキングをするかどうか。
         [SerializeField] private float ArTrackingOffset;                 // カメラの高さ調節。
         [SerializeField] private float ArFaceCorrect;
-        [SerializeField] private FlickShortcut.OparateType FlickOperate;    // フリック操作タイミング
+        [SerializeField] private FlickShortcut.OperateType FlickOperate;    // フリック操作タイミング
         [SerializeField] private bool CaptureIncludeUI;     // キャプチャ時にUIを含めるか
         
         public MobileConfig() {}
@@ -202,7 +202,7 @@ public static class MobileConfigData {
             get { return ArFaceCorrect; }
             set { ArFaceCorrect = value; }
         }
-        public FlickShortcut.OparateType flickOperate {
+        public FlickShortcut.OperateType flickOperate {
             get { return FlickOperate; }
             set { FlickOperate = value; }
         }
