@@ -13,7 +13,7 @@ public static class MobileConfigData {
     public class MobileConfig : ISerializationCallbackReceiver {
         private const string CONF_NAME = "MobileConfig.json";
 
-        [SerializeField] private int    m_nVersion = 10001;             // バージョン情報
+        [SerializeField] private int    m_nVersion = Misc.GAME_VERSION; // バージョン情報
         [SerializeField] private float  BgmVolume    = 50f;             // BGM音量
         [SerializeField] private float  SeVolume     = 50f;             // SE音量
         [SerializeField] private int    ScreenRate;                     // スクリーンレート
@@ -43,7 +43,7 @@ public static class MobileConfigData {
         /// Stamps the current format number on every write, whatever was read in.
         /// </summary>
         public void OnBeforeSerialize() {
-            m_nVersion = 10001;
+            m_nVersion = Misc.GAME_VERSION;
         }
 
         public void OnAfterDeserialize() {

@@ -126,7 +126,7 @@ public class SalsaMgr : MonoBehaviour
     {
         [SerializeField]
         [Header("マイクの感度")]
-        [Range(1, 10)]
+        [Range(SensitivityMin, SensitivityMax)]
         private float m_MicSensitivity = 1f;
 
         [Header("入力された音声を再生しない")]
