@@ -83,9 +83,9 @@ public static class MobileConfigData {
                 // If the read fails, this instance comes back with its field defaults.
                 return this;
             }
-            MobileConfig json = null;
+            MobileConfig readConfig = null;
             try {
-                json = JsonUtility.FromJson<MobileConfig>(text);
+                readConfig = JsonUtility.FromJson<MobileConfig>(text);
             } catch (Exception) {
                 Debug.LogError("MobileConfig.json の解析に失敗。");
             }
@@ -93,15 +93,15 @@ public static class MobileConfigData {
             // or outdated data. Defaults are written and the file is read again; that read then
             // has eight entries, so the recursion stops after one level. If the defaults cannot be
             // written, they are used as they are.
-            if (json == null || json.shortcutList.Count < 8) {
+            if (readConfig == null || readConfig.shortcutList.Count < 8) {
                 CreateDefaultData();
-                json = Write() ? ReadAndSet() : this;
+                readConfig = Write() ? ReadAndSet() : this;
             }
             // Each shortcut restores its runtime state after parsing.
-            for (int i = 0; i < json.shortcutList.Count; i++) {
-                json.shortcutList[i].Restore();
+            for (int i = 0; i < readConfig.shortcutList.Count; i++) {
+                readConfig.shortcutList[i].Restore();
             }
-            return json;
+            return readConfig;
         }
         
         /// <summary>

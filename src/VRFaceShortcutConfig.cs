@@ -79,7 +79,7 @@ public class VRFaceShortcutConfig : MonoBehaviour
             NDebug.Assert(message, false);
         }
 
-        var obj = Instantiate(template.gameObject) as GameObject;
+        var obj = Instantiate(template.gameObject);
         // Passing false keeps the template's local layout values instead of preserving world
         // position under the grid.
         obj.transform.SetParent(m_Grid.transform, false);
