@@ -13,7 +13,7 @@ public static class MobileConfigData {
     public class MobileConfig : ISerializationCallbackReceiver {
         private const string CONF_NAME = "MobileConfig.json";
 
-        [SerializeField] private int    m_nVersion = 10001;             // バージョン情報
+        [SerializeField] private int    m_nVersion = Misc.GAME_VERSION; // バージョン情報
         [SerializeField] private float  BgmVolume    = 50f;             // BGM音量
         [SerializeField] private float  SeVolume     = 50f;             // SE音量
         [SerializeField] private int    ScreenRate;                     // スクリーンレート
@@ -34,7 +34,7 @@ public static class MobileConfigData {
         [SerializeField] private bool CharaTracking = true;              // キャラトラッキングをするかどうか。
         [SerializeField] private float ArTrackingOffset;                 // カメラの高さ調節。
         [SerializeField] private float ArFaceCorrect;
-        [SerializeField] private FlickShortcut.OparateType FlickOperate;    // フリック操作タイミング
+        [SerializeField] private FlickShortcut.OperateType FlickOperate;    // フリック操作タイミング
         [SerializeField] private bool CaptureIncludeUI;     // キャプチャ時にUIを含めるか
         
         public MobileConfig() {}
@@ -43,7 +43,7 @@ public static class MobileConfigData {
         /// Stamps the current format number on every write, whatever was read in.
         /// </summary>
         public void OnBeforeSerialize() {
-            m_nVersion = 10001;
+            m_nVersion = Misc.GAME_VERSION;
         }
 
         public void OnAfterDeserialize() {
@@ -83,9 +83,9 @@ public static class MobileConfigData {
                 // If the read fails, this instance comes back with its field defaults.
                 return this;
             }
-            MobileConfig json = null;
+            MobileConfig readConfig = null;
             try {
-                json = JsonUtility.FromJson<MobileConfig>(text);
+                readConfig = JsonUtility.FromJson<MobileConfig>(text);
             } catch (Exception) {
                 Debug.LogError("MobileConfig.json の解析に失敗。");
             }
@@ -93,15 +93,15 @@ public static class MobileConfigData {
             // or outdated data. Defaults are written and the file is read again; that read then
             // has eight entries, so the recursion stops after one level. If the defaults cannot be
             // written, they are used as they are.
-            if (json == null || json.shortcutList.Count < 8) {
+            if (readConfig == null || readConfig.shortcutList.Count < 8) {
                 CreateDefaultData();
-                json = Write() ? ReadAndSet() : this;
+                readConfig = Write() ? ReadAndSet() : this;
             }
             // Each shortcut restores its runtime state after parsing.
-            for (int i = 0; i < json.shortcutList.Count; i++) {
-                json.shortcutList[i].Restore();
+            for (int i = 0; i < readConfig.shortcutList.Count; i++) {
+                readConfig.shortcutList[i].Restore();
             }
-            return json;
+            return readConfig;
         }
         
         /// <summary>
@@ -202,7 +202,7 @@ public static class MobileConfigData {
             get { return ArFaceCorrect; }
             set { ArFaceCorrect = value; }
         }
-        public FlickShortcut.OparateType flickOperate {
+        public FlickShortcut.OperateType flickOperate {
             get { return FlickOperate; }
             set { FlickOperate = value; }
         }
